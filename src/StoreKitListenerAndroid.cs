@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+
+
+public class StoreKitListenerAndroid : MenuBaseScreen
+{
+
+}
