@@ -269,7 +269,7 @@ public class ExhibitionFightPopupScreen : PopupBase, IMenuScreen
         private void SetGoldReward()
         {
                 //gold reward
-				int researchBonus = Mathf.FloorToInt((float)m_quickFightData.Reward*SupportCardManager.Instance.GetAllCardsBonus(bonusName: string.Empty, cardCategory:eCardCategory.COINS));
+				int researchBonus = Mathf.FloorToInt((float)m_quickFightData.Reward*SupportCardManager.Instance.GetAllCardsBonus(robotName: string.Empty, cardCategory:eCardCategory.COINS));
                 // With the "###,###,###" format a reward of 0 prints as an empty string, since #
                 // digits drop leading zeros.
                 m_fightWinReward.Text = "∞ "+m_quickFightData.Reward.ToString("###,###,###");

@@ -386,7 +386,7 @@ public class GameNotificationEffect : TorriMexBehaviour
 	/// <summary>
 	/// This overload always deactivates the object on completion.
 	/// </summary>
-	public void Activate(System.Action callback)
+	public void Activate(System.Action callback = null)
     {
 		m_callback = callback;		
 		m_disableOnComplete = true;

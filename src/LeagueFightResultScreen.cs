@@ -177,9 +177,9 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
             Globals.FightCountInSession++;
         }
         this.m_iFightWinGoldReward = 0;
-        this.m_fightWinGoldReward.CurrentNumber = (float)this.m_iFightWinGoldReward;
+        this.m_fightWinGoldReward.CurrentNumber = this.m_iFightWinGoldReward;
         this.m_iFightWinGemsReward = 0;
-        this.m_starReward.CurrentNumber = (float)this.m_iFightWinGemsReward;
+        this.m_starReward.CurrentNumber = this.m_iFightWinGemsReward;
         this.m_bIsTransitionComplete = false;
         this.ShowFightInfo();
         this.LoadMyRobot();
@@ -364,7 +364,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
                 this.m_waitTime = 0.5f;
             }
             yield return new WaitForSeconds(this.m_waitTime);
-            this.m_fightWinGoldReward.TargetNumber = (float)this.m_iFightWinGoldReward;
+            this.m_fightWinGoldReward.TargetNumber = this.m_iFightWinGoldReward;
             UserData.Instance.BalanceCurrency.AddGold(this.m_iFightWinGoldReward);
             CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gold_earned_v2", "gold", "league_fight_reward", this.m_iFightWinGoldReward);
             GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GA_Resource.GAResourceFlowType.GAResourceFlowTypeSource, "GOLD", (float)this.m_iFightWinGoldReward, "GOLD", "League Fight Reward");
@@ -374,7 +374,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
                 this.m_waitTime = 1f;
             }
             yield return new WaitForSeconds(this.m_waitTime);
-            this.m_fightWinGoldReward.CurrentNumber = (float)this.m_iFightWinGoldReward;
+            this.m_fightWinGoldReward.CurrentNumber = this.m_iFightWinGoldReward;
             // The support-card coin bonus is granted as separate gold on top of the base reward
             // and floored. For example, 250 gold with a bonus of 0.1 adds 25 more.
             int num = Mathf.FloorToInt((float)this.m_iFightWinGoldReward * SupportCardManager.Instance.GetAllCardsBonus(string.Empty, eCardCategory.COINS));
@@ -467,7 +467,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
                 this.m_waitTime = 0.5f;
             }
             yield return new WaitForSeconds(this.m_waitTime);
-            this.m_fightWinGoldReward.TargetNumber = (float)this.m_iFightWinGoldReward;
+            this.m_fightWinGoldReward.TargetNumber = this.m_iFightWinGoldReward;
             base.StartCoroutine("ShowCoinSplashVFX");
             UserData.Instance.BalanceCurrency.AddGold(this.m_iFightWinGoldReward);
             CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gold_earned_v2", "gold", "league_fight_reward", this.m_iFightWinGoldReward);
@@ -478,7 +478,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
                 this.m_waitTime = 1f;
             }
             yield return new WaitForSeconds(this.m_waitTime);
-            this.m_fightWinGoldReward.CurrentNumber = (float)this.m_iFightWinGoldReward;
+            this.m_fightWinGoldReward.CurrentNumber = this.m_iFightWinGoldReward;
             int num = Mathf.FloorToInt((float)this.m_iFightWinGoldReward * SupportCardManager.Instance.GetAllCardsBonus(string.Empty, eCardCategory.COINS));
             UserData.Instance.BalanceCurrency.AddGold(num);
             if (num == 0)
@@ -499,7 +499,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         // (see GetFullStarReward).
         if (this.m_iFightWinGemsReward > 0)
         {
-            this.m_starReward.TargetNumber = (float)this.m_iFightWinGemsReward;
+            this.m_starReward.TargetNumber = this.m_iFightWinGemsReward;
             this.gemSplashVFX.Play();
             if (UISFXHelper.uiSfxDict.Count > 0)
             {

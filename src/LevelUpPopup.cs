@@ -108,7 +108,7 @@ public class LevelUpPopup : PopupBase, IMenuScreen
 		
 		// In the early tutorial every button stays locked until ShowItems has finished and
 		// re-enables the close button.
-		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE <= FTUE.FTUEStage.REWARDS)
+		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE <= eFTUE_STAGE.INTRO_HIT_LIST)
 		{
 			ButtonControl(false);
 		}
@@ -242,7 +242,7 @@ public class LevelUpPopup : PopupBase, IMenuScreen
 		
 		// The continue arrow and close button appear only while the tutorial is at or before the
 		// LEVELUP stage.
-		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE <= FTUE.FTUEStage.LEVELUP)
+		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE <= eFTUE_STAGE.INTRO_HIT_LIST)
 		{
 			m_continueArrow.SetActive(true);
 			m_closeButton.controlIsEnabled = true;

@@ -35,7 +35,7 @@ public class LoadGame : MenuBaseScreen
 		
 		string _levelName = string.Empty;
 		
-		if(FTUE.Instance.CurrentStageFTUE == FTUE.FTUEStage.TUTORIAL)
+		if(FTUE.Instance.CurrentStageFTUE == eFTUE_STAGE.INTRO)
 		{
 			LoadTutorialFight();
 		}

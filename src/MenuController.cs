@@ -1211,7 +1211,7 @@ public class MenuController : MenuBaseScreen
                 // Music volume differs between the garage and the map. It is faded over 1.5 s only
                 // while music is playing and not switched off.
                 Globals.MusicVol = Globals.Global_MusicVolume;
-                if (AudioManager.acBGMusic != null && Globals.MusicSetting != AudioManager.eMusicSetting.OFF)
+                if (AudioManager.acBGMusic != null && Globals.MusicSetting != eToggle.DISABLED)
                 {
                     StartCoroutine(AudioManager.UpdateVolumeSmoothlyForClip(AudioManager.acBGMusic.name,
                         Globals.Global_MusicVolume, 1.5f));
@@ -1239,7 +1239,7 @@ public class MenuController : MenuBaseScreen
             case "MapScreen":
 
                 Globals.MusicVol = Globals.MapScreen_MusicVolume;
-                if (AudioManager.acBGMusic != null && Globals.MusicSetting != AudioManager.eMusicSetting.OFF)
+                if (AudioManager.acBGMusic != null && Globals.MusicSetting != eToggle.DISABLED)
                 {
                     StartCoroutine(AudioManager.UpdateVolumeSmoothlyForClip(AudioManager.acBGMusic.name,
                         Globals.MapScreen_MusicVolume, 1.5f));
@@ -2206,7 +2206,7 @@ public class MenuController : MenuBaseScreen
         UserData.Instance.BalanceCurrency.AddGems(gemsToGrant);
         // Every grant through this method is reported to analytics as gems earned from watching a
         // video, whatever the caller.
-        CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gem_earned_v2", "gems", "watch_video", (float)gemsToGrant);
+        CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gem_earned_v2", "gems", "watch_video", gemsToGrant);
         GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GA_Resource.GAResourceFlowType.GAResourceFlowTypeSource, "GEMS", gemsToGrant, "GEMS", "Watch Video");
 
         m_userDataScreen.UpdateScreen();

@@ -67,7 +67,7 @@ public class NPCManager : PlayMotionBehaviour
 
         m_infoBubble = transform.Find("Generic").GetComponent<InfoBubble>();
 
-        if (CustomPlayerPref.HasKey("_kDoneShowingPlayerNPC") && CustomPlayerPref.GetInt("_kDoneShowingPlayerNPC", 0) == 1 && FTUE.Instance.CurrentStageFTUE != FTUE.eFtueStage.STAGE_0)
+        if (CustomPlayerPref.HasKey("_kDoneShowingPlayerNPC") && CustomPlayerPref.GetInt("_kDoneShowingPlayerNPC", 0) == 1 && FTUE.Instance.CurrentStageFTUE != eFTUE_STAGE.INTRO)
         {
             doneShowingPlayerNPC = true;
         }
@@ -151,7 +151,7 @@ public class NPCManager : PlayMotionBehaviour
     /// </summary>
     /// <param name="title">Title.</param>
     /// <param name="msg">Message.</param>
-    public static void ShowPlayerSupportCharacter(string title, string msg, InfoBubble.eCallOfAction callOfAtion, System.Action callback)
+    public static void ShowPlayerSupportCharacter(string title, string msg, InfoBubble.eCallOfAction callOfAtion, System.Action callback = null)
     {
         // Saved before showing, so the player NPC counts as seen even if the dialog is never
         // dismissed.

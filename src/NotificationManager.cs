@@ -312,12 +312,12 @@ public class NotificationManager : PopupBase
 		}
 	}
 
-	public void FadeOut(bool disableOnComplete, Action callback)
+	public void FadeOut(bool disableOnComplete, Action callback = null)
 	{
 		m_fadeOutNE.Activate(disableOnComplete, callback);
 	}
 
-	public void FadeIn(bool disableOnComplete, Action callback)
+	public void FadeIn(bool disableOnComplete, Action callback = null)
 	{
 		m_fadeInNE.Activate(disableOnComplete, callback);
 	}

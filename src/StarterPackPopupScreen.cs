@@ -226,7 +226,7 @@ public class StarterPackPopupScreen : PopupBase, IMenuScreen {
 		}
 
 		IAPManager.Instance.BuyProduct(iapName, (result) => {
-			if (result == true) {
+			if (result >= 0) {
 				BuyStarterPack();
 			}
 		});

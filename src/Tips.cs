@@ -25,7 +25,7 @@ public class Tips : PlayMotionBehaviour
 		m_tips.Text = MenuBaseScreen.GetTextByTextID("game_tips_" + iTipsValue);
 		
 		// Players before FTUE stage 6 see the tutorial hint instead of the random tip.
-		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE < FTUE.FTUESTATE.Stage_6)
+		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE < eFTUE_STAGE.PLAY_FIRST_FIGHT_STAGE)
 		{
 			m_tips.Text = MenuBaseScreen.GetTextByTextID("npc_learn_fight_taunt");
 		}

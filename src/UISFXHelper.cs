@@ -7,6 +7,18 @@ using System.Collections.Generic;
 /// </summary>
 public class UISFXHelper : TorriMexBehaviour
 {	
+	/// <summary>
+	/// Names of interface sound effects, the keys of uiSfxDict.
+	/// </summary>
+	public enum eUISfx
+	{
+		_UI_BUTTON_TAP_QUICK,
+		_UI_FIGHT_BUTTON,
+		_UI_HOME_EXIT,
+		_UI_MENU,
+		_UI_VERSUS
+	}
+
 	public bool bDontDestroy = true;
 	
 	/// <summary>

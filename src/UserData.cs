@@ -292,7 +292,7 @@ public class UserData
     /// Grants a robot at once; if it was pending delivery, the pending entry and its notification
     /// are removed and the achievement count is not raised again.
     /// </summary>
-    public string OwnRobotInRealMoney(string robotName, bool IsFullyUpgraded)
+    public string OwnRobotInRealMoney(string robotName, bool IsFullyUpgraded = false)
     {
         if (!string.IsNullOrEmpty(robotName))
         {

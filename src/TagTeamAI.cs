@@ -1,0 +1,87 @@
+using UnityEngine;
+
+/// <summary>
+/// Tag-team switching for an opponent squad of more than one robot, on the squad object. When the
+/// fighting member is low on health and idle it tags out to the next living member
+/// (SquadManager.SwitchMember, which also keeps the settling time between switches). Whenever the
+/// active member changes, by a tag or after a knockout, the incoming robot takes over the HUD bars,
+/// the special camera and the game camera's opponent point from the outgoing one.
+/// </summary>
+public class TagTeamAI : MonoBehaviour
+{
+	/// <summary>
+	/// Health share under which the active member tags out.
+	/// </summary>
+	public const float SWITCH_HEALTH_PERCENTAGE = 0.3f;
+
+	public GameCamera gameCamera;
+
+	private SquadManager m_squad;
+	private StateManager m_linkedMember;
+
+	void Start()
+	{
+		m_squad = GetComponent<SquadManager>();
+		if (m_squad != null)
+			m_linkedMember = m_squad.ActiveSquadMember;
+	}
+
+	void Update()
+	{
+		if (m_squad == null || m_linkedMember == null)
+			return;
+
+		StateManager active = m_squad.ActiveSquadMember;
+		if (active != m_linkedMember)
+		{
+			LinkMember(m_linkedMember, active);
+			m_linkedMember = active;
+			return;
+		}
+
+		if (ShouldTagOut(active) && m_squad.SwitchMember())
+		{
+			LinkMember(m_linkedMember, m_squad.ActiveSquadMember);
+			m_linkedMember = m_squad.ActiveSquadMember;
+		}
+	}
+
+	private bool ShouldTagOut(StateManager member)
+	{
+		if (!member.IsReadyToFight || !member.IsIdle || member.IsInSpecialMove)
+			return false;
+		if (member.OpponentSM == null || member.OpponentSM.IsInSpecialMove)
+			return false;
+		if (member.HealthMgr.Health <= 0f || member.HealthMgr.MaxHealth <= 0f)
+			return false;
+		if (member.HealthMgr.Health / member.HealthMgr.MaxHealth > SWITCH_HEALTH_PERCENTAGE)
+			return false;
+
+		// Only worth it while another member is still standing.
+		for (int i = 0; i < m_squad.SquadMemebers.Count; i++)
+		{
+			SquadManager.Squad other = m_squad.SquadMemebers[i];
+			if (other.sm != member && !other.IsDead && other.sm.HealthMgr.Health > member.HealthMgr.Health)
+				return true;
+		}
+
+		return false;
+	}
+
+	private void LinkMember(StateManager outgoing, StateManager incoming)
+	{
+		incoming.HealthMgr.UnitType = eUnitType.Opponent;
+		incoming.HealthMgr.HealthBar = outgoing.HealthMgr.HealthBar;
+		incoming.HealthMgr.LowHealthBar = outgoing.HealthMgr.LowHealthBar;
+		incoming.AbilityMgr.AbilityBar = outgoing.AbilityMgr.AbilityBar;
+		incoming.RevengeMgr.RevengeBar = outgoing.RevengeMgr.RevengeBar;
+		incoming.SpecialCam = outgoing.SpecialCam;
+
+		if (gameCamera != null)
+			gameCamera.Point2 = incoming.transform;
+
+		// The incoming robot joins the bout in the state the opponent is in.
+		if (incoming.OpponentSM != null)
+			incoming.IsReadyToFight = incoming.OpponentSM.IsReadyToFight;
+	}
+}

@@ -1,0 +1,133 @@
+// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is logged in on this device, so the session is never valid, log-in stays logged out, and graph requests answer with a "not logged in" error.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Prime31
+{
+	public enum HTTPVerb
+	{
+		GET,
+		POST
+	}
+
+	public class FacebookMeResult
+	{
+		public string id;
+		public string first_name;
+	}
+
+	// One entry of the app's "scores" graph answer: the friend and the score (as text).
+	public class FriendData
+	{
+		public FacebookUser user;
+		public string score;
+	}
+
+	public class FacebookUser
+	{
+		public string id;
+		public string name;
+		public FacebookPicture picture;
+	}
+
+	public class FacebookPicture
+	{
+		public FacebookPictureData data;
+	}
+
+	public class FacebookPictureData
+	{
+		public string url;
+	}
+
+	public class Facebook
+	{
+		public const string NotLoggedIn = "not logged in to Facebook";
+		private static Facebook m_instance;
+
+		public static Facebook instance
+		{
+			get
+			{
+				if (m_instance == null)
+				{
+					m_instance = new Facebook();
+				}
+				return m_instance;
+			}
+		}
+
+		public string accessToken
+		{
+			get { return string.Empty; }
+		}
+
+		public void graphRequest(string path, Action<string, object> completionHandler)
+		{
+			graphRequest(path, HTTPVerb.GET, null, completionHandler);
+		}
+
+		public void graphRequest(string path, HTTPVerb verb, Action<string, object> completionHandler)
+		{
+			graphRequest(path, verb, null, completionHandler);
+		}
+
+		public void graphRequest(string path, HTTPVerb verb, Dictionary<string, object> parameters, Action<string, object> completionHandler)
+		{
+			if (completionHandler != null)
+				completionHandler(NotLoggedIn, null);
+		}
+
+		public void getMe(Action<string, FacebookMeResult> completionHandler)
+		{
+			if (completionHandler != null)
+				completionHandler(NotLoggedIn, null);
+		}
+
+		public void fetchProfileImageForUserId(string userId, Action<Texture2D> completionHandler)
+		{
+			if (completionHandler != null)
+				completionHandler(null);
+		}
+
+		public void postImage(byte[] image, string message, Action<string, object> completionHandler)
+		{
+			if (completionHandler != null)
+				completionHandler(NotLoggedIn, null);
+		}
+	}
+
+	public class FacebookAndroid
+	{
+		public static void init(bool printDebugLogs)
+		{
+		}
+
+		public static bool isSessionValid()
+		{
+			return false;
+		}
+
+		// No account on the device: the log-in does not open a session.
+		public static void loginWithReadPermissions(string[] permissions)
+		{
+		}
+
+		public static void loginWithPublishPermissions(string[] permissions)
+		{
+		}
+
+		public static void logout()
+		{
+		}
+
+		public static void showAppInviteDialog(string appLinkUrl, string previewImageUrl)
+		{
+		}
+
+		public static void showFacebookShareDialog(Dictionary<string, object> parameters)
+		{
+		}
+	}
+}
