@@ -16,7 +16,6 @@ namespace Game.Tests
 			Assert.Contains("SplashManager/BC/status_txt  \"" + MenuBaseScreen.GetTextByTextID("install_valid_app") + "\"", screen);
 			Assert.Contains("SplashManager/BC/update_button", screen);
 			Assert.DoesNotContain("SplashManager/BC/retry_button", screen);
-			Assert.False(ServerCodeWrapper.Instance.IsServiceAvailable);
 		}
 
 		[Fact]

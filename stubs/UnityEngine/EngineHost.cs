@@ -24,6 +24,8 @@ namespace UnityEngine
 		// Length of a blank placeholder AnimationClip by clip name; null = AnimationClip.DefaultLength.
 		public static Func<string, float> PlaceholderClipLength;
 		public const int MaxPlaceholderDepth = 4;
+		// True for a root object's name that belongs to another scene than the loaded one: a look-up of it finds nothing.
+		public static Func<string, bool> IsForeignRoot;
 
 		// ---- results (read by the host and tests) ----
 		public static bool QuitRequested;
@@ -717,7 +719,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			if (exists || !s_SceneLoaded)
+			if (exists || !s_SceneLoaded || (first == null && IsForeignRoot != null && IsForeignRoot(segs[0])))
 			{
 				return null;
 			}
@@ -885,7 +887,23 @@ namespace UnityEngine
 			{
 				return Activator.CreateInstance(ft);
 			}
+			// A serializable class is never null in a scene; an array of them holds the one entry the inspector shows.
+			if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()))
+			{
+				Array entries = Array.CreateInstance(ft.GetElementType(), 1);
+				entries.SetValue(Activator.CreateInstance(ft.GetElementType()), 0);
+				return entries;
+			}
+			if (IsSerializableClass(ft))
+			{
+				return Activator.CreateInstance(ft);
+			}
 			return null;
+		}
+
+		private static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && !t.IsArray && t.GetConstructor(Type.EmptyTypes) != null && !t.IsGenericType;
 		}
 
 		private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
@@ -923,6 +941,14 @@ namespace UnityEngine
 		private static Type DefaultGuessAssetType(string path)
 		{
 			string p = path.ToLowerInvariant();
+			if (p.StartsWith("data/") || p.EndsWith("_ta"))
+			{
+				return null;
+			}
+			if (p.EndsWith("_mat"))
+			{
+				return typeof(Material);
+			}
 			if (p.StartsWith("music/") || p.StartsWith("sfx/") || p.Contains("/sfx/") || p.Contains("sound"))
 			{
 				return typeof(AudioClip);
