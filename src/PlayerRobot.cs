@@ -48,7 +48,7 @@ public class PlayerRobot : RobotInfo {
 	/// </summary>
 	public PlayerRobot(string name, bool defaultSelected = false) : base(name, true)
 	{
-		LoadUpgradePrefs(name, defaultSelected);
+		LoadUpgradePrefs(Name, defaultSelected);
 				
         // A TimeSpan of 0 hours, 30 minutes and 0 seconds, passed to the energy system together
         // with the value 5.

@@ -132,22 +132,22 @@ public class RobotCardsScreen : MenuBaseScreen, IMenuScreen
                     break;
                 case eTierType.TIER_II:
                     {
-                        m_tierTwoRadioBtn.Value = false;
+                        m_tierTwoRadioBtn.Value = true;
                     }
                     break;
                 case eTierType.TIER_III:
                     {
-                        m_tierThreeRadioBtn.Value = false;
+                        m_tierThreeRadioBtn.Value = true;
                     }
                     break;
                 case eTierType.TIER_IV:
                     {
-                        m_tierFourRadioBtn.Value = false;
+                        m_tierFourRadioBtn.Value = true;
                     }
                     break;
                 case eTierType.TIER_V:
                     {
-                        m_tierFiveRadioBtn.Value = false;
+                        m_tierFiveRadioBtn.Value = true;
                     }
                     break;
             }

@@ -250,6 +250,10 @@ public class RobotDataReader
         {
             return eTierType.TIER_IV;
         }
+        else if (IsRobotInTier(eTierType.TIER_V, robotName))
+        {
+            return eTierType.TIER_V;
+        }
 
         return eTierType.NONE;
     }

@@ -940,10 +940,10 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
-						// Key for the XP this purchase would grant, built from the robot name, the
+						// Key for the XP this purchase would grant, built from the robot's state data name, the
 						// part in lower case, and the next stage, for example "<robot>_health_4".
 						// The same key is passed to ProjectedXP to preview the XP bar.
-						string dataId = UserData.Instance.SelectedRobotName + "_" + eUpgradeType.Health.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.Health.UpgradeStage + 1);
+						string dataId = UserData.Instance.SelectedRobot.StateManagerDataName + "_" + eUpgradeType.Health.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.Health.UpgradeStage + 1);
 						m_healthUpgradeDetail.transform.Find("buy/delivery_time").GetComponent<SpriteText>().Text = Utility.FormatTimeEx(UserData.Instance.SelectedRobot.Stats.Health.UpgradeStaticData.DeliveryDuration);
 						// The "###,###,###" format prints large prices with group separators, for
 						// example 1500000 as "1,500,000", and prints 0 as an empty string.
@@ -1341,7 +1341,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
-						string dataId = UserData.Instance.SelectedRobotName + "_" + eUpgradeType.LightDamage.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.LightDamage.UpgradeStage + 1);
+						string dataId = UserData.Instance.SelectedRobot.StateManagerDataName + "_" + eUpgradeType.LightDamage.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.LightDamage.UpgradeStage + 1);
 						m_lightDamageUpgradeDetail.transform.Find("buy/delivery_time").GetComponent<SpriteText>().Text = Utility.FormatTimeEx(UserData.Instance.SelectedRobot.Stats.LightDamage.UpgradeStaticData.DeliveryDuration);
 						m_lightDamageUpgradeDetail.transform.Find("buy/price_button/price_val").GetComponent<SpriteText>().Text = "∞ " + UserData.Instance.SelectedRobot.Stats.LightDamage.UpgradeStaticData.Price.Gold.ToString("###,###,###");
 						UIButton instantBuy = m_lightDamageUpgradeDetail.transform.Find("buy/price_button").GetComponent<UIButton>();
@@ -1652,7 +1652,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
-						string dataId = UserData.Instance.SelectedRobotName + "_" + eUpgradeType.HeavyDamage.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.HeavyDamage.UpgradeStage + 1);
+						string dataId = UserData.Instance.SelectedRobot.StateManagerDataName + "_" + eUpgradeType.HeavyDamage.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.HeavyDamage.UpgradeStage + 1);
 						m_heavyDamageUpgradeDetail.transform.Find("buy/delivery_time").GetComponent<SpriteText>().Text = Utility.FormatTimeEx(UserData.Instance.SelectedRobot.Stats.HeavyDamage.UpgradeStaticData.DeliveryDuration);
 						m_heavyDamageUpgradeDetail.transform.Find("buy/price_button/price_val").GetComponent<SpriteText>().Text = "∞ " + UserData.Instance.SelectedRobot.Stats.HeavyDamage.UpgradeStaticData.Price.Gold.ToString("###,###,###");
 						m_heavyDamageUpgradeDetail.transform.Find("buy/price_button").GetComponent<UIButton>().SetValueChangedDelegate(HeavyDamageBuyClick);
@@ -1911,7 +1911,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
-						string dataId = UserData.Instance.SelectedRobotName + "_" + eUpgradeType.CriticalHit.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.CriticalHit.UpgradeStage + 1);
+						string dataId = UserData.Instance.SelectedRobot.StateManagerDataName + "_" + eUpgradeType.CriticalHit.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.CriticalHit.UpgradeStage + 1);
 						m_criticalHitUpgradeDetail.transform.Find("buy/delivery_time").GetComponent<SpriteText>().Text = Utility.FormatTimeEx(UserData.Instance.SelectedRobot.Stats.CriticalHit.UpgradeStaticData.DeliveryDuration);
 						m_criticalHitUpgradeDetail.transform.Find("buy/price_button/price_val").GetComponent<SpriteText>().Text = "∞ " + UserData.Instance.SelectedRobot.Stats.CriticalHit.UpgradeStaticData.Price.Gold.ToString("###,###,###");
 						m_criticalHitUpgradeDetail.transform.Find("buy/price_button").GetComponent<UIButton>().SetValueChangedDelegate(CriticalHitBuyClick);
@@ -2169,7 +2169,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
-						string dataId = UserData.Instance.SelectedRobotName + "_" + eUpgradeType.Speed.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.Speed.UpgradeStage + 1);
+						string dataId = UserData.Instance.SelectedRobot.StateManagerDataName + "_" + eUpgradeType.Speed.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.Speed.UpgradeStage + 1);
 						m_speedUpgradeDetail.transform.Find("buy/delivery_time").GetComponent<SpriteText>().Text = Utility.FormatTimeEx(UserData.Instance.SelectedRobot.Stats.Speed.UpgradeStaticData.DeliveryDuration);
 						m_speedUpgradeDetail.transform.Find("buy/price_button/price_val").GetComponent<SpriteText>().Text = "∞ " + UserData.Instance.SelectedRobot.Stats.Speed.UpgradeStaticData.Price.Gold.ToString("###,###,###");
 						m_speedUpgradeDetail.transform.Find("buy/price_button").GetComponent<UIButton>().SetValueChangedDelegate(SpeedBuyClick);
@@ -2420,7 +2420,7 @@ public class UpgradeScreen : MenuBaseScreen, IMenuScreen
 				}
 				else
 				{
-						string dataId = UserData.Instance.SelectedRobotName + "_" + eUpgradeType.RevengeDamage.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.RevengeDamage.UpgradeStage + 1);
+						string dataId = UserData.Instance.SelectedRobot.StateManagerDataName + "_" + eUpgradeType.RevengeDamage.ToString().ToLower() + "_" + (UserData.Instance.SelectedRobot.Stats.RevengeDamage.UpgradeStage + 1);
 						m_revengeDamageUpgradeDetail.transform.Find("buy/delivery_time").GetComponent<SpriteText>().Text = Utility.FormatTimeEx(UserData.Instance.SelectedRobot.Stats.RevengeDamage.UpgradeStaticData.DeliveryDuration);
 						m_revengeDamageUpgradeDetail.transform.Find("buy/price_button/price_val").GetComponent<SpriteText>().Text = "∞ " + UserData.Instance.SelectedRobot.Stats.RevengeDamage.UpgradeStaticData.Price.Gold.ToString("###,###,###");
 						m_revengeDamageUpgradeDetail.transform.Find("buy/price_button").GetComponent<UIButton>().SetValueChangedDelegate(RevengeDamageBuyClick);

@@ -228,6 +228,8 @@ public class XPManager
                 // Reward is read after the level is raised, so it is the reward of the level just
                 // reached.
                 m_combineReward = m_combineReward + Reward;
+
+                targetXP = TargetXP;
             }
 
             levelup = true;
