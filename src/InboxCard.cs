@@ -23,7 +23,7 @@ public class InboxCard : MenuBaseScreen
 
     void Start()
     {
-        base.Awake();
+        base.Start();
     }
 
 	// Update is called once per frame
