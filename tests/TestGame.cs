@@ -29,6 +29,26 @@ namespace Game.Tests
 			return folder;
 		}
 
+		// A returning player past the tutorial with the starter robot, as the Splash's "Play Without FTUE" sets it up,
+		// back in the garage after a relaunch.
+		public static GamePlayer Garage(string data = null)
+		{
+			data = data ?? TempFolder();
+			GamePlayer player = new GamePlayer(data, Web("1"));
+			player.StartBehindCheck("InitialSplashOrIntro");
+			NPCManager.doneShowingPlayerNPC = true;
+			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
+			FTUE.Instance.SaveCurrentFTUEStage();
+			UserData.Instance.BuyRobot("sumoistnoodle");
+			UserData.Instance.DeliverRobot("sumoistnoodle");
+			UserData.Instance.SelectedRobotName = "sumoistnoodle";
+			player.Wait(0.1f);
+			player = new GamePlayer(data, Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			player.Wait(3);
+			return player;
+		}
+
 		public static GamePlayer Player(string version = "1")
 		{
 			return new GamePlayer(TempFolder(), Web(version));

@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal GameObject m_GameObject;
 		internal bool m_Awoken;
 		internal bool m_Started;
+		internal long m_AwakeOrder;
 		internal bool m_EnableSent;
 
 		public GameObject gameObject

@@ -1,5 +1,6 @@
 // Stand-in for the Unity player loop (UnityEngine.EngineHost, no Unity counterpart): the host's handle on the engine stand-in — settings, scene loading, the frame loop, input feeding, and the lazy-scene rules.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +41,7 @@ namespace UnityEngine
 		private static readonly List<Component> s_Deferred = new List<Component>();
 		private static readonly List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
 		private static bool s_Building;
+		private static long s_AwakeCount;
 		private static bool s_SceneLoaded;
 		private static bool s_InFrame;
 		private static string s_PendingLoad;
@@ -100,7 +102,7 @@ namespace UnityEngine
 					DoLoadScene(n);
 					op.m_Done = true;
 				}
-				foreach (Component c in LiveComponents(true))
+				foreach (Component c in LiveComponents(true).OrderBy(c => c.m_AwakeOrder))
 				{
 					if (!c.m_Started && IsLive(c))
 					{
@@ -324,6 +326,8 @@ namespace UnityEngine
 			{
 				Send(c, "Awake", null, false);
 			}
+			// Start runs in the order that Awake finished: what a component's Awake set up starts before it.
+			c.m_AwakeOrder = ++s_AwakeCount;
 			Behaviour b = c as Behaviour;
 			if (b != null && b.m_Enabled && !c.m_Destroyed && c.gameObject.activeInHierarchy)
 			{
