@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is logged in on this device, so the session is never valid, log-in stays logged out, and graph requests answer with a "not logged in" error.
+// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session and getMe answers its first name.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -81,7 +81,9 @@ namespace Prime31
 
 		public void getMe(Action<string, FacebookMeResult> completionHandler)
 		{
-			if (completionHandler != null)
+			if (completionHandler != null && FacebookAndroid.isSessionValid())
+				completionHandler(null, new FacebookMeResult { id = "1", first_name = FacebookAndroid.DeviceAccount });
+			else if (completionHandler != null)
 				completionHandler(NotLoggedIn, null);
 		}
 
@@ -100,18 +102,23 @@ namespace Prime31
 
 	public class FacebookAndroid
 	{
+		// A test's own call: the first name of a Facebook account on the device (null: none).
+		public static string DeviceAccount;
+		private static bool s_session;
+
 		public static void init(bool printDebugLogs)
 		{
 		}
 
 		public static bool isSessionValid()
 		{
-			return false;
+			return s_session && DeviceAccount != null;
 		}
 
-		// No account on the device: the log-in does not open a session.
+		// Without an account on the device the log-in opens no session.
 		public static void loginWithReadPermissions(string[] permissions)
 		{
+			s_session = DeviceAccount != null;
 		}
 
 		public static void loginWithPublishPermissions(string[] permissions)
@@ -120,6 +127,7 @@ namespace Prime31
 
 		public static void logout()
 		{
+			s_session = false;
 		}
 
 		public static void showAppInviteDialog(string appLinkUrl, string previewImageUrl)
