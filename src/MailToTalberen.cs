@@ -11,7 +11,7 @@ public class MailToTalberen
 	public static void SendMail()
 	{
 		string address = MenuBaseScreen.GetTextByTextID("debug_mail_address");
-		string subject = "IronKill report " + DateTime.Now.ToString("yyyy-MM-dd HH:mm");
+		string subject = "Player report " + DateTime.Now.ToString("yyyy-MM-dd HH:mm");
 		string body = "level: " + XPManager.Instance.CurrentLevel
 			+ "\nprogression: " + PlayerProgression.Instance.CurrentProgressionLevel
 			+ "\ngold: " + PlayerCurrency.Instance.Gold
