@@ -137,8 +137,7 @@ public class AchievementStars : PlayMotionBehaviour {
 			star3.transform.GetChild(0).gameObject.SetActive(false);
 			break;
 		case 1:
-			// Identical to case 0, so one star shows as none here.
-			star1.transform.GetChild(0).gameObject.SetActive(false);
+			star1.transform.GetChild(0).gameObject.SetActive(true);
 			star2.transform.GetChild(0).gameObject.SetActive(false);
 			star3.transform.GetChild(0).gameObject.SetActive(false);
 			break;

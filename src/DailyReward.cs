@@ -333,9 +333,7 @@ public class DailyRewardManager {
                 rewardValue = "200";
             } else {
                 // 50% for faction support card
-                List<SupportCardData> factionCard = SupportCardManager.Instance.AllCards;
-                // Appends to the list returned by AllCards; whether that changes the manager's own
-                // list depends on AllCards returning a shared list.
+                List<SupportCardData> factionCard = new List<SupportCardData>(SupportCardManager.Instance.AllCards);
                 factionCard.AddRange(SupportCardManager.Instance.FactionCards);
 
                 for (int i = 0; i < factionCard.Count; i++) {
