@@ -37,7 +37,8 @@ namespace Game.Tests
 			UserData.Instance.SelectedRobotName = "sumoistnoodle";
 			UserData.Instance.BalanceCurrency.AddGold(gold);
 			UserData.Instance.BalanceCurrency.AddGems(gems);
-			XPManager.Instance.CurrentLevel = level;
+			while (XPManager.Instance.CurrentLevel < level)
+				XPManager.Instance.AddCurrentXP("stag");
 			player.Wait(1);
 			return data;
 		}
@@ -85,6 +86,136 @@ namespace Game.Tests
 			Assert.Contains(Info + "upgrade_panel/abilities/unique/overpower_button(Clone)", screen);
 			Assert.DoesNotContain(Info + "upgrade_panel/build/build_button", screen);
 			Assert.DoesNotContain("communistsmasher/m_tickMark", screen);
+		}
+
+		// C2: build with gold (delivery timer, notification, XP), rush a build with gems, buy with gems;
+		// a build the gold does not cover asks to visit the shop. A build whose time has passed is
+		// delivered at the next launch.
+		[Fact]
+		public void BuildRushAndBuyRobots()
+		{
+			string data = PastTutorial(12000, 300, 6);
+			GamePlayer player = Relaunch(data);
+			int xp = XPManager.Instance.CurrentXP;
+			string screen = Taps(player, "GarageScreen/BC/bottom_bar/robot_button", "RobotCardsScreen/BC/bottom_bar/tier2_button",
+				Info + "upgrade_panel/build/build_button");
+			Assert.Contains(Bar("gold", 9000), screen);
+			Assert.Contains(Info + "upgrade_panel/deliver/deliver_button/gems_amount  \"‰ 2\"", screen);
+			Assert.Contains(Info + "upgrade_panel/count_down_time  \"01:5", screen);
+			Assert.Contains(UTNotifications.Manager.Scheduled, n => n.id == (int)CustomLocalNotificationManager.eNotificationIds.robot_delivering);
+			Assert.Equal(xp + 60, XPManager.Instance.CurrentXP);
+
+			screen = Taps(player, "RobotCardsScreen/BC/bottom_bar/tier3_button", Info + "upgrade_panel/build/build_button",
+				Info + "upgrade_panel/deliver/deliver_button");
+			Assert.Contains(Bar("gold", 1000), screen);
+			Assert.Contains(Bar("gems", 295), screen);
+			Assert.Contains(Info + "upgrade_panel/select/select_button", screen);
+			Assert.Contains("sandman/m_tickMark", screen);
+
+			screen = Taps(player, "RobotCardsScreen/BC/bottom_bar/tier4_button", Info + "upgrade_panel/build/build_button");
+			Assert.Contains(NotEnough + MenuBaseScreen.GetTextByTextID("not_enough_gold_title"), screen);
+			screen = Taps(player, "GenericPopup/popup/bg/close_button", Info + "upgrade_panel/instant_build/instant_build_button");
+			// Its XP reaches level 7, which pays 70 gems.
+			Assert.Contains(Bar("gems", 295 - 250 + 70), screen);
+			Assert.Contains("bayonetpete/m_tickMark", screen);
+			Assert.Equal(new[] { "sumoistnoodle", "sandman", "bayonetpete" }, UserData.Instance.OwnedRobots);
+
+			CustomPlayerPref.SetString(UserData.Key_RobotDeliveryTime + "communistsmasher", DateTime.Now.AddSeconds(-1).Ticks.ToString());
+			player.Wait(1);
+			player = Relaunch(data);
+			Assert.Contains("communistsmasher", UserData.Instance.OwnedRobots);
+			Assert.NotNull(GamePlayer.FindPath("GarageScreen/BC/bottom_bar/robot_button/badge"));
+			screen = Taps(player, "GarageScreen/BC/bottom_bar/robot_button");
+			Assert.Contains(Info + "logo/stats/gen  \"Gen II\"", screen);
+			Assert.Contains(Info + "upgrade_panel/select/select_button", screen);
+		}
+
+		// C3: select an owned robot; the garage and the next launch show it. A locked robot has no
+		// select button.
+		[Fact]
+		public void SelectOwnedRobotInGarage()
+		{
+			string data = PastTutorial(0, 0, 1, "communistsmasher");
+			GamePlayer player = Relaunch(data);
+			string screen = Taps(player, "GarageScreen/BC/bottom_bar/robot_button", "RobotCardsScreen/BC/bottom_bar/tier5_button");
+			Assert.DoesNotContain(Info + "upgrade_panel/select/select_button", screen);
+			screen = Taps(player, "RobotCardsScreen/BC/bottom_bar/tier2_button", Info + "upgrade_panel/select/select_button");
+			Assert.Contains("GarageScreen/BR/logo/stats/gen  \"Gen II\"", screen);
+			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†360\"", screen);
+			Assert.DoesNotContain("RobotCardsScreen/", screen);
+
+			player = Relaunch(data);
+			Assert.Equal("communistsmasher", UserData.Instance.SelectedRobotName);
+			Assert.Contains("GarageScreen/BR/logo/stats/gen  \"Gen II\"", player.Show());
+		}
+
+		// C4: a part with gold (timed), rushed with gems; a part delivered while away, installed; a
+		// stage the gold does not cover; a part and the full upgrade with gems.
+		[Fact]
+		public void UpgradePartsWithGoldGemsRushInstallAndFull()
+		{
+			string data = PastTutorial(500, 300, 1);
+			GamePlayer player = Relaunch(data);
+			string screen = Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button", Parts + "health/upgrade_detail/buy/price_button");
+			Assert.Contains(Bar("gold", 300), screen);
+			Assert.Contains(Parts + "health/upgrade_detail/finish/finish_now_button/finish_now_val  \"‰ 1\"", screen);
+			Assert.Contains(UTNotifications.Manager.Scheduled, n => n.id == (int)CustomLocalNotificationManager.eNotificationIds.upgrade_complete);
+
+			screen = Taps(player, Parts + "health/upgrade_detail/finish/finish_now_button");
+			Assert.Contains(Bar("gems", 299), screen);
+			Assert.Contains("parts_list/Mover/health/holder/stage_txt  \"1/5\"", screen);
+
+			screen = Taps(player, "UpgradeScreen/BC/Cards/parts_list/light_damage/holder", Parts + "light_damage/upgrade_detail/buy/price_button");
+			Assert.Contains(Parts + "light_damage/upgrade_detail/finish/count_down_time", screen);
+			CustomPlayerPref.SetString("sumoistnoodleLightDamageUpgradeStateTime", DateTime.Now.AddSeconds(-1).Ticks.ToString());
+			player.Wait(1);
+			player = Relaunch(data);
+			Assert.NotNull(GamePlayer.FindPath("GarageScreen/BC/bottom_bar/upgrade_button/badge"));
+			screen = Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button", Parts + "light_damage/upgrade_detail/install/install_button");
+			Assert.Contains("parts_list/Mover/light_damage/holder/stage_txt  \"1/5\"", screen);
+
+			screen = Taps(player, "UpgradeScreen/BC/Cards/parts_list/health/holder", Parts + "health/upgrade_detail/buy/price_button");
+			Assert.Contains(NotEnough + MenuBaseScreen.GetTextByTextID("not_enough_gold_title"), screen);
+			screen = Taps(player, "GenericPopup/popup/bg/close_button", Parts + "health/upgrade_detail/buy/instant_price_button");
+			Assert.Contains(Bar("gems", 293), screen);
+			Assert.Contains("parts_list/Mover/health/holder/stage_txt  \"2/5\"", screen);
+
+			int price = UserData.Instance.SelectedRobot.FullyUpgradePrice;
+			screen = Taps(player, "UpgradeScreen/BC/bottom_bar/full_radioBtn");
+			Assert.Contains(Parts + "full_upgrade/upgrade_detail/buy/price_button/price_val  \"‰ " + price + "\"", screen);
+			screen = Taps(player, Parts + "full_upgrade/upgrade_detail/buy/price_button");
+			Assert.Contains("full_list/Mover/speed/stage_txt  \"5/5\"", screen);
+			Assert.Contains(Parts + "full_upgrade/upgrade_status  \"Installed\"", screen);
+			Assert.True(new PlayerRobot("sumoistnoodle").IsFullyUpgraded);
+		}
+
+		// C8: upgrades pay XP; the award that reaches the next level opens LevelUpPopup, which pays
+		// its gems and names the unlock, and the unlocked robot can be built.
+		[Fact]
+		public void XPFromUpgradesLevelsUpWithGemsAndUnlocks()
+		{
+			GamePlayer player = Relaunch(PastTutorial(3600, 17, 1));
+			string health = Parts + "health/upgrade_detail/buy/";
+			string screen = Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button", health + "instant_price_button", health + "instant_price_button");
+			Assert.Equal(30, XPManager.Instance.CurrentXP);
+			screen = Taps(player, health + "instant_price_button");
+			Assert.Contains(NotEnough + MenuBaseScreen.GetTextByTextID("not_enough_gems_title"), screen);
+			Assert.DoesNotContain("LevelUpPopUp/", screen);
+
+			screen = Taps(player, "GenericPopup/popup/bg/close_button", health + "price_button");
+			player.Wait(2);
+			screen = player.Show();
+			Assert.Contains("LevelUpPopUp/level_up/level_up_tag/level_numbers/level_number  \"2\"", screen);
+			Assert.Contains("LevelUpPopUp/level_up/level_up_reward  \"‰20\"", screen);
+			Assert.Contains("LevelUpPopUp/level_up/unlock_content  \"" + MenuBaseScreen.GetTextByTextID("unlock_content_robots") + "\"", screen);
+			Assert.Contains(Bar("gems", 28), screen);
+			Assert.Contains("UserDataBar/TL/player_stats/player/player_image/bg/level_number  \"2\"", screen);
+			Assert.Equal(10, XPManager.Instance.CurrentXP);
+
+			screen = Taps(player, "LevelUpPopUp/level_up/bg/close_button", "UpgradeScreen/BC/bottom_bar/back_button",
+				"GarageScreen/BC/bottom_bar/robot_button", "RobotCardsScreen/BC/bottom_bar/tier2_button");
+			Assert.DoesNotContain("LevelUpPopUp/", screen);
+			Assert.Contains(Info + "upgrade_panel/build/build_button", screen);
 		}
 
 		// level_up_config: level 1 needs 50, level 2 needs 100, level 3 needs 200; buying stag pays 250.
