@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -33,6 +34,8 @@ namespace UnityEngine
 		public static List<string> GuiLabels = new List<string>();
 		// Exceptions thrown by game code inside engine calls (Awake, Update, coroutines, Invoke...): logged, then kept here.
 		public static List<Exception> LoggedExceptions = new List<Exception>();
+		// The project's Script Execution Order setting: type name → order (default 0); lower starts first.
+		public static Dictionary<string, int> ExecutionOrder = new Dictionary<string, int>();
 		public static bool SceneLoaded { get { return s_SceneLoaded; } }
 		public static bool InFrame { get { return s_InFrame; } }
 
@@ -100,7 +103,7 @@ namespace UnityEngine
 					DoLoadScene(n);
 					op.m_Done = true;
 				}
-				foreach (Component c in LiveComponents(true))
+				foreach (Component c in LiveComponents(true).OrderBy(c => OrderOf(c)))
 				{
 					if (!c.m_Started && IsLive(c))
 					{
@@ -311,6 +314,12 @@ namespace UnityEngine
 			{
 				Awaken(c);
 			}
+		}
+
+		private static int OrderOf(Component c)
+		{
+			int order;
+			return ExecutionOrder.TryGetValue(c.GetType().Name, out order) ? order : 0;
 		}
 
 		internal static void Awaken(Component c)
