@@ -325,7 +325,8 @@ public class ShopPopupScreen : PopupBase, IMenuScreen
 		{
 			AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_HOME_EXIT"], Globals.SFXVol);
 		}
-		MenuControllerObject.ShowPopupScreen("FreeGemsPopUp");
+		// The free-gems screen (Facebook like, Twitter follow) is the redeem-code mini popup.
+		MenuControllerObject.ShowMiniPopupScreen("RedeemCodePopUp");
 	}
 
 	private void SetData()
