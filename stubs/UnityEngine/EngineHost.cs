@@ -1,9 +1,9 @@
 // Stand-in for the Unity player loop (UnityEngine.EngineHost, no Unity counterpart): the host's handle on the engine stand-in — settings, scene loading, the frame loop, input feeding, and the lazy-scene rules.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -34,8 +34,6 @@ namespace UnityEngine
 		public static List<string> GuiLabels = new List<string>();
 		// Exceptions thrown by game code inside engine calls (Awake, Update, coroutines, Invoke...): logged, then kept here.
 		public static List<Exception> LoggedExceptions = new List<Exception>();
-		// The project's Script Execution Order setting: type name → order (default 0); lower starts first.
-		public static Dictionary<string, int> ExecutionOrder = new Dictionary<string, int>();
 		public static bool SceneLoaded { get { return s_SceneLoaded; } }
 		public static bool InFrame { get { return s_InFrame; } }
 
@@ -43,6 +41,7 @@ namespace UnityEngine
 		private static readonly List<Component> s_Deferred = new List<Component>();
 		private static readonly List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
 		private static bool s_Building;
+		private static long s_AwakeCount;
 		private static bool s_SceneLoaded;
 		private static bool s_InFrame;
 		private static string s_PendingLoad;
@@ -103,7 +102,7 @@ namespace UnityEngine
 					DoLoadScene(n);
 					op.m_Done = true;
 				}
-				foreach (Component c in LiveComponents(true).OrderBy(c => OrderOf(c)))
+				foreach (Component c in LiveComponents(true).OrderBy(c => c.m_AwakeOrder))
 				{
 					if (!c.m_Started && IsLive(c))
 					{
@@ -316,12 +315,6 @@ namespace UnityEngine
 			}
 		}
 
-		private static int OrderOf(Component c)
-		{
-			int order;
-			return ExecutionOrder.TryGetValue(c.GetType().Name, out order) ? order : 0;
-		}
-
 		internal static void Awaken(Component c)
 		{
 			if (c.m_Awoken || c.m_Destroyed)
@@ -333,6 +326,8 @@ namespace UnityEngine
 			{
 				Send(c, "Awake", null, false);
 			}
+			// Start runs in the order that Awake finished: what a component's Awake set up starts before it.
+			c.m_AwakeOrder = ++s_AwakeCount;
 			Behaviour b = c as Behaviour;
 			if (b != null && b.m_Enabled && !c.m_Destroyed && c.gameObject.activeInHierarchy)
 			{
