@@ -90,14 +90,7 @@ public class EnergySystem
 			return TimeSpan.Zero;
 
 		DateTime now = DateTime.Now;
-		if (now < m_lastRefillTime)
-		{
-			// The clock went back: restart the running period from now.
-			m_lastRefillTime = now;
-			Save();
-		}
-
-		double periodSeconds = Math.Max(1.0, m_refillTime.TotalSeconds);
+		double periodSeconds = m_refillTime.TotalSeconds;
 		int gained = (int)((now - m_lastRefillTime).TotalSeconds / periodSeconds);
 		if (gained > 0)
 		{
@@ -157,7 +150,6 @@ public class EnergySystem
 	public void ChangeEnergyRefillTime(string robotName)
 	{
 		float bonus = SupportCardManager.Instance.GetAllCardsBonus(robotName, eCardCategory.ENERGY);
-		bonus = Mathf.Clamp(bonus, 0f, 0.9f);
 		m_refillTime = TimeSpan.FromSeconds(m_baseRefillTime.TotalSeconds * (1f - bonus));
 	}
 

@@ -6,8 +6,9 @@ using System;
 /// capacity, the rate, the time until storage is full and a collect button; below it the next
 /// rate mission (total stars) and the next capacity mission (total upgrades). A mission whose
 /// condition is met is collected for free and raises the rate or the capacity; one not yet met can
-/// be skipped for its gem price. During the tutorial the first collect moves the FTUE on to the
-/// second fight.
+/// be skipped for its gem price. During the tutorial only collect is enabled (MapScreen enables the
+/// rest when the tutorial ends), and collecting moves the FTUE from the championship fund stage on
+/// to the second fight, which nothing else does.
 /// </summary>
 public class PayoutPopupScreen : PopupBase, IMenuScreen
 {
@@ -46,11 +47,11 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 	{
 		base.Update();
 
-		// The accrued gold and the countdown move with time, so the texts are refreshed once a
-		// second while the popup is open.
-		if (Time.realtimeSinceStartup >= m_fNextRefreshTime)
+		// The accrued gold and the countdown move with time, as on the garage: refreshed once a
+		// second.
+		if (Time.time >= m_fNextRefreshTime)
 		{
-			m_fNextRefreshTime = Time.realtimeSinceStartup + 1.0f;
+			m_fNextRefreshTime = Time.time + 1.0f;
 			RefreshSalary();
 		}
 	}
@@ -89,19 +90,7 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 	{
 		base.ShowScreen(immidiate);
 
-		// Bring the completed-mission counts up to date before the missions are shown.
-		SalaryPayoutSystem.Instance.IsGenerationRateMissionComplete();
-		SalaryPayoutSystem.Instance.IsStorageCapacityMissionComplete();
-
-		// The tutorial step that introduces the fund: only collecting is possible until the gold
-		// has been taken once.
-		if (!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE == eFTUE_STAGE.INTRODUCE_CHAMPIONSHIP_FUND)
-		{
-			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COLLECT_PAYOUT;
-			FTUE.Instance.SaveCurrentFTUEStage();
-		}
-
-		ButtonControl(!IsCollectStageOfFTUE);
+		ButtonControl(FTUE.Instance.IsFTUEComplete);
 
 		UpdateScreen();
 	}
@@ -138,23 +127,18 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 		RefreshMissions();
 	}
 
-	bool IsCollectStageOfFTUE
-	{
-		get { return !FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE == eFTUE_STAGE.COLLECT_PAYOUT; }
-	}
-
 	void RefreshSalary()
 	{
 		SalaryPayoutSystem salary = SalaryPayoutSystem.Instance;
 		int accumulated = salary.SalaryAccumulated;
 
 		m_salaryText.Text = Globals.GoldSymbol + accumulated + " / " + salary.StorageCapacity;
-		m_rateText.Text = TextOr("payout_rate_text", "{0} per hour", Globals.GoldSymbol + salary.GererationRate);
+		m_rateText.Text = string.Format(GetTextById("payout_rate_text"), Globals.GoldSymbol + salary.GererationRate);
 
 		if (salary.IsPayoutFull)
-			m_fullTimeText.Text = TextOr("payout_full_text", "Storage full");
+			m_fullTimeText.Text = GetTextById("payout_full_text");
 		else
-			m_fullTimeText.Text = TextOr("payout_time_text", "Full in {0}", Utility.FormatTime(salary.MaxTimeInSecondsToFullSalary));
+			m_fullTimeText.Text = GetTextById("payout_time_text") + " " + Utility.FormatTime(salary.MaxTimeInSecondsToFullSalary);
 
 		m_collectButton.controlIsEnabled = accumulated > 0;
 	}
@@ -167,14 +151,14 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 		{
 			SalaryPayoutSystem.MissionData mission = salary.GenerationRateMissionData;
 			bool done = IsRateMissionDone;
-			m_rateMissionText.Text = TextOr("payout_rate_mission", "Collect {0} stars: +{1} gold per hour", mission.ConditionValue, mission.IncrementValue)
+			m_rateMissionText.Text = string.Format(GetTextById("payout_rate_mission"), mission.ConditionValue, mission.IncrementValue)
 				+ " (" + Mathf.Min(PlayerProgression.Instance.PlayerTotalStarCount(), mission.ConditionValue) + "/" + mission.ConditionValue + ")";
 			m_rateSkipPrice.Text = Globals.GemSymbol + mission.SkipPrice;
 			ShowMissionButtons(m_rateCollectButton, m_rateSkipButton, done);
 		}
 		else
 		{
-			m_rateMissionText.Text = TextOr("payout_rate_max", "Gold rate at its maximum");
+			m_rateMissionText.Text = GetTextById("payout_rate_max");
 			m_rateCollectButton.gameObject.SetActive(false);
 			m_rateSkipButton.gameObject.SetActive(false);
 		}
@@ -183,14 +167,14 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 		{
 			SalaryPayoutSystem.MissionData mission = salary.StorageCapacityMissionData;
 			bool done = IsCapacityMissionDone;
-			m_capacityMissionText.Text = TextOr("payout_capacity_mission", "Install {0} upgrades: +{1} storage", mission.ConditionValue, mission.IncrementValue)
+			m_capacityMissionText.Text = string.Format(GetTextById("payout_capacity_mission"), mission.ConditionValue, mission.IncrementValue)
 				+ " (" + Mathf.Min(Globals.TotalUpgradeCount, mission.ConditionValue) + "/" + mission.ConditionValue + ")";
 			m_capacitySkipPrice.Text = Globals.GemSymbol + mission.SkipPrice;
 			ShowMissionButtons(m_capacityCollectButton, m_capacitySkipButton, done);
 		}
 		else
 		{
-			m_capacityMissionText.Text = TextOr("payout_capacity_max", "Storage at its maximum");
+			m_capacityMissionText.Text = GetTextById("payout_capacity_max");
 			m_capacityCollectButton.gameObject.SetActive(false);
 			m_capacitySkipButton.gameObject.SetActive(false);
 		}
@@ -214,14 +198,6 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 		get { return Globals.TotalUpgradeCount >= SalaryPayoutSystem.Instance.StorageCapacityMissionData.ConditionValue; }
 	}
 
-	string TextOr(string textId, string fallback, params object[] args)
-	{
-		string text = GetTextById(textId);
-		if (string.IsNullOrEmpty(text))
-			text = fallback;
-		return (args.Length > 0) ? string.Format(text, args) : text;
-	}
-
 	void PlaySfx(string sfx)
 	{
 		if (UISFXHelper.uiSfxDict.Count > 0)
@@ -240,21 +216,15 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 	void CollectButtonDelegate(IUIObject obj)
 	{
 		int gold = SalaryPayoutSystem.Instance.CollectSalary();
-		if (gold <= 0)
-		{
-			PlaySfx("_UI_MENU");
-			return;
-		}
-
 		PlaySfx("_UI_BUTTON_TAP_QUICK");
 		UserData.Instance.BalanceCurrency.AddGold(gold);
 		CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("gold_earned_v2", "gold", "championship_fund", gold);
 		MenuControllerObject.UserDataScreenObject.UpdateScreen();
 		MenuControllerObject.GarageScreenObject.ShowPayoutBadge();
 
-		// First collect in the tutorial: the next step is the second league fight, which the
-		// garage starts once this popup is closed.
-		if (IsCollectStageOfFTUE)
+		// Collecting in the tutorial's championship fund stage moves it on to the second league
+		// fight, which the garage then starts.
+		if (!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE == eFTUE_STAGE.INTRODUCE_CHAMPIONSHIP_FUND)
 		{
 			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.PLAY_SECOND_FIGHT_STAGE;
 			FTUE.Instance.SaveCurrentFTUEStage();
@@ -268,9 +238,6 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 
 	void RateCollectDelegate(IUIObject obj)
 	{
-		if (!IsRateMissionDone)
-			return;
-
 		PlaySfx("_UI_BUTTON_TAP_QUICK");
 		SalaryPayoutSystem.Instance.IncreaseGenerationRate();
 		TakeOnePendingPayout();
@@ -279,9 +246,6 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 
 	void CapacityCollectDelegate(IUIObject obj)
 	{
-		if (!IsCapacityMissionDone)
-			return;
-
 		PlaySfx("_UI_BUTTON_TAP_QUICK");
 		SalaryPayoutSystem.Instance.IncreaseStorageCapacity();
 		TakeOnePendingPayout();
@@ -290,9 +254,6 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 
 	void RateSkipDelegate(IUIObject obj)
 	{
-		if (SalaryPayoutSystem.Instance.GenerationRateMissionIndex >= SalaryPayoutSystem.MAX_RATE_MISSIONS)
-			return;
-
 		int price = SalaryPayoutSystem.Instance.GenerationRateMissionData.SkipPrice;
 		if (PayGems(price, "payout_rate"))
 		{
@@ -303,9 +264,6 @@ public class PayoutPopupScreen : PopupBase, IMenuScreen
 
 	void CapacitySkipDelegate(IUIObject obj)
 	{
-		if (SalaryPayoutSystem.Instance.StorageCapacityMissionIndex >= SalaryPayoutSystem.MAX_CAPACITY_MISSIONS)
-			return;
-
 		int price = SalaryPayoutSystem.Instance.StorageCapacityMissionData.SkipPrice;
 		if (PayGems(price, "payout_capacity"))
 		{

@@ -100,9 +100,11 @@ namespace UnityEngine
 					DoLoadScene(n);
 					op.m_Done = true;
 				}
+				// As in Unity, Start runs for every script live when the frame began, also one that an
+				// earlier Start of the same frame deactivated.
 				foreach (Component c in LiveComponents(true))
 				{
-					if (!c.m_Started && IsLive(c))
+					if (!c.m_Started && !c.m_Destroyed)
 					{
 						c.m_Started = true;
 						Send(c, "Start", null, false);
