@@ -1,0 +1,104 @@
+// C5–C7: support cards, robot energy and the salary payout.
+using System;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Game.Tests
+{
+	public class EconomyTests
+	{
+		const string Card = "SupportCardsScreen/CR/SupportCardInfo/CardInfo/";
+		const string Cards = "SupportCardsScreen/BC/Cards/";
+		const string Energy = "EnergyRefillPopUp/energy/";
+		const string Payout = "PayoutPopupScreen/payout/";
+
+		readonly ITestOutputHelper m_out;
+
+		public EconomyTests(ITestOutputHelper output)
+		{
+			m_out = output;
+		}
+
+		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, with the
+		// given balances; then the app is launched again on the same data and the garage's own
+		// popups on arrival (robot offer, update gift) are closed.
+		static GamePlayer Veteran(int gold, int gems)
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			NPCManager.doneShowingPlayerNPC = true;
+			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
+			FTUE.Instance.SaveCurrentFTUEStage();
+			UserData.Instance.BuyRobot("sumoistnoodle");
+			UserData.Instance.DeliverRobot("sumoistnoodle");
+			UserData.Instance.SelectedRobotName = "sumoistnoodle";
+			player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			player.Wait(3);
+			player.Run("tap SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button");
+			player.Wait(2);
+			player.Run("tap BuildUpdateInfo/info/ok_button");
+			player.Run("tap BuildUpdateInfo/info/collect_button");
+			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
+			currency.AddGold(gold - currency.Gold);
+			currency.AddGems(gems - currency.Gems);
+			player.Wait(1);
+			return player;
+		}
+
+		string Show(GamePlayer player)
+		{
+			string screen = player.Show();
+			m_out.WriteLine(screen);
+			return screen;
+		}
+
+		// C5: research two cards with gold, too little gold for a third; rush one, activate the other
+		// when its research is done; buy one with gems. The active cards raise the robot's rating.
+		[Fact]
+		public void SupportCardsResearchBuyRushAndActivate()
+		{
+			GamePlayer player = Veteran(2500, 100);
+			player.Run("tap GarageScreen/BC/bottom_bar/support_card_button");
+			player.Wait(1);
+			foreach (string card in new[] { "as_light1", "am_health1", "af_heavy1" })
+			{
+				player.Run("tap " + Cards + "faction_list/SupportCardContainer(Clone)/" + card + "/card_image");
+				player.Run("tap " + Card + "upgrade_panel/build/build_button");
+				player.Wait(1);
+			}
+			string screen = Show(player);
+			Assert.Contains("UserDataBar/TR/gold/value  \"500\"", screen);
+			Assert.Contains("GenericPopup/popup/title  \"" + MenuBaseScreen.GetTextByTextID("not_enough_gold_title"), screen);
+			player.Run("tap GenericPopup/popup/bg/close_button");
+
+			player.Run("tap " + Cards + "faction_list/SupportCardContainer(Clone)/am_health1/card_image");
+			player.Run("tap " + Card + "upgrade_panel/deliver/deliver_button");
+			player.Wait(1);
+			screen = Show(player);
+			Assert.Contains(Card + "upgrade_panel/status  \"Activated\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"99\"", screen);
+
+			CustomPlayerPref.SetString(SupportCardManager.Key_SupportCardDeliveryTime + "as_light1", DateTime.Now.AddSeconds(-1).Ticks.ToString());
+			player.Run("tap " + Cards + "faction_list/SupportCardContainer(Clone)/as_light1/card_image");
+			player.Wait(2);
+			player.Run("tap " + Card + "upgrade_panel/activate/activate_button");
+			player.Run("tap SupportCardsScreen/BC/bottom_bar/generation_radioBtn");
+			player.Wait(1);
+			player.Run("tap " + Cards + "generation_list/SupportCardContainer(Clone)/g1_revenge1/card_image");
+			player.Run("tap " + Card + "upgrade_panel/instant_build/instant_build_button");
+			player.Wait(1);
+			screen = Show(player);
+			Assert.Contains("UserDataBar/TR/gems/value  \"84\"", screen);
+			player.Run("tap SupportCardsScreen/BC/bottom_bar/back_button");
+			player.Wait(1);
+			// sumoistnoodle (Asia, G_I) rates 245; +5% light and +5% revenge damage make 249.
+			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†249\"", Show(player));
+			Assert.Equal(new[] { "am_health1", "as_light1", "g1_revenge1" }, SupportCardManager.Instance.OwnedCards.ToArray());
+		}
+	}
+}
