@@ -23,11 +23,9 @@ namespace Game.Tests
 		}
 
 		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, with the
-		// given balances; then the app is launched again on the same data and the garage's own
-		// popups on arrival (robot offer, update gift) are closed.
-		static GamePlayer Veteran(int gold, int gems)
+		// given balances; then the app is launched again on the same data.
+		static GamePlayer Veteran(string data, int gold, int gems)
 		{
-			string data = TestGame.TempFolder();
 			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
 			NPCManager.doneShowingPlayerNPC = true;
@@ -36,16 +34,26 @@ namespace Game.Tests
 			UserData.Instance.BuyRobot("sumoistnoodle");
 			UserData.Instance.DeliverRobot("sumoistnoodle");
 			UserData.Instance.SelectedRobotName = "sumoistnoodle";
-			player = new GamePlayer(data, TestGame.Web("1"));
+			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
+			currency.AddGold(gold - currency.Gold);
+			currency.AddGems(gems - currency.Gems);
+			return Launch(data);
+		}
+
+		// The app launched on the data folder, with the garage's popups on arrival (robot offer,
+		// update gift, which pays gold once) closed.
+		static GamePlayer Launch(string data)
+		{
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			player.Wait(3);
 			player.Run("tap SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button");
 			player.Wait(2);
 			player.Run("tap BuildUpdateInfo/info/ok_button");
 			player.Run("tap BuildUpdateInfo/info/collect_button");
-			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
-			currency.AddGold(gold - currency.Gold);
-			currency.AddGems(gems - currency.Gems);
+			UserData.Instance.BalanceCurrency.SubtractGold(UserData.Instance.BalanceCurrency.Gold - gold);
+			GameObject.Find("UserDataBar").GetComponent<UserDataScreen>().UpdateScreen();
 			player.Wait(1);
 			return player;
 		}
@@ -62,7 +70,7 @@ namespace Game.Tests
 		[Fact]
 		public void SupportCardsResearchBuyRushAndActivate()
 		{
-			GamePlayer player = Veteran(2500, 100);
+			GamePlayer player = Veteran(TestGame.TempFolder(), 2500, 100);
 			player.Run("tap GarageScreen/BC/bottom_bar/support_card_button");
 			player.Wait(1);
 			foreach (string card in new[] { "as_light1", "am_health1", "af_heavy1" })
@@ -99,6 +107,53 @@ namespace Game.Tests
 			// sumoistnoodle (Asia, G_I) rates 245; +5% light and +5% revenge damage make 249.
 			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†249\"", Show(player));
 			Assert.Equal(new[] { "am_health1", "as_light1", "g1_revenge1" }, SupportCardManager.Instance.OwnedCards.ToArray());
+		}
+
+		// C6: fights spend energy, time brings it back, the first refill is free, the next costs 5 gems
+		// (refused while full), and a rewarded video fills it.
+		[Fact]
+		public void EnergySpentRefilledOverTimeAndWithGems()
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = Veteran(data, 0, 7);
+			for (int fight = 0; fight < 3; fight++)
+				UserData.Instance.SelectedRobot.RobotEnergy.DepleteEnergyBar(1);
+			player.Wait(1);
+			Assert.Contains("GarageScreen/BR/energy/energy_bg/energy_count  \"2/5\"", Show(player));
+
+			CustomPlayerPref.SetString("sumoistnoodleEnergyLastRefillTime", DateTime.Now.AddMinutes(-31).Ticks.ToString());
+			player = Launch(data);
+			Assert.Contains("GarageScreen/BR/energy/energy_bg/energy_count  \"3/5\"", Show(player));
+
+			player.Run("tap GarageScreen/BR/energy");
+			player.Wait(1);
+			Assert.Contains(Energy + "gems_btn/gems_text  \"" + MenuBaseScreen.GetTextByTextID("free_text") + "\"", Show(player));
+			player.Run("tap " + Energy + "gems_btn");
+			player.Wait(1);
+			string screen = Show(player);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"7\"", screen);
+
+			player.Run("tap " + Energy + "gems_btn");
+			screen = Show(player);
+			Assert.Contains("GenericPopup/popup/title  \"" + MenuBaseScreen.GetTextByTextID("full_energy_heading") + "\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"7\"", screen);
+			player.Run("tap GenericPopup/popup/bg/close_button");
+
+			UserData.Instance.SelectedRobot.RobotEnergy.DepleteEnergyBar(1);
+			player.Wait(1);
+			player.Run("tap " + Energy + "gems_btn");
+			player.Wait(1);
+			screen = Show(player);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"2\"", screen);
+
+			UserData.Instance.SelectedRobot.RobotEnergy.DepleteEnergyBar(2);
+			player.Wait(1);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"3/5\"", Show(player));
+			CustomHeyzap.ShowRewardedAd(eAdRewardType.Energy);
+			player.Wait(1);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", Show(player));
 		}
 	}
 }
