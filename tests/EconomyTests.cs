@@ -155,5 +155,50 @@ namespace Game.Tests
 			player.Wait(1);
 			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", Show(player));
 		}
+	
+		// C7: the salary accrued since the first launch, capped at the storage, is collected; the rate
+		// mission is skipped for gems (the next one refused for too few); two upgrades complete the
+		// capacity mission, which the badge announces and the popup collects.
+		[Fact]
+		public void SalaryCollectedAndMissionsRaiseRateAndCapacity()
+		{
+			GamePlayer player = Veteran(TestGame.TempFolder(), 0, 15);
+			player.Run("tap GarageScreen/TL/player_payout");
+			player.Wait(1);
+			string screen = Show(player);
+			Assert.Contains(Payout + "salary_text  \"∞ 1000 / 1000\"", screen);
+			Assert.Contains(Payout + "rate_text  \"∞ 100 per hour\"", screen);
+
+			player.Run("tap " + Payout + "collect_button");
+			player.Run("tap " + Payout + "rate_mission/skip_button");
+			player.Wait(1);
+			screen = Show(player);
+			Assert.Contains("UserDataBar/TR/gold/value  \"1,000\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"5\"", screen);
+			Assert.Contains(Payout + "salary_text  \"∞ 0 / 1000\"", screen);
+			Assert.Contains(Payout + "rate_text  \"∞ 150 per hour\"", screen);
+
+			player.Run("tap " + Payout + "rate_mission/skip_button");
+			screen = Show(player);
+			Assert.Contains("GenericPopup/popup/title  \"" + MenuBaseScreen.GetTextByTextID("not_enough_gems_title") + "\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"5\"", screen);
+			player.Run("tap GenericPopup/popup/bg/close_button");
+			player.Run("tap " + Payout + "bg/close_button");
+
+			// Two parts installed on the upgrade screen, as its gem buttons do; back in the garage.
+			player.Run("tap GarageScreen/BC/bottom_bar/upgrade_button");
+			player.Wait(1);
+			UserData.Instance.SelectedRobot.InstallUpgrade(eUpgradeType.Health);
+			UserData.Instance.SelectedRobot.InstallUpgrade(eUpgradeType.LightDamage);
+			player.Run("tap UpgradeScreen/BC/bottom_bar/back_button");
+			player.Wait(1);
+			Assert.Contains("GarageScreen/TL/player_payout/payout_badge/payout_count  \"1\"", Show(player));
+			player.Run("tap GarageScreen/TL/player_payout");
+			player.Run("tap " + Payout + "capacity_mission/collect_button");
+			player.Wait(1);
+			screen = Show(player);
+			Assert.Contains(Payout + "salary_text  \"∞ 0 / 1500\"", screen);
+			Assert.DoesNotContain("payout_count", screen);
+		}
 	}
 }
