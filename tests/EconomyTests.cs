@@ -200,5 +200,69 @@ namespace Game.Tests
 			Assert.Contains(Payout + "salary_text  \"∞ 0 / 1500\"", screen);
 			Assert.DoesNotContain("payout_count", screen);
 		}
+	
+		// Cards apply by the robot file's generation and faction text (G_I, ASIA), "all" cards to
+		// every robot; an owned energy card shortens the refill period it counts with.
+		[Fact]
+		public void CardBonusesFollowGenerationFactionAndEnergyRefill()
+		{
+			TestGame.Player().StartBehindCheck("grade1_garage_ld");
+			SupportCardManager cards = SupportCardManager.Instance;
+			cards.OwnCardInRealMoney("g1_revenge1");
+			cards.OwnCardInRealMoney("as_light1");
+			Assert.Equal(0.05f, cards.GetAllCardsBonus("sumoistnoodle", eCardCategory.REVENGEDAMAGE), 3);
+			Assert.Equal(0f, cards.GetAllCardsBonus("communistsmasher", eCardCategory.REVENGEDAMAGE));
+			Assert.Equal(0.05f, cards.GetAllCardsBonus("communistsmasher", eCardCategory.LIGHTDAMAGE), 3);
+			Assert.Equal(0f, cards.GetAllCardsBonus("bayonetpete", eCardCategory.LIGHTDAMAGE));
+
+			EnergySystem energy = new EnergySystem("stag", 5, TimeSpan.FromMinutes(30));
+			energy.DepleteEnergyBar(3);
+			Assert.Equal(2, energy.CurrentEnergy);
+			Assert.InRange(energy.SecondsLeftToBatteryFull, 90 * 60 - 2, 90 * 60);
+			CustomPlayerPref.SetString("stagEnergyLastRefillTime", DateTime.Now.AddMinutes(-75).Ticks.ToString());
+			energy = new EnergySystem("stag", 5, TimeSpan.FromMinutes(30));
+			Assert.Equal(4, energy.CurrentEnergy);
+			Assert.InRange(energy.UpdateEnergyBar().TotalMinutes, 14.9, 15);
+
+			UserData.Instance.OwnRobotInRealMoney("stag", false);
+			UserData.Instance.SelectedRobotName = "stag";
+			cards.OwnCardInRealMoney("all_energy1");
+			energy.ChangeEnergyRefillTime("stag");
+			Assert.InRange(energy.UpdateEnergyBar().TotalMinutes, 11.9, 12);
+			energy.FillEnergyBar(5);
+			Assert.True(energy.IsCurrentEnergyFull);
+			Assert.Equal(0, energy.SecondsLeftToBatteryFull);
+		}
+
+		// Salary accrues at the rate up to the capacity; stars crossing two rate missions at once
+		// leave two payouts to collect; applied missions come back with the next launch.
+		[Fact]
+		public void SalaryAccruesToCapacityAndMissionsPersist()
+		{
+			string data = TestGame.TempFolder();
+			new GamePlayer(data, TestGame.Web("1")).StartBehindCheck("grade1_garage_ld");
+			SalaryPayoutSystem salary = SalaryPayoutSystem.Instance;
+			Assert.Equal(1000, salary.CollectSalary());
+			CustomPlayerPref.SetString("LastSalaryAccumulateTime", DateTime.Now.AddMinutes(-90).Ticks.ToString());
+			Assert.Equal(150, salary.SalaryAccumulated);
+			Assert.False(salary.IsPayoutFull);
+
+			PlayerProgression progression = PlayerProgression.Instance;
+			for (int level = 1; level <= 2; level++)
+			{
+				progression.SelectedProgressionLevel = level;
+				progression.SaveStarCount(3);
+			}
+			progression.CurrentProgressionLevel = 3;
+			salary.IsGenerationRateMissionComplete();
+			Assert.Equal(2, salary.RemainingPayoutToCollect);
+			salary.IncreaseGenerationRate();
+			salary.UpgradeStorageCapacity();
+
+			new GamePlayer(data, TestGame.Web("1")).StartBehindCheck("grade1_garage_ld");
+			Assert.Equal(150, SalaryPayoutSystem.Instance.GererationRate);
+			Assert.Equal(1500, SalaryPayoutSystem.Instance.StorageCapacity);
+			Assert.Equal(1, SalaryPayoutSystem.Instance.GenerationRateMissionIndex);
+		}
 	}
 }
