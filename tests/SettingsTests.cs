@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,127 @@ namespace Game.Tests
 		static string[] Lines(string resource)
 		{
 			return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", resource)).Split('\n');
+		}
+
+		static string Text(string id)
+		{
+			return MenuBaseScreen.GetTextByTextID(id);
+		}
+
+		static GameSparks.Server.GSPlayerRecord Me()
+		{
+			return GameSparks.Server.GameSparksServer.Instance.CurrentPlayer;
+		}
+
+		// B1: the first tap on a toggle is skipped by the screen's own flag; the next ones switch and save.
+		[Fact]
+		public void MusicAndSoundTogglesSwitchAndSave()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			foreach (string toggle in new[] { "music", "sfx" })
+			{
+				player.Run("tap SettingsPopupScreen/settings/" + toggle + "_toggleBtn");
+				player.Run("tap SettingsPopupScreen/settings/" + toggle + "_toggleBtn");
+			}
+			Assert.Equal(eToggle.DISABLED, Globals.MusicSetting);
+			Assert.Equal(eToggle.DISABLED, Globals.SFXSetting);
+			Assert.Equal(0f, Globals.MusicVol);
+			player.Run("tap SettingsPopupScreen/settings/music_toggleBtn");
+			Assert.Equal(eToggle.ENABLED, Globals.MusicSetting);
+			Assert.Equal("DISABLED", CustomPlayerPref.GetString("SFX", ""));
+		}
+
+		// B2: a language picked in the list reloads the texts, relabels Settings and tells the server.
+		[Fact]
+		public void LanguagePickRelabelsAndTellsServer()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/language_btn");
+			player.Wait(0.5f);
+			// The last entry of the list (Portuguese).
+			player.Run("tap LanguagePopUp/language/language_scroll_list/Language_container(Clone)/language_button");
+			player.Run("tap LanguagePopUp/language/back_button");
+			player.Wait(0.5f);
+			Assert.Equal(eLanguages.Portuguese, MenuBaseScreen.SelectedLanguage);
+			Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label  \"Português\"", player.Show());
+			Assert.Equal("Portuguese", Me().Profile["selectedLang"].ToString());
+		}
+
+		// B3: a player without a name is asked for one (an empty entry asks again, 20 characters at most),
+		// then the own profile shows it.
+		[Fact]
+		public void DisplayNamePromptThenOwnProfile()
+		{
+			string data = TestGame.TempFolder();
+			TestGame.Garage(data);
+			ServerCodeWrapper.Instance.UpdateDisplayName("");
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			player.Wait(3);
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Contains("EditTagLinePopup/popup_title  \"" + Text("profile_name_title") + "\"", player.Show());
+			player.Run("type EditTagLinePopup/EnterText   ");
+			player.Run("tap EditTagLinePopup/done_button");
+			player.Run("tap EditTagLinePopup/cancel_button");
+			Assert.Contains("EditTagLinePopup/done_button", player.Show());
+			player.Run("type EditTagLinePopup/EnterText Robo Champion Of The Year");
+			player.Run("tap EditTagLinePopup/done_button");
+			player.Wait(1);
+			Assert.Equal("Robo Champion Of The", Me().DisplayName);
+			player.Run("tap UserDataBar/TL/player_stats/player");
+			player.Wait(1);
+			Assert.Contains("PlayerProfilePopupScreen/profile/playerprofile/player/player_name  \"Robo Champion Of The\"", player.Show());
+		}
+
+		// B5: linking Google Play asks first; sign-in fails on this device, and the link error shows.
+		[Fact]
+		public void GooglePlayLinkFailureSaysSo()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/link_device_btn");
+			Assert.Contains("GenericPopup/popup/msg1  \"" + Text("link_device_gps_txt") + "\"", player.Show());
+			player.Run("tap GenericPopup/popup/confirm_button");
+			player.Wait(1);
+			Assert.Contains("GenericPopup/popup/msg1  \"" + Text("device_link_error") + "\"", player.Show());
+			Assert.False(CustomAuthentication.Instance.IsAuthenticated);
+		}
+
+		// B7: the attack log, defense log and inbox the server holds show as cards in their tabs.
+		[Fact]
+		public void MessagesShowAttackDefenseAndInbox()
+		{
+			string data = TestGame.TempFolder();
+			TestGame.Garage(data);
+			GameSparks.Server.GameSparksServer server = GameSparks.Server.GameSparksServer.Instance;
+			GameSparks.Server.GSPlayerRecord me = Me();
+			GameSparks.Server.GSPlayerRecord other = server.Players.First(p => p != me);
+			server.Fight(me, other.UserId, "WIN", 10);
+			server.Fight(other, me.UserId, "WIN", 12);
+			me.Inbox.Add(new Dictionary<string, object> { { "_id", new Dictionary<string, object> { { "$oid", "m1" } } },
+				{ "messageTitle", "Welcome" }, { "messageDesc", "Thanks for playing" }, { "iosLink", "" }, { "androidLink", "" },
+				{ "otherPlatformLink", "" }, { "action", "" } });
+			me.NewInboxItem = true;
+			server.Save();
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			player.Wait(3);
+			player.Run("tap UserDataBar/TL/player_stats/messages_button");
+			player.Wait(1);
+			string screen = player.Show();
+			Assert.Contains("\"Welcome\"", screen);
+			player.Run("tap MessagesPopupScreen/messages/bottom_bar/attack_log_radio_btn");
+			screen = player.Show();
+			Assert.Contains("MessagesPopupScreen/messages/attack_log/attack_log_list", screen);
+			Assert.Contains(other.DisplayName, screen);
+			player.Run("tap MessagesPopupScreen/messages/bottom_bar/defense_log_radio_btn");
+			Assert.Contains("MessagesPopupScreen/messages/defense_log/defense_log_list", player.Show());
 		}
 
 		// B2: every language a player can pick (languages list) loads through the game's own loader
