@@ -45,6 +45,8 @@ public class ShareManager
 		m_iFacebookPhotoShareCount=CustomPlayerPref.GetInt(Key_facebookPhotoShareCount,m_iFacebookPhotoShareCount);
 		m_iTwitterPhotoShareCount=CustomPlayerPref.GetInt(Key_twitterPhotoShareCount,m_iTwitterPhotoShareCount);
 		m_iEveryplayResultShareCount=CustomPlayerPref.GetInt(Key_EveryplayResultShareCount,m_iEveryplayResultShareCount);
+		m_iFacebookFriendTauntCount=CustomPlayerPref.GetInt(Key_facebookFriendTauntShareCount,m_iFacebookFriendTauntCount);
+		m_iTwitterFriendTauntCount=CustomPlayerPref.GetInt(Key_twitterFriendTauntShareCount,m_iTwitterFriendTauntCount);
 
 		// With no saved time, the default is now, so a first launch does not reset the counters.
 		string strShareTime=CustomPlayerPref.GetString(Key_ShareTime,m_ShareTime.ToString());

@@ -137,6 +137,123 @@ namespace Game.Tests
 			Assert.Contains("MessagesPopupScreen/messages/defense_log/defense_log_list", player.Show());
 		}
 
+		// B8: a code from the downloaded list gives its gems or robot once; a wrong or used code says so.
+		[Fact]
+		public void RedeemCodesPayOnceAndWrongCodeSaysSo()
+		{
+			GamePlayer player = TestGame.Garage();
+			string codes = Path.Combine(EngineHost.WwwFolder, "downloads.example", "redeemcode");
+			Directory.CreateDirectory(codes);
+			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "gems50~50\nrobotsandman~sandman\n");
+			string invalid = "GenericPopup/popup/msg1  \"" + Text("invalid_code_msg") + "\"";
+			foreach (string code in new[] { "nosuchcode", "GEMS50 ", "gems50", "robotsandman" })
+			{
+				player.Run("tap GarageScreen/BL/gift_button");
+				player.Wait(0.5f);
+				player.Run("type RedeemCodePopUp/redeemcode/code/enter_code_area " + code);
+				player.Run("tap RedeemCodePopUp/redeemcode/code/redeem_btn");
+				player.Wait(1);
+				string screen = player.Show();
+				Assert.True((code == "nosuchcode" || code == "gems50") == screen.Contains(invalid), code);
+				if (code == "gems50")
+					Assert.Equal(50, UserData.Instance.BalanceCurrency.Gems);
+				player.Run("tap GenericPopup/popup/confirm_button");
+				player.Run("tap RedeemCodePopUp/redeemcode/bg/close_button");
+				player.Wait(0.5f);
+			}
+			Assert.Contains("sandman", UserData.Instance.OwnedRobots);
+		}
+
+		// B9: credits and help lists, the policy and terms links, and the support mail.
+		[Fact]
+		public void CreditsHelpLinksAndSupportMail()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/privacy_policy_btn");
+			Assert.Equal("http://www.gamestudio.example/policy.php?lang=English", EngineHost.LastOpenedUrl);
+			player.Run("tap SettingsPopupScreen/settings/terms_services_btn");
+			Assert.Equal("http://gamestudio.example/terms.php?lang=English", EngineHost.LastOpenedUrl);
+			player.Run("tap SettingsPopupScreen/settings/credits_btn");
+			player.Wait(0.5f);
+			Assert.Contains("\"Game Design\"", player.Show());
+			player.Run("tap CreditsPopup/credits/trans");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/help_btn");
+			player.Wait(0.5f);
+			Assert.Contains("\"" + Text("help_title_2") + "\"", player.Show());
+			player.Run("tap HelpPopUp/help/contactus_button");
+			Assert.StartsWith("mailto:support@studio.example", EngineHost.LastOpenedUrl);
+			player.Run("tap HelpPopUp/help/back_button");
+			player.Wait(0.5f);
+			Assert.Contains("SettingsPopupScreen/settings/help_btn", player.Show());
+		}
+
+		// B10: rating opens the store page and pays its gems; "no" only marks the game rated.
+		[Fact]
+		public void RateUsPaysGems()
+		{
+			GamePlayer player = TestGame.Garage();
+			MenuController menu = (MenuController)UnityEngine.Object.FindObjectOfType(typeof(MenuController));
+			menu.ShowRateUs();
+			player.Wait(0.5f);
+			player.Run("tap RateUsPopup/rateus/yes_button");
+			player.Run("tap RateUsPopup/rateus/rateus_button");
+			player.Wait(0.5f);
+			Assert.Equal("market://details?id=com.example.game", EngineHost.LastOpenedUrl);
+			Assert.True(FreeGemsManager.Instance.PlayerRateUsTheGame);
+			Assert.Equal(OnlineFeatures.RateUsRewardAndroid, UserData.Instance.BalanceCurrency.Gems);
+			Assert.DoesNotContain("RateUsPopup/", player.Show());
+		}
+
+		// B4: Facebook log in and out from Settings; the like and follow buttons pay gems once each.
+		[Fact]
+		public void FacebookLoginLogoutAndLikeFollowOnce()
+		{
+			GamePlayer player = TestGame.Garage();
+			Prime31.FacebookAndroid.DeviceAccount = "Ada";
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/facebook_toggleBtn");
+			player.Run("tap SettingsPopupScreen/settings/facebook_toggleBtn");
+			player.Wait(1);
+			Assert.True(FacebookScript.Instance.IsSessionValid());
+			player.Run("tap SettingsPopupScreen/settings/facebook_toggleBtn");
+			player.Wait(0.5f);
+			Assert.False(FacebookScript.Instance.IsSessionValid());
+			player.Run("tap SettingsPopupScreen/settings/bg/close_button");
+			player.Wait(0.5f);
+			for (int i = 0; i < 2; i++)
+			{
+				player.Run("tap GarageScreen/BL/gift_button");
+				player.Wait(0.5f);
+				player.Run("tap RedeemCodePopUp/redeemcode/share/facebook_like_btn");
+				player.Run("tap RedeemCodePopUp/redeemcode/share/tweet_follow_button");
+				player.Run("tap RedeemCodePopUp/redeemcode/bg/close_button");
+				player.Wait(0.5f);
+			}
+			Assert.Equal(FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.FB_LIKE) + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.TWITTER_FOLLOW),
+				UserData.Instance.BalanceCurrency.Gems);
+		}
+
+		// B11 rule: the friend-taunt share counts outlive a relaunch on the same day, so the daily cap holds.
+		[Fact]
+		public void FriendTauntCountsOutliveRelaunch()
+		{
+			string data = TestGame.TempFolder();
+			TestGame.Garage(data);
+			for (int i = 0; i < 3; i++)
+			{
+				ShareManager.Instance.FacebookFriendTauntShareCount++;
+				ShareManager.Instance.TwitterFriendTauntShareCount++;
+			}
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			Assert.False(ShareManager.Instance.DoPlayerGetReward(++ShareManager.Instance.FacebookFriendTauntShareCount));
+			Assert.False(ShareManager.Instance.DoPlayerGetReward(++ShareManager.Instance.TwitterFriendTauntShareCount));
+		}
+
 		// B2: every language a player can pick (languages list) loads through the game's own loader
 		// and holds every key of the English file.
 		[Fact]
