@@ -254,6 +254,18 @@ namespace Game.Tests
 			Assert.False(ShareManager.Instance.DoPlayerGetReward(++ShareManager.Instance.TwitterFriendTauntShareCount));
 		}
 
+		// B6: Restore in Settings shows its progress, then the store's answer.
+		[Fact]
+		public void RestorePurchasesFromSettings()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/restore_btn");
+			player.Wait(2);
+			Assert.Contains("GenericPopup/popup/title  \"" + Text("restore_successful") + "\"", player.Show());
+		}
+
 		// B2: every language a player can pick (languages list) loads through the game's own loader
 		// and holds every key of the English file.
 		[Fact]
