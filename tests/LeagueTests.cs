@@ -1,0 +1,40 @@
+// D1-D3, D8: the league map, league fights and their result, the boss time bonus, the quick fight.
+using System;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LeagueTests
+	{
+		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, then started anew.
+		static GamePlayer Veteran(out string data)
+		{
+			data = TestGame.TempFolder();
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("Loading");
+			NPCManager.doneShowingPlayerNPC = true;
+			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
+			FTUE.Instance.SaveCurrentFTUEStage();
+			UserData.Instance.BuyRobot("sumoistnoodle");
+			UserData.Instance.DeliverRobot("sumoistnoodle");
+			UserData.Instance.SelectedRobotName = "sumoistnoodle";
+			player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			player.Wait(2);
+			return player;
+		}
+
+		[Fact]
+		public void Explore()
+		{
+			string data;
+			GamePlayer player = Veteran(out data);
+			Console.Error.WriteLine("=== GARAGE\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap GarageScreen/BC/bottom_bar/play_button"));
+			player.Wait(2);
+			Console.Error.WriteLine("=== MAP\n" + player.Show());
+		}
+	}
+}
