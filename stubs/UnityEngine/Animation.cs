@@ -143,7 +143,22 @@ namespace UnityEngine
 		private List<AnimationState> m_States = new List<AnimationState>();
 		private List<string> m_Queue = new List<string>();
 
-		public AnimationClip clip { get; set; }
+		private AnimationClip m_Clip;
+
+		// A placeholder's animation (a banner of the lazy scene) has a blank default clip.
+		public AnimationClip clip
+		{
+			get
+			{
+				if (m_Clip == null && gameObject != null && gameObject.IsPlaceholder)
+				{
+					m_Clip = (AnimationClip)Resources.MakeBlank(typeof(AnimationClip), gameObject.name);
+				}
+				return m_Clip;
+			}
+			set { m_Clip = value; }
+		}
+
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public AnimationCullingType cullingType { get; set; }
@@ -166,7 +181,7 @@ namespace UnityEngine
 		// Unity plays the default clip when the component becomes enabled.
 		internal void OnEngineEnable()
 		{
-			if (playAutomatically && clip != null)
+			if (playAutomatically && m_Clip != null)
 			{
 				Play();
 			}

@@ -822,7 +822,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!IsSerialized(f) || f.GetValue(c) != null)
+					if (!IsSerialized(f) || f.GetValue(c) != null || IsSetByCode(f))
 					{
 						continue;
 					}
@@ -838,6 +838,102 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		private static HashSet<FieldInfo> s_FieldsSetByCode;
+
+		// A field that the game's own code assigns (outside constructors) holds a run-time reference (a fighter, a camera
+		// target): the scene leaves it empty.
+		private static bool IsSetByCode(FieldInfo f)
+		{
+			if (s_FieldsSetByCode == null)
+			{
+				s_FieldsSetByCode = new HashSet<FieldInfo>();
+				Assembly game = f.DeclaringType.Assembly;
+				foreach (Type t in game.GetTypes())
+				{
+					foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						CollectStoredFields(m, s_FieldsSetByCode);
+					}
+				}
+			}
+			return s_FieldsSetByCode.Contains(f);
+		}
+
+		// The fields a method body stores to (stfld), read from its IL.
+		private static void CollectStoredFields(MethodBase m, HashSet<FieldInfo> found)
+		{
+			MethodBody body;
+			try
+			{
+				body = m.GetMethodBody();
+			}
+			catch (Exception)
+			{
+				return;
+			}
+			byte[] il = body == null ? null : body.GetILAsByteArray();
+			if (il == null)
+			{
+				return;
+			}
+			for (int i = 0; i < il.Length; i++)
+			{
+				int op = il[i];
+				if (op == 0xFE)
+				{
+					i += 1 + TwoByteOperandSize(il[i + 1]);
+					continue;
+				}
+				if (op == 0x7D && i + 4 < il.Length)
+				{
+					try
+					{
+						FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1), m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, null);
+						found.Add(field);
+					}
+					catch (Exception)
+					{
+					}
+				}
+				if (op == 0x45)
+				{
+					i += 4 + 4 * BitConverter.ToInt32(il, i + 1);
+					continue;
+				}
+				i += OneByteOperandSize(op);
+			}
+		}
+
+		private static int OneByteOperandSize(int op)
+		{
+			if (op == 0x20 || op == 0x22 || (op >= 0x28 && op <= 0x29) || (op >= 0x38 && op <= 0x44) || (op >= 0x6F && op <= 0x75) || op == 0x79 || (op >= 0x7B && op <= 0x81) || op == 0x8C || op == 0x8D || op == 0x8F || (op >= 0xA3 && op <= 0xA5) || op == 0xC2 || op == 0xC6 || op == 0xD0 || op == 0xDD || op == 0x27)
+			{
+				return 4;
+			}
+			if (op == 0x21 || op == 0x23)
+			{
+				return 8;
+			}
+			if ((op >= 0x0E && op <= 0x13) || op == 0x1F || (op >= 0x2B && op <= 0x37) || op == 0xDE)
+			{
+				return 1;
+			}
+			return 0;
+		}
+
+		private static int TwoByteOperandSize(int op)
+		{
+			if (op == 0x06 || op == 0x07 || op == 0x15 || op == 0x16 || op == 0x1C)
+			{
+				return 4;
+			}
+			if ((op >= 0x09 && op <= 0x0E) || op == 0x12 || op == 0x19)
+			{
+				return op == 0x12 || op == 0x19 ? 1 : 2;
+			}
+			return 0;
 		}
 
 		private static object MakeFieldPlaceholder(GameObject go, string name, Type ft, int depth)

@@ -119,6 +119,8 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
+		private readonly HashSet<Type> m_Adding = new HashSet<Type>();
+
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract || componentType == typeof(Transform))
@@ -126,15 +128,24 @@ namespace UnityEngine
 				Debug.LogError("AddComponent: cannot add " + componentType);
 				return null;
 			}
-			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+			// Required types are added first; a type already being added here (two components requiring each other) is not added twice.
+			m_Adding.Add(componentType);
+			try
 			{
-				foreach (Type rt in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				{
-					if (rt != null && FindComponent(rt) == null && !rt.IsAbstract)
+					foreach (Type rt in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					{
-						AddComponent(rt);
+						if (rt != null && FindComponent(rt) == null && !rt.IsAbstract && !m_Adding.Contains(rt))
+						{
+							AddComponent(rt);
+						}
 					}
 				}
+			}
+			finally
+			{
+				m_Adding.Remove(componentType);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
