@@ -95,12 +95,13 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
     {
         base.Awake();
         this.GetAllHandler();
+        // Found in Awake: MenuController.Start shows this screen on the return from a fight, which may be before this Start.
+        this.gamePlayData = base.transform.GetComponent<GameplayData>();
     }
 
     protected override void Start()
     {
         base.Start();
-        this.gamePlayData = base.transform.GetComponent<GameplayData>();
     }
 
     protected override void Update()

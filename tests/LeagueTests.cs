@@ -35,6 +35,22 @@ namespace Game.Tests
 			Console.Error.WriteLine(player.Run("tap GarageScreen/BC/bottom_bar/play_button"));
 			player.Wait(2);
 			Console.Error.WriteLine("=== MAP\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button"));
+			player.Wait(2);
+			Console.Error.WriteLine("=== POPUP\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button"));
+			player.Wait(6);
+			Console.Error.WriteLine("=== ARENA " + Application.loadedLevelName + " energy " + UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy + "\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap GUI/HUD/TC/Transition/Timer"));
+			player.Wait(1);
+			Console.Error.WriteLine(player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1"));
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			player.Wait(1);
+			Console.Error.WriteLine("=== RESULT " + Application.loadedLevelName + " " + Globals.FightResult + " " + Globals.WinStarCount + "\n" + player.Show());
+			player.Wait(15);
+			Console.Error.WriteLine("=== RESULT2 " + PlayerProgression.Instance.CurrentProgressionLevel + "\n" + player.Show());
+			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
 		}
 	}
 }
