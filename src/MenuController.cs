@@ -52,6 +52,8 @@ public class MenuController : MenuBaseScreen
     private LeagueFightResultScreen m_leagueFightResultScreen = null;
     private ExhibitionFightPopupScreen m_exhibitionFightPopupScreen = null;
     private ExhibitionFightResultScreen m_exhibitionFightResultScreen = null;
+    private QuickFightPopupScreen m_quickFightPopupScreen = null;
+    private QuickFightResultScreen m_quickFightResultScreen = null;
     private EventFightInfoPopupScreen m_eventFightPopupScreen = null;
     private EventFightResultScreen m_eventFightResultScreen = null;
     private RestrictionFightInfoPopupScreen m_restrictionFightPopupScreen = null;
@@ -167,6 +169,9 @@ public class MenuController : MenuBaseScreen
 
         m_exhibitionFightPopupScreen = GameObject.Find("ExhibitionFightPopUpScreen").GetComponent<ExhibitionFightPopupScreen>();
         m_exhibitionFightResultScreen = GameObject.Find("ExhibitionFightResultScreen").GetComponent<ExhibitionFightResultScreen>();
+
+        m_quickFightPopupScreen = GameObject.Find("QuickFightPopupScreen").GetComponent<QuickFightPopupScreen>();
+        m_quickFightResultScreen = GameObject.Find("QuickFightResultScreen").GetComponent<QuickFightResultScreen>();
 
         m_eventFightPopupScreen = GameObject.Find("EventFightInfoPopupScreen").GetComponent<EventFightInfoPopupScreen>();
         m_eventFightResultScreen = GameObject.Find("EventFightResultScreen").GetComponent<EventFightResultScreen>();
@@ -1279,6 +1284,13 @@ public class MenuController : MenuBaseScreen
                 m_garageCamera.gameObject.SetActive(false);
                 break;
 
+            case "QuickFightResultScreen":
+                m_currentScreen = m_quickFightResultScreen;
+                m_userDataScreen.HideScreen(false);
+                m_currentScreen.ShowScreen(false);
+                m_garageCamera.gameObject.SetActive(false);
+                break;
+
             // Unlike the other result screens, this case leaves the garage camera's active state
             // unchanged.
             case "RestrictionFightResultScreen":
@@ -1557,6 +1569,10 @@ public class MenuController : MenuBaseScreen
 
             case "ExhibitionFightPopup":
                 m_currentPopupScreen = m_exhibitionFightPopupScreen;
+                break;
+
+            case "QuickFightPopup":
+                m_currentPopupScreen = m_quickFightPopupScreen;
                 break;
 
             case "EventFightPopup":
@@ -2112,6 +2128,7 @@ public class MenuController : MenuBaseScreen
         m_specialEventFightResultScreen.HideScreen(true);
         m_restrictionFightResultScreen.HideScreen(true);
         m_exhibitionFightResultScreen.HideScreen(true);
+        m_quickFightResultScreen.HideScreen(true);
         m_pvpFightResultScreen.HideScreen(true);
         m_photoModeScreen.HideScreen(true);
         m_map_Screen.HideScreen(true);
@@ -2147,6 +2164,7 @@ public class MenuController : MenuBaseScreen
         m_dailyBonusCollectionPopUp.HideScreen(true);
 
         m_exhibitionFightPopupScreen.HideScreen(true);
+        m_quickFightPopupScreen.HideScreen(true);
         m_eventFightPopupScreen.HideScreen(true);
         m_specialEventFightPopupScreen.HideScreen(true);
         m_restrictionFightPopupScreen.HideScreen(true);

@@ -243,6 +243,10 @@ public class QuickFightPopupScreen : PopupBase, IMenuScreen
 			m_randomNameValue = UnityEngine.Random.Range(1, 40);
 			
 			m_quickFightData = new QuickFightData();
+			m_quickFightData.RobotName = rbt.Name;
+			m_quickFightData.CriticalHit = MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.CurrentProgressionLevel].CriticalHit;
+			m_quickFightData.Speed = MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.CurrentProgressionLevel].Speed;
+			m_quickFightData.RevengeDamage = MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.CurrentProgressionLevel].RevengeDamage;
 			// Quick fight stats are 70% of the current map level's stats and the reward 30% of its
 			// win reward. Example: health 1000 becomes 700, win reward 500 becomes 150.
 			// Convert.ToInt32 rounds half to even, so 0.5 results go to the nearest even number.
@@ -312,6 +316,8 @@ public class QuickFightPopupScreen : PopupBase, IMenuScreen
 	private void ShowFightInfo()
 	{
 		SetFightCategory();
+		m_playerData.SetPlayerRobotData(UserData.Instance.SelectedRobot);
+		m_opponentRobot = m_opponentData.SetOpponentRobotData(m_quickFightData);
 		SetGoldReward();
 		SetDifficultyLevel();
 		

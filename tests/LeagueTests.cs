@@ -50,6 +50,48 @@ namespace Game.Tests
 			Console.Error.WriteLine("=== RESULT " + Application.loadedLevelName + " " + Globals.FightResult + " " + Globals.WinStarCount + "\n" + player.Show());
 			player.Wait(15);
 			Console.Error.WriteLine("=== RESULT2 " + PlayerProgression.Instance.CurrentProgressionLevel + "\n" + player.Show());
+			Console.Error.WriteLine("gold " + PlayerCurrency.Instance.Gold + " gems " + PlayerCurrency.Instance.Gems + " stars1 " + PlayerProgression.Instance.GetStarCount(1) + " trophies " + ServerCodeWrapper.Instance.MyPvPProfile.PvPTrophies);
+			Console.Error.WriteLine(player.Run("tap LeagueFightResultScreen/fightresult/continue_button"));
+			player.Wait(8);
+			Console.Error.WriteLine("=== MAP2\n" + player.Show());
+			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
+		}
+
+		static void EndFight(GamePlayer player, string button)
+		{
+			for (int i = 0; i < 20 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
+				player.Wait(0.5f);
+			player.Wait(0.5f);
+			Console.Error.WriteLine(player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+		}
+
+		[Fact]
+		public void ExploreQuick()
+		{
+			string data;
+			GamePlayer player = Veteran(out data);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			Console.Error.WriteLine(player.Run("tap MapScreen/BC/bottom_bar/comingsoon_button"));
+			player.Wait(1);
+			Console.Error.WriteLine("=== CHEAT\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap FightModePopup/fightmode/junkyard"));
+			player.Wait(6);
+			Console.Error.WriteLine("=== ARENA " + Application.loadedLevelName);
+			EndFight(player, "empty2");
+			player.Wait(8);
+			Console.Error.WriteLine("=== QRESULT " + Application.loadedLevelName + " " + Globals.FightResult + " gold " + PlayerCurrency.Instance.Gold + "\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap QuickFightResultScreen/fightresult/lose/retry_button"));
+			player.Wait(2);
+			Console.Error.WriteLine("=== QPOPUP\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap QuickFightPopupScreen/fightinfo/fight_button"));
+			player.Wait(6);
+			Console.Error.WriteLine("=== ARENA2 " + Application.loadedLevelName + " " + Globals.OpponentSquad[0].Name);
+			EndFight(player, "empty1");
+			player.Wait(8);
+			Console.Error.WriteLine("=== QRESULT2 " + Application.loadedLevelName + " " + Globals.FightResult + " gold " + PlayerCurrency.Instance.Gold + "\n" + player.Show());
 			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
 		}
 	}
