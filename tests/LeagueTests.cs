@@ -9,7 +9,7 @@ namespace Game.Tests
 	public class LeagueTests
 	{
 		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, then started anew.
-		static GamePlayer Veteran(out string data)
+		static GamePlayer Veteran(out string data, int level = 1)
 		{
 			data = TestGame.TempFolder();
 			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
@@ -20,6 +20,7 @@ namespace Game.Tests
 			UserData.Instance.BuyRobot("sumoistnoodle");
 			UserData.Instance.DeliverRobot("sumoistnoodle");
 			UserData.Instance.SelectedRobotName = "sumoistnoodle";
+			PlayerProgression.Instance.CurrentProgressionLevel = level;
 			player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
 			player.Wait(2);
@@ -59,12 +60,36 @@ namespace Game.Tests
 
 		static void EndFight(GamePlayer player, string button)
 		{
-			for (int i = 0; i < 20 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
+			for (int round = 0; round < 3 && Application.loadedLevelName != "grade1_garage_ld"; round++)
+			{
+				for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
+					player.Wait(0.5f);
 				player.Wait(0.5f);
-			player.Wait(0.5f);
-			Console.Error.WriteLine(player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
-			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-				player.Wait(1);
+				Console.Error.WriteLine(player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
+				for (int i = 0; i < 12 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+					player.Wait(1);
+			}
+		}
+
+		[Fact]
+		public void ExploreBoss()
+		{
+			string data;
+			GamePlayer player = Veteran(out data, 5);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			Console.Error.WriteLine("=== MAP\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap MapScreen/BC/map/map_areas/nodes/node5/boss_fight(Clone)/fight_button"));
+			player.Wait(1);
+			Console.Error.WriteLine(player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button"));
+			player.Wait(6);
+			EndFight(player, "empty1");
+			player.Wait(12);
+			Console.Error.WriteLine("=== RESULT " + Globals.FightResult + " gold " + PlayerCurrency.Instance.Gold + "\n" + player.Show());
+			Console.Error.WriteLine(player.Run("tap LeagueFightResultScreen/fightresult/continue_button"));
+			player.Wait(3);
+			Console.Error.WriteLine("=== MAP2 gold " + PlayerCurrency.Instance.Gold + " level " + PlayerProgression.Instance.CurrentProgressionLevel + "\n" + player.Show());
+			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
 		}
 
 		[Fact]
