@@ -848,8 +848,8 @@ namespace UnityEngine
 
 		private static HashSet<FieldInfo> s_FieldsSetByCode;
 
-		// A field that the game's own code assigns (outside constructors) holds a run-time reference (a fighter, a camera
-		// target): the scene leaves it empty.
+		// A field that the game's own code assigns while it runs (outside its set-up in Awake and Start) holds a run-time
+		// reference (a fighter, a camera target): the scene leaves it empty.
 		private static bool IsSetByCode(FieldInfo f)
 		{
 			if (s_FieldsSetByCode == null)
@@ -860,6 +860,10 @@ namespace UnityEngine
 				{
 					foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
+						if (m.Name == "Awake" || m.Name == "Start")
+						{
+							continue;
+						}
 						CollectStoredFields(m, s_FieldsSetByCode);
 					}
 				}
