@@ -35,7 +35,7 @@ public class PvPFightInfoPopupScreen : PopupBase, IMenuScreen
     private Transform m_myRobotCamera;
     private Transform m_opponentRobotCamera;	
 
-	private eFightType m_fightType;
+	private eFightType m_fightType = eFightType.KO;
 
     private Timer m_fightStartTimer;
     private GameObject m_findOpponent;

@@ -95,7 +95,8 @@ namespace GameSparks.Server
 			Seed = LoadSeed();
 			string path = FilePath;
 			Store = File.Exists(path) ? JsonSerializer.Deserialize<GSServerStore>(File.ReadAllText(path), s_json) : null;
-			if (Store == null)
+			bool fresh = Store == null;
+			if (fresh)
 			{
 				Store = new GSServerStore();
 				Store.FirstWeek = CurrentWeek;
@@ -109,6 +110,11 @@ namespace GameSparks.Server
 					foreach (KeyValuePair<int, double> week in seeded.Weekly)
 					{
 						weekly[CurrentWeek + week.Key] = week.Value;
+						// The weekly tournament has run since the earliest week a seeded player played in.
+						if (fresh)
+						{
+							Store.FirstWeek = Math.Min(Store.FirstWeek, CurrentWeek + week.Key);
+						}
 					}
 					seeded.Weekly = weekly;
 					Store.Players.Add(seeded);
