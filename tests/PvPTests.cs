@@ -45,11 +45,14 @@ namespace Game.Tests
 			return player;
 		}
 
-		// The fight as the arena plays it, up to its knockout; then back in the garage scene on the result screen.
+		// The fight as the arena plays it: loaded, then a knockout before the first blow; back in the garage scene on
+		// the result screen.
 		static void FightTo(GamePlayer player, eUnitType loser)
 		{
 			player.Run("tap " + Popup + "fight_button");
-			player.Wait(8);
+			for (int i = 0; i < 40 && Application.loadedLevelName == "grade1_garage_ld"; i++)
+				player.Wait(0.25f);
+			player.Wait(1);
 			((InGameMenuController)Object.FindObjectOfType(typeof(InGameMenuController))).FightOver(loser);
 			player.Wait(20);
 		}
