@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session and getMe answers its first name.
+// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session, getMe answers its first name and an image post succeeds.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -96,7 +96,7 @@ namespace Prime31
 		public void postImage(byte[] image, string message, Action<string, object> completionHandler)
 		{
 			if (completionHandler != null)
-				completionHandler(NotLoggedIn, null);
+				completionHandler(FacebookAndroid.isSessionValid() ? null : NotLoggedIn, null);
 		}
 	}
 

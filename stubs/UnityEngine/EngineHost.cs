@@ -139,6 +139,21 @@ namespace UnityEngine
 						Send(c, "LateUpdate", null, false);
 					}
 				}
+				// Rendering: the scripts on each live camera get OnPostRender once per frame.
+				foreach (GameObject go in s_Objects.ToArray())
+				{
+					if (!go.m_Components.Any(c => c is Camera && IsLive(c)))
+					{
+						continue;
+					}
+					foreach (Component c in go.m_Components.ToArray())
+					{
+						if (c is MonoBehaviour && IsLive(c))
+						{
+							Send(c, "OnPostRender", null, false);
+						}
+					}
+				}
 				GuiLabels.Clear();
 				foreach (Component c in LiveComponents(true))
 				{
