@@ -266,6 +266,137 @@ namespace Game.Tests
 			Assert.Contains("GenericPopup/popup/title  \"" + Text("restore_successful") + "\"", player.Show());
 		}
 
+		// Wins the fight the arena holds with the pause screen's cheat and waits for the menu's result screen.
+		static void WinFight(GamePlayer player)
+		{
+			for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
+				player.Wait(0.5f);
+			player.Wait(0.5f);
+			player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1");
+			for (int i = 0; i < 15 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			player.Wait(8);
+		}
+
+		// B11: the photo is written and shared for gold: the first tap signs in, the next shares; the fourth
+		// share of the day pays nothing and says so.
+		[Fact]
+		public void PhotoSharePaysGoldWithinDailyCap()
+		{
+			GamePlayer player = TestGame.Garage();
+			Prime31.FacebookAndroid.DeviceAccount = "Ada";
+			player.Run("tap GarageScreen/BC/camera_button");
+			player.Wait(0.5f);
+			for (int share = 1; share <= 4; share++)
+			{
+				player.Run("tap PhotoMode/BC/capture_button");
+				player.Wait(0.5f);
+				if (share == 1)
+					player.Run("tap PhotoSharePopUp/photoshare/facebook_button");
+				player.Run("tap PhotoSharePopUp/photoshare/facebook_button");
+				player.Run("tap PhotoSharePopUp/photoshare/bg/close_button");
+				player.Wait(0.5f);
+			}
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Screenshot.png")));
+			Assert.Equal(3 * FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.PHOTO_SHARE), UserData.Instance.BalanceCurrency.Gold);
+			Assert.Contains("GenericPopup/popup/title  \"" + Text("no_reward_heading") + "\"", player.Show());
+		}
+
+		// B11: a level-up popup (here from a redeemed robot's XP) pays gold for a Facebook share once;
+		// Twitter has no account on this device, so its button only tries to sign in.
+		[Fact]
+		public void LevelUpSharePaysGoldOnce()
+		{
+			GamePlayer player = TestGame.Garage();
+			Prime31.FacebookAndroid.DeviceAccount = "Ada";
+			string codes = Path.Combine(EngineHost.WwwFolder, "downloads.example", "redeemcode");
+			Directory.CreateDirectory(codes);
+			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "robotsandman~sandman\n");
+			player.Run("tap GarageScreen/BL/gift_button");
+			player.Wait(0.5f);
+			player.Run("type RedeemCodePopUp/redeemcode/code/enter_code_area robotsandman");
+			player.Run("tap RedeemCodePopUp/redeemcode/code/redeem_btn");
+			player.Wait(3);
+			Assert.Contains("LevelUpPopUp/level_up/level_up_tag/level_numbers/level_number  \"2\"", player.Show());
+			player.Run("tap GenericPopup/popup/confirm_button");
+			for (int i = 0; i < 3; i++)
+			{
+				player.Run("tap LevelUpPopUp/level_up/share/facebook_button");
+				player.Run("tap LevelUpPopUp/level_up/share/twitter_button");
+			}
+			Assert.Equal(FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.LEVEL_UP), UserData.Instance.BalanceCurrency.Gold);
+		}
+
+		// B11: a won quick fight's result screen pays gold for a share on top of the fight's gold.
+		[Fact]
+		public void ResultSharePaysGold()
+		{
+			GamePlayer player = TestGame.Garage();
+			Prime31.FacebookAndroid.DeviceAccount = "Ada";
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/bottom_bar/comingsoon_button");
+			player.Wait(1);
+			player.Run("tap FightModePopup/fightmode/junkyard");
+			player.Wait(6);
+			WinFight(player);
+			int gold = UserData.Instance.BalanceCurrency.Gold;
+			player.Run("tap QuickFightResultScreen/fightresult/panel_3/facebook_button");
+			player.Run("tap QuickFightResultScreen/fightresult/panel_3/facebook_button");
+			Assert.Contains("QuickFightResultScreen/fightresult/panel_3/facebook_button/share_text  \"" + Text("fb_shared_text") + "\"", player.Show());
+			Assert.Equal(gold + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.QUICK_FIGHT_RESULT_SHARE), UserData.Instance.BalanceCurrency.Gold);
+			Assert.Equal(1, ShareManager.Instance.FacebookResultShareCount);
+		}
+
+		// B11: beating the league node a Facebook friend stands on opens the taunt; sharing it pays gold.
+		[Fact]
+		public void FriendTauntAfterPassingAFriendPaysGold()
+		{
+			GamePlayer player = TestGame.Garage();
+			Prime31.FacebookAndroid.DeviceAccount = "Ada";
+			Prime31.Facebook.Friends.Add(new Prime31.FriendData { score = "1", user = new Prime31.FacebookUser { id = "7", name = "Grace Hopper",
+				picture = new Prime31.FacebookPicture { data = new Prime31.FacebookPictureData { url = "https://graph.example/7.jpg" } } } });
+			player.Run("tap GarageScreen/BL/settings_button");
+			player.Wait(0.5f);
+			player.Run("tap SettingsPopupScreen/settings/facebook_toggleBtn");
+			player.Run("tap SettingsPopupScreen/settings/facebook_toggleBtn");
+			player.Run("tap SettingsPopupScreen/settings/bg/close_button");
+			player.Wait(0.5f);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(1);
+			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button");
+			player.Wait(6);
+			WinFight(player);
+			player.Wait(4);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(5);
+			Assert.Contains("FriendTaunt/taunt/friendname_text  \"GRACE HOPPER\"", player.Show());
+			int gold = UserData.Instance.BalanceCurrency.Gold;
+			player.Run("tap FriendTaunt/taunt/panel_3/facebook_button");
+			Assert.Equal(gold + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.FRIEND_TAUNT_SHARE), UserData.Instance.BalanceCurrency.Gold);
+		}
+
+		// B12: on a later garage visit the update gift opens once: OK shows the gold, Collect pays it.
+		[Fact]
+		public void UpdateGiftPaysOnce()
+		{
+			GamePlayer player = TestGame.Garage();
+			for (int visit = 0; visit < 2; visit++)
+			{
+				player.Run("tap GarageScreen/BC/camera_button");
+				player.Wait(0.5f);
+				player.Run("tap PhotoMode/TL/back_button");
+				player.Wait(2);
+				player.Run("tap BuildUpdateInfo/info/ok_button");
+				player.Run("tap BuildUpdateInfo/info/collect_button");
+				player.Wait(0.5f);
+			}
+			Assert.Equal(20000, UserData.Instance.BalanceCurrency.Gold);
+			Assert.DoesNotContain("BuildUpdateInfo/", player.Show());
+		}
+
 		// B2: every language a player can pick (languages list) loads through the game's own loader
 		// and holds every key of the English file.
 		[Fact]

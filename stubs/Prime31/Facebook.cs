@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session, getMe answers its first name and an image post succeeds.
+// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session, getMe answers its first name, an image post succeeds and the app's scores list the friends a test puts there (Facebook.Friends).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -73,9 +73,15 @@ namespace Prime31
 			graphRequest(path, verb, null, completionHandler);
 		}
 
+		// A test's own call: the device account's friends who play the game, each with its score (league level).
+		public static readonly List<FriendData> Friends = new List<FriendData>();
+
+		// With a session open, the app's scores answer the friends; other requests answer the error.
 		public void graphRequest(string path, HTTPVerb verb, Dictionary<string, object> parameters, Action<string, object> completionHandler)
 		{
-			if (completionHandler != null)
+			if (completionHandler != null && FacebookAndroid.isSessionValid() && path.Contains("/scores?"))
+				completionHandler(null, new Dictionary<string, object> { { "data", Friends } });
+			else if (completionHandler != null)
 				completionHandler(NotLoggedIn, null);
 		}
 
