@@ -8,7 +8,7 @@ using System;
 /// special move once the bar is full. How fast and how well it plays follows SmartLevel
 /// (0 = plain attacker that never blocks, 1..4 = easy to extreme), which adapts during the fight:
 /// damage taken by the AI counts up, damage dealt counts down, and reaching SMART_LEVEL_UP_POINT or
-/// -SMART_LEVEL_DOWN_POINT (percent of health) moves the level one step.
+/// SMART_LEVEL_DOWN_POINT (negative; percent of health) moves the level one step.
 ///
 /// AIFileName names "data/ai/&lt;name&gt;" in Resources: lines "smart_level,&lt;n&gt;" and
 /// "level_&lt;n&gt;,&lt;think seconds&gt;,&lt;heavy share&gt;,&lt;block chance&gt;,&lt;combo chance&gt;"
@@ -21,7 +21,7 @@ public class AIGenericSL2 : MonoBehaviour
 
 	public string AIFileName = "balanced_easy";
 	public int SMART_LEVEL_UP_POINT = 20;
-	public int SMART_LEVEL_DOWN_POINT = 20;
+	public int SMART_LEVEL_DOWN_POINT = -20;
 	public int SmartLevel = 1;
 
 	// Per smart level: seconds between decisions, share of heavy attacks, chance to block an
@@ -249,7 +249,7 @@ public class AIGenericSL2 : MonoBehaviour
 			SmartLevel = Mathf.Min(MAX_SMART_LEVEL, SmartLevel + 1);
 			m_smartPoints = 0f;
 		}
-		else if (SMART_LEVEL_DOWN_POINT > 0 && m_smartPoints <= -SMART_LEVEL_DOWN_POINT)
+		else if (SMART_LEVEL_DOWN_POINT < 0 && m_smartPoints <= SMART_LEVEL_DOWN_POINT)
 		{
 			SmartLevel = Mathf.Max(0, SmartLevel - 1);
 			m_smartPoints = 0f;

@@ -429,6 +429,7 @@ public class InGameMenuController : PlayMotionBehaviour
             }
             else
             {
+                m_tempTimeScale = Time.timeScale;
                 Time.timeScale = 0;
             }
         }

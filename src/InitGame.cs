@@ -55,8 +55,12 @@ public class InitGame : TorriMexBehaviour
         // moves.
         SpecialCameraNew specialCam = CreateSpecialCamera();
         specialCam.gameCamera = m_gameCamera;
-        m_playerSquadManager.ActiveSquadMember.SpecialCam = specialCam;
-        m_opponentSquadManager.ActiveSquadMember.SpecialCam = specialCam;
+        // Every squad member gets it: SquadManager.Reset resets them all, and a switched-in member
+        // plays its moves with it.
+        foreach (SquadManager.Squad member in m_playerSquadManager.SquadMemebers)
+            member.sm.SpecialCam = specialCam;
+        foreach (SquadManager.Squad member in m_opponentSquadManager.SquadMemebers)
+            member.sm.SpecialCam = specialCam;
     }
 
     protected override void Start()

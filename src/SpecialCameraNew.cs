@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// The camera of the win pose and the revenge special move, shared by both fighters. It holds the
@@ -96,15 +95,15 @@ public class SpecialCameraNew : MonoBehaviour
 
 		string prefix = "specialcamera@" + stateManagerDataName + "_" + move;
 		if (move == "win")
-			return (m_Animation[prefix] != null) ? prefix : string.Empty;
+			return (m_Animation.GetClip(prefix) != null) ? prefix : string.Empty;
 
-		List<string> clips = new List<string>();
-		for (int i = 1; m_Animation[prefix + "_" + i] != null; i++)
-			clips.Add(prefix + "_" + i);
+		int count = 0;
+		while (m_Animation.GetClip(prefix + "_" + (count + 1)) != null)
+			count++;
 
-		if (clips.Count == 0)
+		if (count == 0)
 			return string.Empty;
 
-		return clips[Random.Range(0, clips.Count)];
+		return prefix + "_" + Random.Range(1, count + 1);
 	}
 }

@@ -958,7 +958,7 @@ public class StateManager : PlayMotionBehaviour
 			switch(MyInfo.UniqueAbility.AbilityType)
 			{
 				case eRobotAbility.CriticalStrick:
-					val = val + (val * MyInfo.CommonAbility.EffectPercentage);
+					val = val + (val * MyInfo.UniqueAbility.EffectPercentage);
 					break;
 					
 				case eRobotAbility.HocusPokus:
@@ -970,7 +970,7 @@ public class StateManager : PlayMotionBehaviour
 					break;
 				
 				case eRobotAbility.ActivatePower:
-					val = val + (val * MyInfo.CommonAbility.EffectPercentage);
+					val = val + (val * MyInfo.UniqueAbility.EffectPercentage);
 					MyInfo.UniqueAbility.BalanceCount -= 1;
 					if(MyInfo.UniqueAbility.BalanceCount <= 0)
 					{
@@ -1666,11 +1666,11 @@ public class StateManager : PlayMotionBehaviour
 					}
 					else
 					{
-						val = OpponentSM.HealthMgr.Health * MyInfo.CommonAbility.EffectPercentage;
+						val = OpponentSM.HealthMgr.Health * MyInfo.UniqueAbility.EffectPercentage;
 						ReduceOpponentHealth(val);
-						val = OpponentSM.AbilityMgr.AbilityPoints * MyInfo.CommonAbility.EffectPercentage;
+						val = OpponentSM.AbilityMgr.AbilityPoints * MyInfo.UniqueAbility.EffectPercentage;
 						OpponentSM.AbilityMgr.ReduceAbilityPoints(val);
-						val = OpponentSM.RevengeMgr.RevengePoints * MyInfo.CommonAbility.EffectPercentage;
+						val = OpponentSM.RevengeMgr.RevengePoints * MyInfo.UniqueAbility.EffectPercentage;
 						OpponentSM.RevengeMgr.ReduceRevengePoints(val);
 					}
 					MyInfo.UniqueAbility.Status = eAbilityStatus.Inactive;

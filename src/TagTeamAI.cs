@@ -5,7 +5,7 @@ using UnityEngine;
 /// fighting member is low on health and idle it tags out to the next living member
 /// (SquadManager.SwitchMember, which also keeps the settling time between switches). Whenever the
 /// active member changes, by a tag or after a knockout, the incoming robot takes over the HUD bars,
-/// the special camera and the game camera's opponent point from the outgoing one.
+/// and the game camera's opponent point from the outgoing one.
 /// </summary>
 public class TagTeamAI : MonoBehaviour
 {
@@ -75,7 +75,6 @@ public class TagTeamAI : MonoBehaviour
 		incoming.HealthMgr.LowHealthBar = outgoing.HealthMgr.LowHealthBar;
 		incoming.AbilityMgr.AbilityBar = outgoing.AbilityMgr.AbilityBar;
 		incoming.RevengeMgr.RevengeBar = outgoing.RevengeMgr.RevengeBar;
-		incoming.SpecialCam = outgoing.SpecialCam;
 
 		if (gameCamera != null)
 			gameCamera.Point2 = incoming.transform;

@@ -842,10 +842,15 @@ namespace UnityEngine
 
 		private static HashSet<FieldInfo> s_FieldsSetByCode;
 
-		// A field that the game's own code assigns (outside constructors) holds a run-time reference (a fighter, a camera
-		// target): the scene leaves it empty.
+		// A field (of a game script, Transform or GameObject type) that the game's code assigns outside constructors holds a
+		// run-time reference (a fighter, the camera's targets): the scene leaves it empty.
 		private static bool IsSetByCode(FieldInfo f)
 		{
+			bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == f.DeclaringType.Assembly;
+			if (!gameScript && f.FieldType != typeof(Transform) && f.FieldType != typeof(GameObject))
+			{
+				return false;
+			}
 			if (s_FieldsSetByCode == null)
 			{
 				s_FieldsSetByCode = new HashSet<FieldInfo>();
