@@ -51,11 +51,11 @@ namespace Game.Tests
 			Press(player, "hold", Buttons + "block_button");
 			player.Wait(6);
 			Assert.Contains(MenuBaseScreen.GetTextByTextID("fillabilitybar"), player.Show());
-			Assert.StartsWith("no control", player.Run("tap " + Buttons + "common/criticalstrick_button(Clone)"));
+			Assert.StartsWith("no control", player.Run("tap " + Buttons + "common/" + me.MyInfo.CommonAbility.AbilityType.ToString().ToLower() + "_button(Clone)"));
 			for (int i = 0; i < 5; i++)
 				Press(player, "tap", Buttons + "light_attack_button");
 			player.Wait(3);
-			Press(player, "tap", Buttons + "common/criticalstrick_button(Clone)");
+			Press(player, "tap", Buttons + "common/" + me.MyInfo.CommonAbility.AbilityType.ToString().ToLower() + "_button(Clone)");
 			Assert.Equal(eAbilityStatus.Active, me.MyInfo.CommonAbility.Status);
 			for (int i = 0; i < 40 && !me.IsInSpecialMove; i++)
 			{
