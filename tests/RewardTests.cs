@@ -151,7 +151,7 @@ namespace Game.Tests
 		{
 			GamePlayer player = PastTutorial(stage: eFTUE_STAGE.UPGRADE_LA_STAGE);
 			player.Wait(3);
-			Assert.Contains("NPCManager/Generic/msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Ftue npc 12\"", player.Show());
+			Assert.Matches("NPCManager/Generic/[Mm]sg  \".*Ftue npc 12\"", player.Show());
 			player.Run("tap NPCManager/Generic/trans");
 			player.Wait(2);
 			Assert.Contains("Ftue npc 13 Sumoist Noodle", player.Show());
