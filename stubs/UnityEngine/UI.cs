@@ -1,5 +1,29 @@
-// Stand-in for the Unity engine's uGUI (UnityEngine.UI Selectable/Button/InputField/Toggle/Text): components that keep their state, nothing is drawn.
+// Stand-in for the Unity engine's uGUI (UnityEngine.UI Selectable/Button/InputField/Toggle/Text, UnityEngine.Events.UnityEvent): components that keep their state, nothing is drawn; a Button's onClick holds the listeners the scene wires to it.
 using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public class UnityEvent
+	{
+		private readonly List<UnityAction> m_Listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call)
+		{
+			m_Listeners.Add(call);
+		}
+
+		public void Invoke()
+		{
+			foreach (UnityAction call in m_Listeners.ToArray())
+			{
+				call();
+			}
+		}
+	}
+}
 
 namespace UnityEngine.EventSystems
 {
@@ -17,6 +41,7 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
+		public UnityEngine.Events.UnityEvent onClick { get; } = new UnityEngine.Events.UnityEvent();
 	}
 
 	public class InputField : Selectable

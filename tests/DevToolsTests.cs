@@ -1,0 +1,144 @@
+// F1-F3: the developer tools live while Globals.CheatEnabled is true: the cheat menu, the splash's developer buttons,
+// the economy simulation and the bot accounts.
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameSparks.Server;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class DevToolsTests
+	{
+		// The garage's cheat menu, opened by the bottom bar's test button.
+		static GamePlayer CheatMenu(string data = null)
+		{
+			GamePlayer player = TestGame.Garage(data);
+			player.Run("tap GarageScreen/BC/bottom_bar/comingsoon_button");
+			player.Wait(1);
+			return player;
+		}
+
+		[Fact]
+		public void CheatMenuGrantsCurrencyRobotsAndNodes()
+		{
+			GamePlayer player = CheatMenu();
+			player.Run("tap FightModePopup/fightmode/getGems");
+			player.Run("tap FightModePopup/fightmode/getGold");
+			player.Run("tap FightModePopup/fightmode/unlock_africa_robot");
+			player.Wait(6);
+			string screen = player.Show();
+			Assert.Contains("UserDataBar/TR/gems/value  \"10,000\"", screen);
+			Assert.Contains("UserDataBar/TR/gold/value  \"100,000\"", screen);
+			Assert.Contains("sandman", UserData.Instance.OwnedRobots);
+			player.Run("tap FightModePopup/fightmode/unlock_map_nodes");
+			player.Wait(3);
+			Assert.Equal(6, PlayerProgression.Instance.CurrentProgressionLevel);
+			Assert.Contains("UserDataBar/TL/player_stats/player/trophies  \"‡15\"", player.Show());
+		}
+
+		[Fact]
+		public void CheatMenuResetsAndFinishesTutorial()
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = CheatMenu(data);
+			player.Run("tap FightModePopup/fightmode/FTUE");
+			player.Wait(1);
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(1);
+			player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("InitialSplashOrIntro");
+			player.Wait(1);
+			Assert.Equal("special_event_arena_ld", Application.loadedLevelName);
+
+			player = CheatMenu(data);
+			player.Run("tap FightModePopup/fightmode/FinishFTUE");
+			player.Wait(1);
+			Assert.Equal("Splash", Application.loadedLevelName);
+			Assert.Equal(eFTUE_STAGE.COMPLETE_STAGE, FTUE.Instance.CurrentStageFTUE);
+		}
+
+		// The Splash as started on the device; past the installer check the test itself runs SplashManager's
+		// sign-in, as the check's success would.
+		static GamePlayer SplashSignedIn(string data)
+		{
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.Start();
+			player.Wait(3);
+			Assert.Contains(MenuBaseScreen.GetTextByTextID("install_valid_app"), player.Show());
+			Assert.DoesNotContain("[GUI", player.Show());
+			SplashManager splash = GameObject.Find("SplashManager").GetComponent<SplashManager>();
+			MethodInfo authentication = typeof(SplashManager).GetMethod("Authentication", BindingFlags.Instance | BindingFlags.NonPublic);
+			ServerCodeWrapper.Instance.InitializeServer(ready => authentication.Invoke(splash, null));
+			player.Wait(3);
+			return player;
+		}
+
+		[Fact]
+		public void SplashDeveloperButtonsStartTheGame()
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = SplashSignedIn(data);
+			Assert.Contains("[GUI \"Play With FTUE\"]", player.Show());
+			player.Run("tap Play Without FTUE");
+			player.Wait(3);
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+			Assert.Equal("sumoistnoodle", UserData.Instance.SelectedRobotName);
+
+			player = SplashSignedIn(data);
+			player.Run("tap Continue Game");
+			player.Wait(3);
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+
+			player = SplashSignedIn(data);
+			player.Run("tap Delete Cloud Data");
+			player.Wait(0.1f);
+			player.Run("tap Continue Game");
+			player.Wait(3);
+			Assert.Equal("special_event_arena_ld", Application.loadedLevelName);
+
+			player = SplashSignedIn(TestGame.TempFolder());
+			player.Run("tap Play With FTUE");
+			player.Wait(3);
+			Assert.Equal("special_event_arena_ld", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void SimulationPlaysLeagueRunAndWritesCsv()
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = CheatMenu(data);
+			player.Run("tap FightModePopup/fightmode/getGold");
+			player.Wait(0.5f);
+			player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("Simulation");
+			player.Wait(0.1f);
+			player.Run("type MaxLeagueNum 3");
+			player.Run("tap CollectDailyReward");
+			player.Run("tap SimulateButton");
+			player.Wait(2);
+			Assert.Contains("SimulateButton  [Button]", player.Show());
+			string[] rows = File.ReadAllLines(Path.Combine(data, "simulationData.csv"));
+			Assert.StartsWith("Sr.No.,EventName", rows[0]);
+			Assert.Contains(rows, row => row.StartsWith("2,Daily Reward 0,GOLD,"));
+			Assert.Equal(3, rows.Count(row => row.Contains(",League Fight,")));
+			Assert.Contains("Total League Fight : 3", rows.Last());
+		}
+
+		[Fact]
+		public void BotsSystemCreatesBotAccount()
+		{
+			GamePlayer player = new GamePlayer(TestGame.TempFolder(), TestGame.Web("1"));
+			player.StartBehindCheck("BotsSystem");
+			player.Wait(0.1f);
+			player.Run("tap CreateBotButton");
+			player.Wait(1);
+			Assert.Contains("Status  \"Bots creation process completed.\"", player.Show());
+			GSPlayerRecord bot = GameSparksServer.Instance.Players.Single(p => p.UserName == "bot001");
+			Assert.Equal("RustyRex", bot.DisplayName);
+			Assert.Equal("sumoistnoodle", bot.Profile["robotName"]);
+		}
+	}
+}
