@@ -60,6 +60,33 @@ namespace Game.Tests
 			Assert.Equal(eFTUE_STAGE.COMPLETE_STAGE, FTUE.Instance.CurrentStageFTUE);
 		}
 
+		[Fact]
+		public void TestArenaFightsEndByPauseCheatOnQuickFightResult()
+		{
+			GamePlayer player = TestGame.Garage();
+			string[] arenas = { "junkyard", "shipyard", "chinastreet", "fallenstatue", "oilrig", "templeruins", "christmas", "special_event_arena" };
+			for (int i = 0; i < arenas.Length; i++)
+			{
+				// The result screen continues to the map, whose bottom bar has the same test button.
+				Assert.Equal("", player.Run("tap " + (i == 0 ? "GarageScreen" : "MapScreen") + "/BC/bottom_bar/comingsoon_button"));
+				player.Wait(1);
+				Assert.Equal("", player.Run("tap FightModePopup/fightmode/" + arenas[i]));
+				player.Wait(6);
+				Assert.EndsWith("_ld", Application.loadedLevelName);
+				Assert.NotEqual("grade1_garage_ld", Application.loadedLevelName);
+				player.Run("key Escape");
+				player.Wait(1);
+				bool win = i % 2 == 0;
+				Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + (win ? "empty1" : "empty2")));
+				player.Wait(10);
+				Assert.Equal(win ? eFightResult.WIN : eFightResult.LOSE, Globals.FightResult);
+				string result = "QuickFightResultScreen/fightresult/" + (win ? "" : "lose/") + "continue_button";
+				Assert.Contains(result, player.Show());
+				player.Run("tap " + result);
+				player.Wait(2);
+			}
+		}
+
 		// The Splash as started on the device; past the installer check the test itself runs SplashManager's
 		// sign-in, as the check's success would.
 		static GamePlayer SplashSignedIn(string data)
