@@ -22,7 +22,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CheatMenuGrantsCurrencyRobotsAndNodes()
+		public void CheatMenuGrantsCurrencyRobotsNodesAndMailsReport()
 		{
 			GamePlayer player = CheatMenu();
 			player.Run("tap FightModePopup/fightmode/getGems");
@@ -33,6 +33,9 @@ namespace Game.Tests
 			Assert.Contains("UserDataBar/TR/gems/value  \"10,000\"", screen);
 			Assert.Contains("UserDataBar/TR/gold/value  \"100,000\"", screen);
 			Assert.Contains("sandman", UserData.Instance.OwnedRobots);
+			player.Run("tap FightModePopup/fightmode/send_mail");
+			Assert.StartsWith("mailto:support@studio.example?subject=Player%20report", EngineHost.LastOpenedUrl);
+			Assert.Contains("gold%3A%20100000", EngineHost.LastOpenedUrl);
 			player.Run("tap FightModePopup/fightmode/unlock_map_nodes");
 			player.Wait(3);
 			Assert.Equal(6, PlayerProgression.Instance.CurrentProgressionLevel);
