@@ -160,6 +160,95 @@ namespace Game.Tests
 			Assert.Contains("UpgradeScreen/CC/upgrade_stage", player.Show());
 		}
 
+		// Wins the first league fight from the garage (the pause screen's cheat Win) and waits on the result screen.
+		static void WinFirstLeagueFight(GamePlayer player)
+		{
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button");
+			player.Wait(6);
+			player.Run("tap GUI/HUD/TC/Transition/Timer");
+			player.Wait(1);
+			player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1");
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			player.Wait(15);
+		}
+
+		// D12: the fifth won fight of the day pays 2 gems in the bonus popup after the league result, once;
+		// the sixth pays nothing.
+		[Fact]
+		public void FifthLeagueWinOfTheDayPaysTheDailyBonusOnce()
+		{
+			GamePlayer player = TestGame.Garage();
+			DailyRewardManager.Instance.DailyWinFightCounts = 4;
+			WinFirstLeagueFight(player);
+			int gems = UserData.Instance.BalanceCurrency.Gems;
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(1);
+			string screen = player.Show();
+			Assert.Contains("DailyBonusCollectionPopup/daily_activity_msg  \"Daily activity msg 5\"", screen);
+			Assert.Contains("DailyBonusCollectionPopup/amount  \"‰ 2\"", screen);
+			player.Run("tap DailyBonusCollectionPopup/collect_button");
+			player.Run("tap DailyBonusCollectionPopup/collect_button");
+			player.Wait(2);
+			Assert.DoesNotContain("DailyBonusCollectionPopup/", player.Show());
+			Assert.Equal(gems + 2, UserData.Instance.BalanceCurrency.Gems);
+
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/bottom_bar/back_button");
+			player.Wait(2);
+			WinFirstLeagueFight(player);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(1);
+			Assert.DoesNotContain("DailyBonusCollectionPopup/", player.Show());
+			Assert.Equal(6, DailyRewardManager.Instance.DailyWinFightCounts);
+		}
+
+		// D13: after a won league fight the support NPC advises the cheapest upgrade the player can pay;
+		// its upgrade button opens the upgrade screen. Within 30 minutes it is not repeated.
+		[Fact]
+		public void UpgradeAdviceAfterAWinOpensTheUpgradeScreen()
+		{
+			GamePlayer player = TestGame.Garage();
+			WinFirstLeagueFight(player);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(3);
+			Assert.Matches("NPCManager/Generic/msg  \"RGBA\\(0.000, 0.000, 0.000, 1.000\\)Npc upgrade advice [12]\"", player.Show());
+			player.Run("tap NPCManager/Generic/upgrade");
+			player.Wait(2);
+			Assert.Contains("UpgradeScreen/", player.Show());
+			MenuController menu = GameObject.Find("Menu/MenuController").GetComponent<MenuController>();
+			menu.ShowRateUpgradeResearchBuySuggestion();
+			player.Wait(1);
+			Assert.DoesNotContain("NPCManager/Generic/msg", player.Show());
+		}
+
+		// D13: from the third fight of a session on, the support NPC offers a one-time deal on an unowned
+		// robot of the player's tier (a level 16 player is in tier II); tapping the bubble opens the deal
+		// screen for that robot.
+		[Fact]
+		public void ThirdFightOfTheSessionOffersAOneTimeDeal()
+		{
+			GamePlayer player = TestGame.Garage();
+			PlayerProgression.Instance.CurrentProgressionLevel = 16;
+			Globals.FightCountInSession = 2;
+			WinFirstLeagueFight(player);
+			UnityEngine.Random.InitState(1);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(3);
+			string screen = player.Show();
+			Assert.Matches("NPCManager/Generic/msg  \"RGBA\\(0.000, 0.000, 0.000, 1.000\\)One time deal offering Communist Smasher\"", screen);
+			Assert.Equal(0, Globals.FightCountInSession);
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Contains("OneTimeDealScreen/", player.Show());
+			Assert.Contains(MenuBaseScreen.GetTextByTextID("robot_name_" + UserData.Instance.ClickedRobotName), screen);
+		}
+
 		// Slips: a 2-star unlock's notification starts from one star; day 7's card roll leaves the
 		// manager's card list as it was.
 		[Fact]
