@@ -145,6 +145,74 @@ namespace Game.Tests
 			Assert.Matches("tips  \"Tip \\d+:", player.Show());
 		}
 
+		// D14 (menu): from the first launch, after the tutorial fight is won: the hit list's NPC lines, the
+		// name prompt (an empty name asks again), the bosses' lines, the robot cards with the build bubble,
+		// build and deliver, select, the skip prompt, then the map's first-fight bubble and its node.
+		[Fact]
+		public void TutorialStepsFromHitListToFirstFight()
+		{
+			GamePlayer player = new GamePlayer(TestGame.TempFolder(), TestGame.Web("1"));
+			player.StartBehindCheck("InitialSplashOrIntro");
+			player.Wait(1);
+			// As the won tutorial fight leaves it (InGameMenuController), back to the menu.
+			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.INTRO_HIT_LIST;
+			FTUE.Instance.SaveCurrentFTUEStage();
+			Globals.FightResult = eFightResult.WIN;
+			Application.LoadLevel("grade1_garage_ld");
+			player.Wait(3);
+			Assert.Contains("NPCManager/Generic/msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Ftue npc 1\"", player.Show());
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Contains("Profile name ftue", player.Show());
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			player.Run("tap EditTagLinePopup/done_button");
+			player.Wait(1);
+			Assert.Contains("EditTagLinePopup/popup_title  \"Profile name title\"", player.Show());
+			player.Run("type EditTagLinePopup/EnterText Rookie");
+			player.Run("tap EditTagLinePopup/done_button");
+			player.Wait(3);
+			Assert.Equal("Rookie", ServerCodeWrapper.Instance.MyPvPProfile.DisplayName);
+			foreach (string line in new[] { "Ftue npc 2", "Ftue npc 3", "Ftue npc 4" })
+			{
+				Assert.Contains(line, player.Show());
+				player.Run("tap NPCManager/Generic/trans");
+				player.Wait(3);
+			}
+			Assert.Equal(eFTUE_STAGE.BUY_ROBOT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			Assert.Contains("HelpBubble/msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first robot txt\"", player.Show());
+			// The new player's start money (the server stand-in starts new players at none).
+			UserData.Instance.BalanceCurrency.AddGold(1000);
+			UserData.Instance.BalanceCurrency.AddGems(1);
+			const string Info = "RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/";
+			player.Run("tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)/sumoistnoodle/robotImage");
+			player.Wait(2);
+			player.Run("tap " + Info + "build/build_button");
+			player.Wait(2);
+			Assert.Equal(eFTUE_STAGE.DELIEVERY_ROBOT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			Assert.Contains(Info + "deliver/deliver_button/gems_amount  \"‰ 1\"", player.Show());
+			player.Run("tap " + Info + "deliver/deliver_button");
+			player.Wait(1);
+			player.Run("tap " + Info + "select/select_button");
+			player.Wait(3);
+			Assert.Equal(eFTUE_STAGE.INTRODUCE_FIRST_FIGHT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			Assert.Contains("GenericPopup/popup/title  \"Skip tutorial title\"", player.Show());
+			player.Run("tap GenericPopup/popup/yes_button");
+			player.Wait(2);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(3);
+			Assert.Contains("Ftue npc 6", player.Show());
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Equal(eFTUE_STAGE.PLAY_FIRST_FIGHT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			string screen = player.Show();
+			Assert.Contains("LeagueFightInfoPopupScreen/fightinfo/fight_button", screen);
+			Assert.Contains("HelpBubble/msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Intro energy short desc\"", screen);
+			Assert.True(UserData.Instance.OwnedRobots.Contains("sumoistnoodle"));
+		}
+
 		// D14 (menu): the upgrade step's two NPC bubbles lead to the upgrade screen, one tap each.
 		[Fact]
 		public void TutorialUpgradeStepTalksThroughNpcBubbles()
