@@ -173,6 +173,8 @@ namespace Game.Tests
 			player.Run("tap EditTagLinePopup/done_button");
 			player.Wait(3);
 			Assert.Equal("Rookie", ServerCodeWrapper.Instance.MyPvPProfile.DisplayName);
+			// The hit list's twelve bosses (levels 5 to 60) load without fault.
+			Assert.DoesNotContain(EngineHost.LoggedExceptions, e => e.StackTrace.Contains("IntermediatePopup"));
 			foreach (string line in new[] { "Ftue npc 2", "Ftue npc 3", "Ftue npc 4" })
 			{
 				Assert.Contains(line, player.Show());
