@@ -41,6 +41,13 @@ namespace UnityEngine
 		private static readonly List<Component> s_Deferred = new List<Component>();
 		private static readonly List<KeyValuePair<Object, double>> s_PendingDestroy = new List<KeyValuePair<Object, double>>();
 		private static bool s_Building;
+
+		// The host puts the components of its scene table's roots.
+		public static Component AddSceneComponent(GameObject go, Type type)
+		{
+			return go.AddSceneComponent(type);
+		}
+
 		private static long s_AwakeCount;
 		private static bool s_SceneLoaded;
 		private static bool s_InFrame;
@@ -849,7 +856,7 @@ namespace UnityEngine
 		private static HashSet<FieldInfo> s_FieldsSetByCode;
 
 		// A field (of a game script, Transform or GameObject type) that the game's code assigns while it runs (outside its
-		// set-up in Awake and Start) holds a run-time reference (a fighter, the camera's targets): the scene leaves it empty.
+		// own set-up in its Awake and Start) holds a run-time reference (a fighter, the camera's targets): the scene leaves it empty.
 		private static bool IsSetByCode(FieldInfo f)
 		{
 			bool gameScript = typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == f.DeclaringType.Assembly;
@@ -865,11 +872,7 @@ namespace UnityEngine
 				{
 					foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (m.Name == "Awake" || m.Name == "Start")
-						{
-							continue;
-						}
-						CollectStoredFields(m, s_FieldsSetByCode);
+						CollectStoredFields(m, s_FieldsSetByCode, m.Name == "Awake" || m.Name == "Start");
 					}
 				}
 			}
@@ -877,7 +880,8 @@ namespace UnityEngine
 		}
 
 		// The fields a method body stores to (stfld), read from its IL.
-		private static void CollectStoredFields(MethodBase m, HashSet<FieldInfo> found)
+		// In a set-up method (Awake, Start) only the stores to other types' fields count (InitGame wiring the camera's targets).
+		private static void CollectStoredFields(MethodBase m, HashSet<FieldInfo> found, bool setUp)
 		{
 			MethodBody body;
 			try
@@ -906,7 +910,10 @@ namespace UnityEngine
 					try
 					{
 						FieldInfo field = m.Module.ResolveField(BitConverter.ToInt32(il, i + 1), m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, null);
-						found.Add(field);
+						if (!setUp || !field.DeclaringType.IsAssignableFrom(m.DeclaringType))
+						{
+							found.Add(field);
+						}
 					}
 					catch (Exception)
 					{

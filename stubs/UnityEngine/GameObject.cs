@@ -150,7 +150,9 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
 			m_Components.Add(c);
-			if (IsPlaceholder)
+			// A component the game's code adds while it runs starts with empty fields, as in Unity; scene and prefab
+			// components get the scene's placeholders.
+			if (IsPlaceholder && (m_Asset || s_SceneAdds > 0))
 			{
 				EngineHost.FillPlaceholderFields(c);
 			}
@@ -171,12 +173,28 @@ namespace UnityEngine
 		}
 
 		// On a placeholder a missing concrete component type is added (lazy scene).
+		private static int s_SceneAdds;
+
+		// A component the scene has (the host's scene table, a lazy look-up).
+		internal Component AddSceneComponent(Type type)
+		{
+			s_SceneAdds++;
+			try
+			{
+				return AddComponent(type);
+			}
+			finally
+			{
+				s_SceneAdds--;
+			}
+		}
+
 		private Component FindOrAddLazy(Type type)
 		{
 			Component c = FindComponent(type);
 			if (c == null && IsPlaceholder && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
 			{
-				c = AddComponent(type);
+				c = AddSceneComponent(type);
 			}
 			return c;
 		}
