@@ -194,7 +194,8 @@ namespace UnityEngine
 			Component c = FindComponent(type);
 			if (c == null && IsPlaceholder && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
 			{
-				c = AddSceneComponent(type);
+				// A scene object's collider is a box (as EZ GUI controls have); Unity cannot add a bare Collider.
+				c = AddSceneComponent(type == typeof(Collider) ? typeof(BoxCollider) : type);
 			}
 			return c;
 		}
