@@ -72,53 +72,85 @@ namespace Game.Tests
 			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
 		}
 
+		// A fight of the player's selected robot in the junkyard arena, set up as the fight-info popups do.
+		static GamePlayer Arena(eFightType type, eFightCategory category, params string[] opponents)
+		{
+			GamePlayer player = TestGame.Garage();
+			UnityEngine.Random.InitState(7);
+			Globals.FightType = type;
+			Globals.FightCategory = category;
+			Globals.FightTime = 10;
+			Globals.PlayerSquad.Clear();
+			Globals.PlayerSquad.Add((RobotInfo)UserData.Instance.SelectedRobot);
+			Globals.OpponentSquad.Clear();
+			foreach (string opponent in opponents)
+				Globals.OpponentSquad.Add(new RobotInfo(opponent));
+			LoadLevel.NextLevel = "grade1_isa_junkyard";
+			Application.LoadLevel("Loading");
+			player.Wait(1);
+			return player;
+		}
+
+		// Heavy attacks until the opponent's active member is down (or the time runs out).
+		static void Beat(GamePlayer player, float seconds = 60)
+		{
+			StateManager foe = Fighter("OpponentSqaud");
+			for (float t = 0; t < seconds && foe.HealthMgr.Health > 0; t += 0.3f)
+			{
+				player.Run("tap " + Buttons + "heavy_attack_button");
+				player.Wait(0.3f);
+			}
+		}
+
+		[Fact]
+		public void FightStartsWithBothSquadsTheHudAndTheControls()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			Assert.Equal("grade1_isa_junkyard_ld", Application.loadedLevelName);
+			Assert.StartsWith("no control", player.Run("tap " + Buttons + "light_attack_button"));
+			player.Wait(3);
+			string screen = player.Show();
+			Assert.Contains("RobotNames/player  \"" + MenuBaseScreen.GetTextByTextID("robot_name_sumoistnoodle") + "\"", screen);
+			Assert.Contains("RobotNames/opponent  \"" + MenuBaseScreen.GetTextByTextID("robot_name_cleaver_se") + "\"", screen);
+			Assert.Contains("HealthBar/opponent/opponent  [UIProgressBar 1]", screen);
+			Assert.True(Fighter("PlayerSquad").IsReadyToFight && Fighter("OpponentSqaud").IsReadyToFight);
+			Assert.Equal("", player.Run("tap " + Buttons + "light_attack_button"));
+		}
+
 		[Fact]
 		public void PauseFreezesTheFightAndResumeGoesOn()
 		{
-			GamePlayer player = QuickFight(eFightType.KO, eFightCategory.EXHIBITION_FIGHT);
-			player.Wait(5);
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.EXHIBITION_FIGHT, "cleaver_se");
+			player.Wait(4);
 			player.Run("key Escape");
 			player.Wait(1);
 			string screen = player.Show();
 			Assert.Contains("InGameMenu/PauseScreen/BC/bottom_bar/resume_button", screen);
 			Assert.Equal(0f, Time.timeScale);
+			// No restart in an exhibition fight: its energy meter is empty and the button is off.
+			Assert.Contains("restart_button/energy_bg/energy_count  \"0/", screen);
+			Assert.StartsWith("no control", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/restart_button"));
 			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/resume_button"));
 			player.Wait(1);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.DoesNotContain("resume_button", player.Show());
 		}
 
-		// A fight in the junkyard arena, as the fight-info popups set it up.
-		static GamePlayer QuickFight(eFightType type = eFightType.KO, eFightCategory category = eFightCategory.QUICK_FIGHT)
-		{
-			GamePlayer player = TestGame.Player();
-			player.StartBehindCheck("Loading");
-			Globals.FightType = type;
-			Globals.FightCategory = category;
-			Globals.FightTime = 10;
-			Globals.PlayerSquad.Clear();
-			Globals.PlayerSquad.Add(new RobotInfo("coyote_se"));
-			Globals.OpponentSquad.Clear();
-			Globals.OpponentSquad.Add(new RobotInfo("cleaver_se"));
-			LoadLevel.NextLevel = "grade1_isa_junkyard";
-			return player;
-		}
-
 		[Fact]
 		public void OpponentAiFightsBack()
 		{
-			GamePlayer player = QuickFight();
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
 			player.Wait(8);
 			StateManager me = Fighter("PlayerSquad");
 			Assert.True(me.HealthMgr.Health < me.HealthMgr.MaxHealth);
-			Assert.True(GameObject.Find("OpponentSqaud").GetComponent<SquadManager>().ActiveSquadMember.GetComponent<AIGenericSL2>().enabled);
+			Assert.True(Fighter("OpponentSqaud").GetComponent<AIGenericSL2>().enabled);
 		}
 
 		[Fact]
 		public void TimeUpEndsTheFightAndReturnsToTheGarage()
 		{
-			GamePlayer player = QuickFight(eFightType.TIME);
-			player.Wait(4);
+			GamePlayer player = Arena(eFightType.TIME, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
 			Assert.Equal("", player.Run("tap " + Buttons + "light_attack_button"));
 			player.Wait(20);
 			Assert.Equal(eFightResult.LOSE, Globals.FightResult);
