@@ -85,6 +85,10 @@ namespace Game.Tests
 			Globals.OpponentSquad.Clear();
 			foreach (string opponent in opponents)
 				Globals.OpponentSquad.Add(new RobotInfo(opponent));
+			// The tutorial's AI file: an opponent that attacks but never blocks.
+			Globals.AIParameters.AIFile = "tutorial";
+			Globals.AIParameters.SmartLevelUpPoints = 400;
+			Globals.AIParameters.SmartLevelDownPoints = -400;
 			LoadLevel.NextLevel = "grade1_isa_junkyard";
 			Application.LoadLevel("Loading");
 			player.Wait(1);
@@ -134,6 +138,118 @@ namespace Game.Tests
 			player.Wait(1);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.DoesNotContain("resume_button", player.Show());
+		}
+
+		[Fact]
+		public void AttacksComboHitAndBlockStopsTheDamage()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			StateManager me = Fighter("PlayerSquad"), foe = Fighter("OpponentSqaud");
+			string states = "";
+			me.SetStateEvent += (state, sm) => states += " " + sm.StateName;
+			for (int i = 0; i < 3; i++)
+			{
+				player.Run("tap " + Buttons + "light_attack_button");
+				player.Wait(0.2f);
+			}
+			player.Wait(2);
+			Assert.Contains("lightattack1 lightattack2", states);
+			Assert.True(foe.HealthMgr.Health < foe.HealthMgr.MaxHealth);
+			float health = foe.HealthMgr.Health;
+			player.Run("tap " + Buttons + "heavy_attack_button");
+			player.Wait(1.5f);
+			Assert.True(foe.HealthMgr.Health < health);
+			Assert.DoesNotContain("HealthBar/opponent/opponent  [UIProgressBar 1]", player.Show());
+			// Held block: the opponent's attacks land on the block and take no health.
+			states = "";
+			Assert.Equal("", player.Run("hold " + Buttons + "block_button"));
+			health = me.HealthMgr.Health;
+			player.Wait(6);
+			Assert.Contains("blockreaction", states);
+			Assert.Equal(health, me.HealthMgr.Health);
+			player.Run("release " + Buttons + "block_button");
+			player.Wait(0.5f);
+			Assert.Equal("stance", me.StateName);
+		}
+
+		[Fact]
+		public void AbilityOnceTheBarIsFullAndRevengeWithItsQte()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			StateManager me = Fighter("PlayerSquad"), foe = Fighter("OpponentSqaud");
+			string ability = Buttons + "common/" + me.MyInfo.CommonAbility.AbilityType.ToString().ToLower() + "_button(Clone)";
+			Assert.StartsWith("no control", player.Run("tap " + ability));
+			for (int i = 0; i < 60 && me.MyInfo.CommonAbility.Status != eAbilityStatus.ReadyToActive; i++)
+			{
+				player.Run("tap " + Buttons + "light_attack_button");
+				player.Wait(0.3f);
+			}
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap " + ability));
+			player.Wait(2);
+			Assert.Equal(eAbilityStatus.Active, me.MyInfo.CommonAbility.Status);
+			Assert.True(me.AbilityMgr.AbilityPoints < 100);
+			for (int i = 0; i < 80 && !me.IsInSpecialMove; i++)
+			{
+				player.Run("tap " + Buttons + (me.RevengeMgr.IsBarFull ? "revenge" : "heavy_attack_button"));
+				player.Wait(0.3f);
+			}
+			Assert.True(me.IsInSpecialMove);
+			float health = foe.HealthMgr.Health;
+			for (int i = 0; i < 3; i++)
+				Assert.Equal("", player.Run("tap qte_asia_g_i(Clone)/qte_button"));
+			player.Wait(8);
+			Assert.True(foe.HealthMgr.Health < health);
+			Assert.False(me.IsInSpecialMove);
+		}
+
+		[Fact]
+		public void AKnockoutWinsAndTheResultScreenShows()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			// The opponent stands still, as the tutorial's steps turn its AI off.
+			Fighter("OpponentSqaud").GetComponent<AIGenericSL2>().enabled = false;
+			Beat(player);
+			Assert.Equal("death", Fighter("OpponentSqaud").StateName);
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			player.Wait(10);
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+			Assert.Contains("QuickFightResultScreen/fightresult/continue_button", player.Show());
+		}
+
+		[Fact]
+		public void PauseOpensHelpRestartCostsEnergyAndExitGoesToTheGarage()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			Assert.Equal("", player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button"));
+			player.Wait(6);
+			int energy = UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy;
+			Assert.Equal("", player.Run("tap GUI/HUD/TC/Transition/Timer"));
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/help_button"));
+			player.Wait(1);
+			Assert.Contains("InGameMenu/PauseScreen/m_inGameHelpScreen/help/bg/close_button", player.Show());
+			player.Run("key Escape");
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/restart_button"));
+			player.Wait(8);
+			Assert.StartsWith("grade1_", Application.loadedLevelName);
+			Assert.NotEqual("grade1_garage_ld", Application.loadedLevelName);
+			Assert.Equal(energy - 1, UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy);
+			Assert.Equal("", player.Run("tap GUI/HUD/TC/Transition/Timer"));
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/exit_button"));
+			player.Wait(8);
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+			Assert.Equal(eFightResult.NONE, Globals.FightResult);
 		}
 
 		[Fact]
