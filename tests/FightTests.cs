@@ -72,53 +72,201 @@ namespace Game.Tests
 			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
 		}
 
+		// A fight of the player's selected robot in the junkyard arena, set up as the fight-info popups do.
+		static GamePlayer Arena(eFightType type, eFightCategory category, params string[] opponents)
+		{
+			GamePlayer player = TestGame.Garage();
+			UnityEngine.Random.InitState(7);
+			Globals.FightType = type;
+			Globals.FightCategory = category;
+			Globals.FightTime = 10;
+			Globals.PlayerSquad.Clear();
+			Globals.PlayerSquad.Add((RobotInfo)UserData.Instance.SelectedRobot);
+			Globals.OpponentSquad.Clear();
+			foreach (string opponent in opponents)
+				Globals.OpponentSquad.Add(new RobotInfo(opponent));
+			// The tutorial's AI file: an opponent that attacks but never blocks.
+			Globals.AIParameters.AIFile = "tutorial";
+			Globals.AIParameters.SmartLevelUpPoints = 400;
+			Globals.AIParameters.SmartLevelDownPoints = -400;
+			LoadLevel.NextLevel = "grade1_isa_junkyard";
+			Application.LoadLevel("Loading");
+			player.Wait(1);
+			return player;
+		}
+
+		// Heavy attacks until the opponent's active member is down (or the time runs out).
+		static void Beat(GamePlayer player, float seconds = 60)
+		{
+			StateManager foe = Fighter("OpponentSqaud");
+			for (float t = 0; t < seconds && foe.HealthMgr.Health > 0; t += 0.3f)
+			{
+				player.Run("tap " + Buttons + "heavy_attack_button");
+				player.Wait(0.3f);
+			}
+		}
+
+		[Fact]
+		public void FightStartsWithBothSquadsTheHudAndTheControls()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			Assert.Equal("grade1_isa_junkyard_ld", Application.loadedLevelName);
+			Assert.StartsWith("no control", player.Run("tap " + Buttons + "light_attack_button"));
+			player.Wait(3);
+			string screen = player.Show();
+			Assert.Contains("RobotNames/player  \"" + MenuBaseScreen.GetTextByTextID("robot_name_sumoistnoodle") + "\"", screen);
+			Assert.Contains("RobotNames/opponent  \"" + MenuBaseScreen.GetTextByTextID("robot_name_cleaver_se") + "\"", screen);
+			Assert.Contains("HealthBar/opponent/opponent  [UIProgressBar 1]", screen);
+			Assert.True(Fighter("PlayerSquad").IsReadyToFight && Fighter("OpponentSqaud").IsReadyToFight);
+			Assert.Equal("", player.Run("tap " + Buttons + "light_attack_button"));
+		}
+
 		[Fact]
 		public void PauseFreezesTheFightAndResumeGoesOn()
 		{
-			GamePlayer player = QuickFight(eFightType.KO, eFightCategory.EXHIBITION_FIGHT);
-			player.Wait(5);
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.EXHIBITION_FIGHT, "cleaver_se");
+			player.Wait(4);
 			player.Run("key Escape");
 			player.Wait(1);
 			string screen = player.Show();
 			Assert.Contains("InGameMenu/PauseScreen/BC/bottom_bar/resume_button", screen);
 			Assert.Equal(0f, Time.timeScale);
+			// No restart in an exhibition fight: its energy meter is empty and the button is off.
+			Assert.Contains("restart_button/energy_bg/energy_count  \"0/", screen);
+			Assert.StartsWith("no control", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/restart_button"));
 			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/resume_button"));
 			player.Wait(1);
 			Assert.Equal(1f, Time.timeScale);
 			Assert.DoesNotContain("resume_button", player.Show());
 		}
 
-		// A fight in the junkyard arena, as the fight-info popups set it up.
-		static GamePlayer QuickFight(eFightType type = eFightType.KO, eFightCategory category = eFightCategory.QUICK_FIGHT)
+		[Fact]
+		public void AttacksComboHitAndBlockStopsTheDamage()
 		{
-			GamePlayer player = TestGame.Player();
-			player.StartBehindCheck("Loading");
-			Globals.FightType = type;
-			Globals.FightCategory = category;
-			Globals.FightTime = 10;
-			Globals.PlayerSquad.Clear();
-			Globals.PlayerSquad.Add(new RobotInfo("coyote_se"));
-			Globals.OpponentSquad.Clear();
-			Globals.OpponentSquad.Add(new RobotInfo("cleaver_se"));
-			LoadLevel.NextLevel = "grade1_isa_junkyard";
-			return player;
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			StateManager me = Fighter("PlayerSquad"), foe = Fighter("OpponentSqaud");
+			string states = "";
+			me.SetStateEvent += (state, sm) => states += " " + sm.StateName;
+			for (int i = 0; i < 3; i++)
+			{
+				player.Run("tap " + Buttons + "light_attack_button");
+				player.Wait(0.2f);
+			}
+			player.Wait(2);
+			Assert.Contains("lightattack1 lightattack2", states);
+			Assert.True(foe.HealthMgr.Health < foe.HealthMgr.MaxHealth);
+			float health = foe.HealthMgr.Health;
+			player.Run("tap " + Buttons + "heavy_attack_button");
+			player.Wait(1.5f);
+			Assert.True(foe.HealthMgr.Health < health);
+			Assert.DoesNotContain("HealthBar/opponent/opponent  [UIProgressBar 1]", player.Show());
+			// Held block: the opponent's attacks land on the block and take no health.
+			states = "";
+			Assert.Equal("", player.Run("hold " + Buttons + "block_button"));
+			health = me.HealthMgr.Health;
+			player.Wait(6);
+			Assert.Contains("blockreaction", states);
+			Assert.Equal(health, me.HealthMgr.Health);
+			player.Run("release " + Buttons + "block_button");
+			player.Wait(0.5f);
+			Assert.Equal("stance", me.StateName);
+		}
+
+		[Fact]
+		public void AbilityOnceTheBarIsFullAndRevengeWithItsQte()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			StateManager me = Fighter("PlayerSquad"), foe = Fighter("OpponentSqaud");
+			string ability = Buttons + "common/" + me.MyInfo.CommonAbility.AbilityType.ToString().ToLower() + "_button(Clone)";
+			Assert.StartsWith("no control", player.Run("tap " + ability));
+			for (int i = 0; i < 60 && me.MyInfo.CommonAbility.Status != eAbilityStatus.ReadyToActive; i++)
+			{
+				player.Run("tap " + Buttons + "light_attack_button");
+				player.Wait(0.3f);
+			}
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap " + ability));
+			player.Wait(2);
+			Assert.Equal(eAbilityStatus.Active, me.MyInfo.CommonAbility.Status);
+			Assert.True(me.AbilityMgr.AbilityPoints < 100);
+			for (int i = 0; i < 80 && !me.IsInSpecialMove; i++)
+			{
+				player.Run("tap " + Buttons + (me.RevengeMgr.IsBarFull ? "revenge" : "heavy_attack_button"));
+				player.Wait(0.3f);
+			}
+			Assert.True(me.IsInSpecialMove);
+			float health = foe.HealthMgr.Health;
+			for (int i = 0; i < 3; i++)
+				Assert.Equal("", player.Run("tap qte_asia_g_i(Clone)/qte_button"));
+			player.Wait(8);
+			Assert.True(foe.HealthMgr.Health < health);
+			Assert.False(me.IsInSpecialMove);
+		}
+
+		[Fact]
+		public void AKnockoutWinsAndTheResultScreenShows()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			// The opponent stands still, as the tutorial's steps turn its AI off.
+			Fighter("OpponentSqaud").GetComponent<AIGenericSL2>().enabled = false;
+			Beat(player);
+			Assert.Equal("death", Fighter("OpponentSqaud").StateName);
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			player.Wait(10);
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+			Assert.Contains("QuickFightResultScreen/fightresult/continue_button", player.Show());
+		}
+
+		[Fact]
+		public void PauseOpensHelpRestartCostsEnergyAndExitGoesToTheGarage()
+		{
+			GamePlayer player = TestGame.Garage();
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			Assert.Equal("", player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button"));
+			player.Wait(6);
+			int energy = UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy;
+			Assert.Equal("", player.Run("tap GUI/HUD/TC/Transition/Timer"));
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/help_button"));
+			player.Wait(1);
+			Assert.Contains("InGameMenu/PauseScreen/m_inGameHelpScreen/help/bg/close_button", player.Show());
+			player.Run("key Escape");
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/restart_button"));
+			player.Wait(8);
+			Assert.StartsWith("grade1_", Application.loadedLevelName);
+			Assert.NotEqual("grade1_garage_ld", Application.loadedLevelName);
+			Assert.Equal(energy - 1, UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy);
+			Assert.Equal("", player.Run("tap GUI/HUD/TC/Transition/Timer"));
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/exit_button"));
+			player.Wait(8);
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+			Assert.Equal(eFightResult.NONE, Globals.FightResult);
 		}
 
 		[Fact]
 		public void OpponentAiFightsBack()
 		{
-			GamePlayer player = QuickFight();
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
 			player.Wait(8);
 			StateManager me = Fighter("PlayerSquad");
 			Assert.True(me.HealthMgr.Health < me.HealthMgr.MaxHealth);
-			Assert.True(GameObject.Find("OpponentSqaud").GetComponent<SquadManager>().ActiveSquadMember.GetComponent<AIGenericSL2>().enabled);
+			Assert.True(Fighter("OpponentSqaud").GetComponent<AIGenericSL2>().enabled);
 		}
 
 		[Fact]
 		public void TimeUpEndsTheFightAndReturnsToTheGarage()
 		{
-			GamePlayer player = QuickFight(eFightType.TIME);
-			player.Wait(4);
+			GamePlayer player = Arena(eFightType.TIME, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
 			Assert.Equal("", player.Run("tap " + Buttons + "light_attack_button"));
 			player.Wait(20);
 			Assert.Equal(eFightResult.LOSE, Globals.FightResult);
