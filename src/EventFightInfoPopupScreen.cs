@@ -542,9 +542,8 @@ public class EventFightInfoPopupScreen : PopupBase, IMenuScreen {
             Globals.OpponentSquad.Clear();
             Globals.OpponentSquad.Add (m_opponentRobot);
 
-            // The AI file is chosen from the fight type and the global fight difficulty. The
-            // difficulty rating shown on this screen does not feed into it.
-            Globals.AIParameters.AIFile = Utility.AIFile (Globals.FightType, Globals.FightDifficuty);
+            // The AI file is chosen from the fight type and the difficulty shown on this screen.
+            Globals.AIParameters.AIFile = Utility.AIFile (Globals.FightType, m_eDifficulty);
             Globals.AIParameters.SmartLevelUpPoints = EventManager.Instance.CurrentEventDataList[EventManager.Instance.CurrentEventFightLevel - 1].SmartLevelUpPoints;
             Globals.AIParameters.SmartLevelDownPoints = EventManager.Instance.CurrentEventDataList[EventManager.Instance.CurrentEventFightLevel - 1].SmartLevelDownPoints;
 

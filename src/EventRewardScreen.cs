@@ -173,8 +173,6 @@ public class EventRewardScreen : PopupBase, IMenuScreen
             // only draws the ladder and never grants.
             if (isComingFromResultScreen)
             {
-                // Restriction series use a fixed length of 20 fights, matching the check in
-                // EnterButtonDelegate.
                 StartCoroutine(PresentRewardAnimatedWithDelay(currentProgrssLevel, EventManager.Instance.CurrentEventDataList.Count));
             }
             else
@@ -209,13 +207,15 @@ public class EventRewardScreen : PopupBase, IMenuScreen
 
             ReadDataFromFile("data/events/restricted_fight_" + (Globals.SelectedRestrictionFight + 1));
 
+            // The series is as long as the node's fight file, as on the map node.
+            int totalFights = restrictionFightManager.FightsDataList[Globals.SelectedRestrictionFight].TotalFights;
             if (isComingFromResultScreen)
             {
-                StartCoroutine(PresentRewardAnimatedWithDelay(currentProgrssLevel, 20));
+                StartCoroutine(PresentRewardAnimatedWithDelay(currentProgrssLevel, totalFights));
             }
             else
             {
-                UpdateProgressLadder(isComingFromResultScreen, currentProgrssLevel, 20);
+                UpdateProgressLadder(isComingFromResultScreen, currentProgrssLevel, totalFights);
                 CheckAndGrantReward(isComingFromResultScreen, currentProgrssLevel);
             }
             m_boughtByFightType = "bought_by_restriction_fight_reward";
@@ -872,9 +872,9 @@ public class EventRewardScreen : PopupBase, IMenuScreen
             {
                 UserData.Instance.SelectedRobotName = robotName;
             }
-            // Below 20 fights the series continues; at 20 it is complete and the popup just
-            // closes.
-            if (restrictionFightManager.GetCurrentFightNumber(Globals.SelectedRestrictionFight) < 20)
+            // Below the node's fight count the series continues; once all are fought it is
+            // complete and the popup just closes.
+            if (restrictionFightManager.GetCurrentFightNumber(Globals.SelectedRestrictionFight) < restrictionFightManager.FightsDataList[Globals.SelectedRestrictionFight].TotalFights)
             {
                 MenuControllerObject.ShowPopupScreen("RestrictionFightPopUp");
             }

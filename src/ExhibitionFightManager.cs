@@ -237,8 +237,8 @@ public class ExhibitionFightManager {
 
 			//create a erd
 			ExhibitionRobotData erd = new ExhibitionRobotData (name, gen, category, 
-                   PlayerHealth, PlayerLight, PlayerHeavy, PlayerSpeed, PlayerRevengeDamage, PlayerCriticalHit, 
-                   OpponentHealth, OpponentLight, OpponentHeavy, OpponentSpeed, OpponentRevengeDamage, OpponentCriticalHit,
+                   PlayerHealth, PlayerLight, PlayerHeavy, PlayerCriticalHit, PlayerSpeed, PlayerRevengeDamage, 
+                   OpponentHealth, OpponentLight, OpponentHeavy, OpponentCriticalHit, OpponentSpeed, OpponentRevengeDamage,
                    Health_Buy_Price);
 
 			//add erd to the list

@@ -399,7 +399,7 @@ public class ExhibitionFightPopupScreen : PopupBase, IMenuScreen
 			    Globals.OpponentSquad.Clear();
 			    Globals.OpponentSquad.Add(m_opponentRobot);
 
-			    Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, Globals.FightDifficuty);
+			    Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, m_eDifficulty);
 			    // The ±80 points are the AI's thresholds for going up or down a level.
 			    Globals.AIParameters.SmartLevelUpPoints = 80;
 			    Globals.AIParameters.SmartLevelDownPoints = -80;

@@ -63,13 +63,9 @@ public class MapScreen : MenuBaseScreen, IMenuScreen
     {
         base.Start();
         
-        // Restriction nodes are rechecked for every category except league fights; a league fight
-        // triggers the check only on a win.
+        // Restriction nodes are checked for every category except league fights; after a league
+        // fight the result screen checks them once the progression has moved.
         if(Globals.FightCategory != eFightCategory.LEAGUE_FIGHT)
-        {
-            CheckRestrictionNode();
-        }
-        else if(Globals.FightResult == eFightResult.WIN)
         {
             CheckRestrictionNode();
         }

@@ -596,9 +596,8 @@ public class QuickFightPopupScreen : PopupBase, IMenuScreen
 			Globals.PlayerSquad.Add((RobotInfo)UserData.Instance.SelectedRobot);
 			Globals.OpponentSquad.Clear();
 			Globals.OpponentSquad.Add(m_opponentRobot);
-			// Built from Globals.FightDifficuty, which this screen does not set; the difficulty
-			// computed in SetDifficultyLevel is only shown and used for the info bubble.
-			Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, Globals.FightDifficuty);
+			// Built from the difficulty computed in SetDifficultyLevel, as shown on this screen.
+			Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, m_eDifficulty);
 			Globals.AIParameters.SmartLevelUpPoints = 80;
 			Globals.AIParameters.SmartLevelDownPoints = -80;
 			

@@ -475,9 +475,8 @@ public class RestrictionFightInfoPopupScreen : PopupBase, IMenuScreen
                 Globals.OpponentSquad.Clear();
                 Globals.OpponentSquad.Add(m_opponentRobot);
 
-                // The AI file comes from the fight type and Globals.FightDifficuty. The difficulty
-                // computed on this screen is not used here.
-                Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, Globals.FightDifficuty);
+                // The AI file comes from the fight type and the difficulty computed on this screen.
+                Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, m_eDifficulty);
                 Globals.AIParameters.SmartLevelUpPoints = m_currentFightDetails.SmartLevelUpPoints;
                 Globals.AIParameters.SmartLevelDownPoints = m_currentFightDetails.SmartLevelDownPoints;
 

@@ -511,9 +511,8 @@ public class SpecialEventFightInfoPopupScreen : PopupBase, IMenuScreen
                 Globals.OpponentSquad.Clear();
                 Globals.OpponentSquad.Add(m_opponentRobot);
 
-                // The AI file depends on Globals.FightDifficuty, which this screen does not set.
-                // It keeps whatever value was last assigned elsewhere.
-                Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, Globals.FightDifficuty);
+                // The AI file depends on the difficulty computed on this screen.
+                Globals.AIParameters.AIFile = Utility.AIFile(Globals.FightType, m_eDifficulty);
                 Globals.AIParameters.SmartLevelUpPoints = SpecialEventManager.Instance.CurrentEventDataList[SpecialEventManager.Instance.CurrentEventFightLevel - 1].SmartLevelUpPoints;
                 Globals.AIParameters.SmartLevelDownPoints = SpecialEventManager.Instance.CurrentEventDataList[SpecialEventManager.Instance.CurrentEventFightLevel - 1].SmartLevelDownPoints;
 

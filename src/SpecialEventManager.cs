@@ -52,11 +52,11 @@ public class SpecialEventManager
 		TimeSpan prevEventTimeSpan = new TimeSpan ();
 		prevEventTimeSpan = previousEventLastDayTime - DateTime.Now;
 
-		// Once the stored last day has passed, the finished flag is set, the fight level goes back
-		// to 1 and the stored date is cleared so this runs only once.
+		// Once the stored end of the last day has passed, the finished flag is cleared for the next
+		// event, the fight level goes back to 1 and the stored date is cleared so this runs only once.
 		if (prevEventTimeSpan.TotalSeconds <= 0) 
 		{
-			IsChristmasEventFinished = true;
+			IsChristmasEventFinished = false;
 			CurrentEventFightLevel = 1;
 			CustomPlayerPref.SetString (Key_PreviousEventLastDayTime, string.Empty);
 		}
@@ -104,10 +104,10 @@ public class SpecialEventManager
 					// The saved level is kept only while some event is active; the current value,
 					// normally 1, is the default when nothing has been saved.
 					m_iCurrentEventFightLevel = CustomPlayerPref.GetInt (Key_CurrentEventFightLevel, m_iCurrentEventFightLevel);
-					CustomPlayerPref.SetString (Key_PreviousEventLastDayTime, endTimeOfEvent.ToString());
 					// The countdown ends at midnight after the last event day, e.g. an end date of
-					// the 24th gives 00:00 on the 25th.
+					// the 24th gives 00:00 on the 25th; the event is over for a restart from then on.
 					m_endDayTime = endTimeOfEvent.AddDays(1).Date;
+					CustomPlayerPref.SetString (Key_PreviousEventLastDayTime, m_endDayTime.ToString());
 					// Only the first matching line counts, so overlapping events resolve to the
 					// one listed earliest.
 					return;
@@ -235,7 +235,7 @@ public class SpecialEventManager
 
 	/// <summary>
 	/// Finished when every level in the map data has been passed, e.g. level 11 with 10 entries, or
-	/// when the saved flag is set; the getter also saves the flag as a side effect.
+	/// when the saved flag is set; the getter also saves the flag for a running event.
 	/// </summary>
 	public bool IsEventFinish
 	{
@@ -243,7 +243,11 @@ public class SpecialEventManager
 		{
 			if (CurrentEventFightLevel > CurrentEventDataList.Count || IsChristmasEventFinished)
 			{
-				IsChristmasEventFinished = true;
+				// With no event running the list is empty; the flag is kept for a running event only.
+				if (m_specialEvent != null)
+				{
+					IsChristmasEventFinished = true;
+				}
 				return true;
 			}
 
