@@ -188,5 +188,96 @@ namespace Game.Tests
 			Assert.Equal("no control at ExhibitionFightPopUpScreen/fightinfo/fight_button\n", player.Run("tap ExhibitionFightPopUpScreen/fightinfo/fight_button"));
 			Assert.Equal(360, PlayerCurrency.Instance.Gold);
 		}
+	
+
+		// The exhibition robots keep the file's critical, speed and revenge; each popup's AI follows the
+		// difficulty it shows, not the one a league popup left behind.
+		[Fact]
+		public void FightsUseTheirOwnStatsAndShownDifficulty()
+		{
+			GamePlayer player = Map(7, () =>
+			{
+				CustomPlayerPref.SetString("ExhibitionFightPlayerRobot", "coyote_se");
+				CustomPlayerPref.SetString("ExhibitionFightOpponentRobot", "sumoistnoodle");
+			});
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node7/round_fight(Clone)/fight_button");
+			player.Wait(1);
+			Assert.Contains("\"Difficulty extreme\"", player.Show());
+			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/bg/close_button");
+			player.Wait(1);
+			player.Run("tap " + ExhibitionTile);
+			player.Wait(1);
+			Assert.Contains("ExhibitionFightPopUpScreen/fightinfo/panel_1/difficulty/difficulty_status  \"Difficulty medium\"", player.Show());
+			player.Run("tap ExhibitionFightPopUpScreen/fightinfo/fight_button");
+			player.Wait(1);
+			Assert.Equal(Utility.AIFile(eFightType.KO, eDifficulty.MEDIUM), Globals.AIParameters.AIFile);
+			RobotStats stats = Globals.PlayerSquad[0].Stats;
+			Assert.Equal(new[] { 5f, 100f, 580f }, new[] { stats.CriticalHit.BaseValue, stats.Speed.BaseValue, stats.RevengeDamage.BaseValue });
+			stats = Globals.OpponentSquad[0].Stats;
+			Assert.Equal(new[] { 5f, 100f, 550f }, new[] { stats.CriticalHit.BaseValue, stats.Speed.BaseValue, stats.RevengeDamage.BaseValue });
+		}
+
+		// An earlier special event that ended (finished or never run) does not hide the next one, and a
+		// restart on an event's last day keeps its progress.
+		[Fact]
+		public void SpecialEventShowsAfterAnEarlierOneAndLastsItsLastDay()
+		{
+			string past = "holiday,2001-01-01,2001-01-02,cleaver_se,GEMS,50\n";
+			string data = TestGame.TempFolder();
+			using (new Data("data/special_event_list.txt", past))
+			{
+				TestGame.Garage(data);
+				Assert.False(SpecialEventManager.Instance.IsSpecialEventGoingOn);
+			}
+			GamePlayer player = Map(7, () =>
+			{
+				CustomPlayerPref.SetString("PreviousEventLastDayTime", DateTime.Now.AddDays(-1).ToString());
+				CustomPlayerPref.SetInt("ChristmasEventFinished", 1);
+			});
+			Assert.Contains(SpecialMarker + "/fight_bar  [UIProgressBar 0]", player.Show());
+
+			string today = "holiday," + DateTime.Now.AddDays(-3).ToString("yyyy-MM-dd") + "," + DateTime.Now.ToString("yyyy-MM-dd") + ",cleaver_se,GEMS,50\n";
+			using (new Data("data/special_event_list.txt", today))
+			{
+				player = Map(7);
+				Assert.True(SpecialEventManager.Instance.IsSpecialEventGoingOn);
+				CustomPlayerPref.SetInt("CurrentSpecialEventFightLevel", 3);
+				player = new GamePlayer(EngineHost.PersistentDataPath, TestGame.Web("1"));
+				player.StartBehindCheck("grade1_garage_ld");
+				player.Wait(2);
+				player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+				player.Wait(2);
+				Assert.Contains(SpecialMarker + "/fight_bar  [UIProgressBar 0.1]", player.Show());
+			}
+		}
+
+		// A league win unlocks each restricted series once; a series' ladder is as long as its fight file.
+		[Fact]
+		public void RestrictedSeriesUnlockOnceAndSpanTheirFile()
+		{
+			GamePlayer player = Map(7);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node7/round_fight(Clone)/fight_button");
+			player.Wait(1);
+			Fight(player, "LeagueFightInfoPopupScreen", "empty1");
+			Assert.Equal(8, PlayerProgression.Instance.CurrentProgressionLevel);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(3);
+			string map = player.Show();
+			Assert.Contains(RestrictedNode + "0/fight_bar", map);
+			Assert.DoesNotContain(RestrictedNode + "1", map);
+			Assert.DoesNotContain(EngineHost.LoggedExceptions, e => e.StackTrace.Contains("Restriction"));
+
+			string[] lines = File.ReadAllLines(Path.Combine(EngineHost.ResourcesFolder, "data/map/restricted_fight_1.txt"));
+			using (new Data("data/map/restricted_fight_1.txt", string.Join("\n", lines, 0, 11)))
+			{
+				player = Map(7, () => CustomPlayerPref.SetInt("RestrictedCurrentFightNumberOnFight_1", 9));
+				Assert.Contains(RestrictedNode + "0/fight_bar  [UIProgressBar 0.9]", player.Show());
+				player.Run("tap " + RestrictedNode + "0");
+				player.Wait(1);
+				string ladder = player.Show();
+				Assert.Contains(Ladder + "blocks/block3/EventProgressBar  [UIProgressBar 1]", ladder);
+				Assert.Contains(Ladder + "blocks/block4/EventProgressBar  [UIProgressBar 0.6]", ladder);
+			}
+		}
 	}
 }
