@@ -145,6 +145,76 @@ namespace Game.Tests
 			Assert.Matches("tips  \"Tip \\d+:", player.Show());
 		}
 
+		// D14 (menu): from the first launch, after the tutorial fight is won: the hit list's NPC lines, the
+		// name prompt (an empty name asks again), the bosses' lines, the robot cards with the build bubble,
+		// build and deliver, select, the skip prompt, then the map's first-fight bubble and its node.
+		[Fact]
+		public void TutorialStepsFromHitListToFirstFight()
+		{
+			GamePlayer player = new GamePlayer(TestGame.TempFolder(), TestGame.Web("1"));
+			player.StartBehindCheck("InitialSplashOrIntro");
+			player.Wait(1);
+			// As the won tutorial fight leaves it (InGameMenuController), back to the menu.
+			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.INTRO_HIT_LIST;
+			FTUE.Instance.SaveCurrentFTUEStage();
+			Globals.FightResult = eFightResult.WIN;
+			Application.LoadLevel("grade1_garage_ld");
+			player.Wait(3);
+			Assert.Contains("NPCManager/Generic/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Ftue npc 1\"", player.Show());
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Contains("Profile name ftue", player.Show());
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			player.Run("tap EditTagLinePopup/done_button");
+			player.Wait(1);
+			Assert.Contains("EditTagLinePopup/popup_title  \"Profile name title\"", player.Show());
+			player.Run("type EditTagLinePopup/EnterText Rookie");
+			player.Run("tap EditTagLinePopup/done_button");
+			player.Wait(3);
+			Assert.Equal("Rookie", ServerCodeWrapper.Instance.MyPvPProfile.DisplayName);
+			// The hit list's twelve bosses (levels 5 to 60) load without fault.
+			Assert.DoesNotContain(EngineHost.LoggedExceptions, e => e.StackTrace.Contains("IntermediatePopup"));
+			foreach (string line in new[] { "Ftue npc 2", "Ftue npc 3", "Ftue npc 4" })
+			{
+				Assert.Contains(line, player.Show());
+				player.Run("tap NPCManager/Generic/trans");
+				player.Wait(3);
+			}
+			Assert.Equal(eFTUE_STAGE.BUY_ROBOT_STAGE, FTUE.Instance.CurrentStageFTUE);
+Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first robot txt\"", player.Show());
+			// The new player's start money (the server stand-in starts new players at none).
+			UserData.Instance.BalanceCurrency.AddGold(1000);
+			UserData.Instance.BalanceCurrency.AddGems(1);
+			const string Info = "RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/";
+			player.Run("tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)/sumoistnoodle/robotImage");
+			player.Wait(2);
+			player.Run("tap " + Info + "build/build_button");
+			player.Wait(2);
+			Assert.Equal(eFTUE_STAGE.DELIEVERY_ROBOT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			Assert.Contains(Info + "deliver/deliver_button/gems_amount  \"‰ 1\"", player.Show());
+			player.Run("tap " + Info + "deliver/deliver_button");
+			player.Wait(1);
+			player.Run("tap " + Info + "select/select_button");
+			player.Wait(3);
+			Assert.Equal(eFTUE_STAGE.INTRODUCE_FIRST_FIGHT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			Assert.Contains("GenericPopup/popup/title  \"Skip tutorial title\"", player.Show());
+			player.Run("tap GenericPopup/popup/yes_button");
+			player.Wait(2);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(3);
+			Assert.Contains("Ftue npc 6", player.Show());
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Equal(eFTUE_STAGE.PLAY_FIRST_FIGHT_STAGE, FTUE.Instance.CurrentStageFTUE);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			string screen = player.Show();
+			Assert.Contains("LeagueFightInfoPopupScreen/fightinfo/fight_button", screen);
+			Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Intro energy short desc\"", screen);
+			Assert.True(UserData.Instance.OwnedRobots.Contains("sumoistnoodle"));
+		}
+
 		// D14 (menu): the upgrade step's two NPC bubbles lead to the upgrade screen, one tap each.
 		[Fact]
 		public void TutorialUpgradeStepTalksThroughNpcBubbles()
@@ -158,6 +228,95 @@ namespace Game.Tests
 			player.Run("tap NPCManager/Generic/trans");
 			player.Wait(2);
 			Assert.Contains("UpgradeScreen/CC/upgrade_stage", player.Show());
+		}
+
+		// Wins the first league fight from the garage (the pause screen's cheat Win) and waits on the result screen.
+		static void WinFirstLeagueFight(GamePlayer player)
+		{
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button");
+			player.Wait(6);
+			player.Run("tap GUI/HUD/TC/Transition/Timer");
+			player.Wait(1);
+			player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1");
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			player.Wait(15);
+		}
+
+		// D12: the fifth won fight of the day pays 2 gems in the bonus popup after the league result, once;
+		// the sixth pays nothing.
+		[Fact]
+		public void FifthLeagueWinOfTheDayPaysTheDailyBonusOnce()
+		{
+			GamePlayer player = TestGame.Garage();
+			DailyRewardManager.Instance.DailyWinFightCounts = 4;
+			WinFirstLeagueFight(player);
+			int gems = UserData.Instance.BalanceCurrency.Gems;
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(1);
+			string screen = player.Show();
+			Assert.Contains("DailyBonusCollectionPopup/daily_activity_msg  \"Daily activity msg 5\"", screen);
+			Assert.Contains("DailyBonusCollectionPopup/amount  \"‰ 2\"", screen);
+			player.Run("tap DailyBonusCollectionPopup/collect_button");
+			player.Run("tap DailyBonusCollectionPopup/collect_button");
+			player.Wait(2);
+			Assert.DoesNotContain("DailyBonusCollectionPopup/", player.Show());
+			Assert.Equal(gems + 2, UserData.Instance.BalanceCurrency.Gems);
+
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			player.Run("tap MapScreen/BC/bottom_bar/back_button");
+			player.Wait(2);
+			WinFirstLeagueFight(player);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(1);
+			Assert.DoesNotContain("DailyBonusCollectionPopup/", player.Show());
+			Assert.Equal(6, DailyRewardManager.Instance.DailyWinFightCounts);
+		}
+
+		// D13: after a won league fight the support NPC advises the cheapest upgrade the player can pay;
+		// its upgrade button opens the upgrade screen. Within 30 minutes it is not repeated.
+		[Fact]
+		public void UpgradeAdviceAfterAWinOpensTheUpgradeScreen()
+		{
+			GamePlayer player = TestGame.Garage();
+			WinFirstLeagueFight(player);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(3);
+			Assert.Matches("NPCManager/Generic/Msg  \"RGBA\\(0.000, 0.000, 0.000, 1.000\\)Npc upgrade advice [12]\"", player.Show());
+			player.Run("tap NPCManager/Generic/upgrade");
+			player.Wait(2);
+			Assert.Contains("UpgradeScreen/", player.Show());
+			MenuController menu = GameObject.Find("Menu/MenuController").GetComponent<MenuController>();
+			menu.ShowRateUpgradeResearchBuySuggestion();
+			player.Wait(1);
+			Assert.DoesNotContain("NPCManager/Generic/Msg", player.Show());
+		}
+
+		// D13: from the third fight of a session on, the support NPC offers a one-time deal on an unowned
+		// robot of the player's tier (a level 16 player is in tier II); tapping the bubble opens the deal
+		// screen for that robot.
+		[Fact]
+		public void ThirdFightOfTheSessionOffersAOneTimeDeal()
+		{
+			GamePlayer player = TestGame.Garage();
+			PlayerProgression.Instance.CurrentProgressionLevel = 16;
+			Globals.FightCountInSession = 2;
+			WinFirstLeagueFight(player);
+			UnityEngine.Random.InitState(1);
+			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
+			player.Wait(3);
+			string screen = player.Show();
+			Assert.Matches("NPCManager/Generic/Msg  \"RGBA\\(0.000, 0.000, 0.000, 1.000\\)One time deal offering Communist Smasher\"", screen);
+			Assert.Equal(0, Globals.FightCountInSession);
+			player.Run("tap NPCManager/Generic/trans");
+			player.Wait(2);
+			Assert.Contains("OneTimeDealScreen/", player.Show());
+			Assert.Contains(MenuBaseScreen.GetTextByTextID("robot_name_" + UserData.Instance.ClickedRobotName), screen);
 		}
 
 		// Slips: a 2-star unlock's notification starts from one star; day 7's card roll leaves the
