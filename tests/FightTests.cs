@@ -272,5 +272,24 @@ namespace Game.Tests
 			Assert.Equal(eFightResult.LOSE, Globals.FightResult);
 			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
 		}
+
+		[Fact]
+		public void RoundFightCountsEachKnockoutAndEndsAtTwoWins()
+		{
+			GamePlayer player = Arena(eFightType.ROUND, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			Fighter("OpponentSqaud").GetComponent<AIGenericSL2>().enabled = false;
+			Beat(player);
+			player.Wait(6);
+			Assert.Contains("Rounds/player  [UIProgressBar 0.5]", player.Show());
+			Assert.Equal("grade1_isa_junkyard_ld", Application.loadedLevelName);
+			Assert.True(Fighter("OpponentSqaud").IsReadyToFight);
+			Assert.Equal(Fighter("OpponentSqaud").HealthMgr.MaxHealth, Fighter("OpponentSqaud").HealthMgr.Health);
+			Beat(player);
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+		}
 	}
 }
