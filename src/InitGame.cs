@@ -40,7 +40,7 @@ public class InitGame : TorriMexBehaviour
         m_opponentSquadManager.LoadSpecialMoveAnimation();
 
         // Only the starting active members are linked to each other, the input and the cameras.
-        // Linking any member that is switched in later happens elsewhere.
+        // SquadManager.SwitchMember links a member switched in later.
         m_playerSquadManager.ActiveSquadMember.OpponentSM = m_opponentSquadManager.ActiveSquadMember;
         m_opponentSquadManager.ActiveSquadMember.OpponentSM = m_playerSquadManager.ActiveSquadMember;
 
@@ -55,8 +55,7 @@ public class InitGame : TorriMexBehaviour
         // moves.
         SpecialCameraNew specialCam = CreateSpecialCamera();
         specialCam.gameCamera = m_gameCamera;
-        // Every squad member gets it: SquadManager.Reset resets them all, and a switched-in member
-        // plays its moves with it.
+        // Every squad member gets it: a switched-in member plays its moves with it.
         foreach (SquadManager.Squad member in m_playerSquadManager.SquadMemebers)
             member.sm.SpecialCam = specialCam;
         foreach (SquadManager.Squad member in m_opponentSquadManager.SquadMemebers)
@@ -101,13 +100,17 @@ public class InitGame : TorriMexBehaviour
         SquadManager playerSquadManager = (SquadManager)playerSquad.AddComponent<SquadManager>();
         playerSquadManager.Init(Globals.PlayerSquad, eUnitType.Player);
 
-        // UnitType and both bars must be set before HealthManager.Start, which reads them.
-        playerSquadManager.ActiveSquadMember.HealthMgr.UnitType = eUnitType.Player;
+        // UnitType and both bars must be set before HealthManager.Start, which reads them. Every
+        // member gets them: a member switched in later runs its Start then.
+        foreach (SquadManager.Squad member in playerSquadManager.SquadMemebers)
+        {
+            member.sm.HealthMgr.UnitType = eUnitType.Player;
 
-        playerSquadManager.ActiveSquadMember.HealthMgr.HealthBar = GameObject.Find("HealthBar/player/player").GetComponent<UIProgressBar>();
-        playerSquadManager.ActiveSquadMember.HealthMgr.LowHealthBar = GameObject.Find("HealthBar/player/player_low").GetComponent<UIProgressBar>();
-        playerSquadManager.ActiveSquadMember.AbilityMgr.AbilityBar = GameObject.Find("HUD/TC/Transition/SpecialBar/player").GetComponent<UIProgressBar>();
-        playerSquadManager.ActiveSquadMember.RevengeMgr.RevengeBar = GameObject.Find("RevengeBar/player").GetComponent<UIProgressBar>();
+            member.sm.HealthMgr.HealthBar = GameObject.Find("HealthBar/player/player").GetComponent<UIProgressBar>();
+            member.sm.HealthMgr.LowHealthBar = GameObject.Find("HealthBar/player/player_low").GetComponent<UIProgressBar>();
+            member.sm.AbilityMgr.AbilityBar = GameObject.Find("HUD/TC/Transition/SpecialBar/player").GetComponent<UIProgressBar>();
+            member.sm.RevengeMgr.RevengeBar = GameObject.Find("RevengeBar/player").GetComponent<UIProgressBar>();
+        }
 
         playerSquad.transform.position = characterPos.position;
         playerSquad.transform.rotation = characterPos.rotation;
@@ -133,12 +136,15 @@ public class InitGame : TorriMexBehaviour
         SquadManager opponentSquadManager = (SquadManager)opponentSquad.AddComponent<SquadManager>();
         opponentSquadManager.Init(Globals.OpponentSquad, eUnitType.Opponent);
 
-        opponentSquadManager.ActiveSquadMember.HealthMgr.UnitType = eUnitType.Opponent;
+        foreach (SquadManager.Squad member in opponentSquadManager.SquadMemebers)
+        {
+            member.sm.HealthMgr.UnitType = eUnitType.Opponent;
 
-        opponentSquadManager.ActiveSquadMember.HealthMgr.HealthBar = GameObject.Find("HealthBar/opponent/opponent").GetComponent<UIProgressBar>();
-        opponentSquadManager.ActiveSquadMember.HealthMgr.LowHealthBar = GameObject.Find("HealthBar/opponent/opponent_low").GetComponent<UIProgressBar>();
-        opponentSquadManager.ActiveSquadMember.AbilityMgr.AbilityBar = GameObject.Find("HUD/TC/Transition/SpecialBar/opponent").GetComponent<UIProgressBar>();
-        opponentSquadManager.ActiveSquadMember.RevengeMgr.RevengeBar = GameObject.Find("RevengeBar/opponent").GetComponent<UIProgressBar>();
+            member.sm.HealthMgr.HealthBar = GameObject.Find("HealthBar/opponent/opponent").GetComponent<UIProgressBar>();
+            member.sm.HealthMgr.LowHealthBar = GameObject.Find("HealthBar/opponent/opponent_low").GetComponent<UIProgressBar>();
+            member.sm.AbilityMgr.AbilityBar = GameObject.Find("HUD/TC/Transition/SpecialBar/opponent").GetComponent<UIProgressBar>();
+            member.sm.RevengeMgr.RevengeBar = GameObject.Find("RevengeBar/opponent").GetComponent<UIProgressBar>();
+        }
 
         // Tag-team AI is added only when the opponent has more than one member.
         if (Globals.OpponentSquad.Count > 1)

@@ -161,6 +161,8 @@ public class SquadManager : TorriMexBehaviour
 			ActiveSquadMember.HealthMgr.ReduceHealth(ActiveSquadMember.HealthMgr.Health);
 			m_IGMCtrl.DeclareResult();
 		}
+		else
+			m_IGMCtrl.Invoke("RestartFight", 1.0f);
 	}
 	
 	public bool SwitchMember()
@@ -226,10 +228,9 @@ public class SquadManager : TorriMexBehaviour
 	
 	public void Reset()
 	{
-		for(int i = 0; i < m_squadMembers.Count; i++)
-		{
-			m_squadMembers[i].sm.Reset();
-		}
+		// Only the fighting member: StateManager.Reset activates its robot, and a member not yet
+		// switched in has not run Start (no pose to go back to, no opponent).
+		m_activeSquadMember.Reset();
 	}
 	public void LoadSpecialMoveAnimation()
 	{

@@ -57,11 +57,12 @@ public class TagTeamAI : MonoBehaviour
 		if (member.HealthMgr.Health / member.HealthMgr.MaxHealth > SWITCH_HEALTH_PERCENTAGE)
 			return false;
 
-		// Only worth it while another member is still standing.
+		// Only worth it while another member is still standing with more health (one not switched
+		// in yet has not started: no health set, fresh).
 		for (int i = 0; i < m_squad.SquadMemebers.Count; i++)
 		{
 			SquadManager.Squad other = m_squad.SquadMemebers[i];
-			if (other.sm != member && !other.IsDead && other.sm.HealthMgr.Health > member.HealthMgr.Health)
+			if (other.sm != member && !other.IsDead && (other.sm.HealthMgr.MaxHealth <= 0f || other.sm.HealthMgr.Health > member.HealthMgr.Health))
 				return true;
 		}
 

@@ -291,5 +291,38 @@ namespace Game.Tests
 			Assert.Equal(eFightResult.WIN, Globals.FightResult);
 			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
 		}
+
+		[Fact]
+		public void SquadOpponentTagsOutAndFightsOnWithTheNextMemberAfterAKnockout()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se", "coyote_se");
+			player.Wait(3);
+			SquadManager squad = GameObject.Find("OpponentSqaud").GetComponent<SquadManager>();
+			StateManager first = squad.ActiveSquadMember;
+			// Low on health, the first member tags out to the second (TagTeamAI), which takes over the bars.
+			for (int i = 0; i < 100 && first.HealthMgr.Health > first.HealthMgr.MaxHealth * TagTeamAI.SWITCH_HEALTH_PERCENTAGE; i++)
+			{
+				player.Run("tap " + Buttons + "heavy_attack_button");
+				player.Wait(0.3f);
+			}
+			player.Wait(2);
+			Assert.Equal("coyote_se", squad.ActiveSquadMember.name);
+			Assert.True(first.HealthMgr.Health > 0);
+			Assert.Contains("HealthBar/opponent/opponent  [UIProgressBar 1]", player.Show());
+			// After a knockout the other member comes in and the bout starts again.
+			for (int i = 0; i < 200 && !squad.SquadMemebers.Any(m => m.IsDead); i++)
+			{
+				player.Run("tap " + Buttons + "heavy_attack_button");
+				player.Wait(0.3f);
+			}
+			player.Wait(4);
+			Assert.True(squad.ActiveSquadMember.HealthMgr.Health > 0);
+			Assert.True(squad.ActiveSquadMember.IsReadyToFight && Fighter("PlayerSquad").IsReadyToFight);
+			Assert.Equal(eFightResult.NONE, Globals.FightResult);
+			Beat(player);
+			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(1);
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+		}
 	}
 }
