@@ -160,7 +160,7 @@ namespace Game.Tests
 			Globals.FightResult = eFightResult.WIN;
 			Application.LoadLevel("grade1_garage_ld");
 			player.Wait(3);
-			Assert.Contains("NPCManager/Generic/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Ftue npc 1\"", player.Show());
+			Assert.Contains("NPCManager/Generic/Msg  \"Ftue npc 1\"", player.Show());
 			player.Run("tap NPCManager/Generic/trans");
 			player.Wait(2);
 			Assert.Contains("Profile name ftue", player.Show());
@@ -182,7 +182,7 @@ namespace Game.Tests
 				player.Wait(3);
 			}
 			Assert.Equal(eFTUE_STAGE.BUY_ROBOT_STAGE, FTUE.Instance.CurrentStageFTUE);
-Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first robot txt\"", player.Show());
+Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			// The new player's start money (the server stand-in starts new players at none).
 			UserData.Instance.BalanceCurrency.AddGold(1000);
 			UserData.Instance.BalanceCurrency.AddGems(1);
@@ -211,7 +211,7 @@ Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first r
 			player.Wait(2);
 			string screen = player.Show();
 			Assert.Contains("LeagueFightInfoPopupScreen/fightinfo/fight_button", screen);
-			Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Intro energy short desc\"", screen);
+			Assert.Contains("HelpBubble/Msg  \"Intro energy short desc\"", screen);
 			Assert.True(UserData.Instance.OwnedRobots.Contains("sumoistnoodle"));
 		}
 
@@ -287,7 +287,7 @@ Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first r
 			WinFirstLeagueFight(player);
 			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
 			player.Wait(3);
-			Assert.Matches("NPCManager/Generic/Msg  \"RGBA\\(0.000, 0.000, 0.000, 1.000\\)Npc upgrade advice [12]\"", player.Show());
+			Assert.Matches("NPCManager/Generic/Msg  \"Npc upgrade advice [12]\"", player.Show());
 			player.Run("tap NPCManager/Generic/upgrade");
 			player.Wait(2);
 			Assert.Contains("UpgradeScreen/", player.Show());
@@ -311,7 +311,7 @@ Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first r
 			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
 			player.Wait(3);
 			string screen = player.Show();
-			Assert.Matches("NPCManager/Generic/Msg  \"RGBA\\(0.000, 0.000, 0.000, 1.000\\)One time deal offering Communist Smasher\"", screen);
+			Assert.Matches("NPCManager/Generic/Msg  \"One time deal offering Communist Smasher\"", screen);
 			Assert.Equal(0, Globals.FightCountInSession);
 			player.Run("tap NPCManager/Generic/trans");
 			player.Wait(2);

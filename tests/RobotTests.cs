@@ -76,7 +76,7 @@ namespace Game.Tests
 			string screen = Taps(player, "GarageScreen/BC/bottom_bar/robot_button");
 			Assert.Contains(Info + "upgrade_panel/status  \"Selected\"", screen);
 			Assert.Contains(Info + "logo/stats/rating  \"†245\"", screen);
-			Assert.Contains(Info + "upgrade_panel/health/health_value  \"1000" + Globals.ResearchBonusColor + " +~0\"", screen);
+			Assert.Contains(Info + "upgrade_panel/health/health_value  \"1000 +~0\"", screen);
 			Assert.Contains(Info + "upgrade_panel/abilities/common/shockshield_button(Clone)", screen);
 			Assert.Contains("tier1_list/RobotCardContainer(Clone)/sumoistnoodle/m_tickMark", screen);
 
