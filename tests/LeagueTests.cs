@@ -1,4 +1,4 @@
-// D1-D3, D8: the league map, league fights and their result, the boss time bonus, the quick fight.
+// D1-D3, D8: the league map, a league fight and its result, the boss time bonus, the quick fight.
 using System;
 using Host;
 using UnityEngine;
@@ -8,10 +8,15 @@ namespace Game.Tests
 {
 	public class LeagueTests
 	{
-		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, then started anew.
-		static GamePlayer Veteran(out string data, int level = 1)
+		const string Nodes = "MapScreen/BC/map/map_areas/nodes/";
+		const string LeaguePopup = "LeagueFightInfoPopupScreen/fightinfo/";
+		const string LeagueResult = "LeagueFightResultScreen/fightresult/";
+
+		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does (at a map level,
+		// with extra set-up through the game's own calls), then started anew on the map.
+		static GamePlayer Veteran(int level, Action setUp = null)
 		{
-			data = TestGame.TempFolder();
+			string data = TestGame.TempFolder();
 			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("Loading");
 			NPCManager.doneShowingPlayerNPC = true;
@@ -21,103 +26,185 @@ namespace Game.Tests
 			UserData.Instance.DeliverRobot("sumoistnoodle");
 			UserData.Instance.SelectedRobotName = "sumoistnoodle";
 			PlayerProgression.Instance.CurrentProgressionLevel = level;
+			if (setUp != null)
+				setUp();
 			player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
-			player.Wait(2);
+			player.Wait(3);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(1);
+			// The garage's one-time notices and offers come up first; the player closes them.
+			foreach (string close in new[] { "BuildUpdateInfo/info/ok_button", "SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button" })
+				if (player.Run("tap " + close) == "")
+					player.Wait(1);
 			return player;
 		}
 
-		[Fact]
-		public void Explore()
-		{
-			string data;
-			GamePlayer player = Veteran(out data);
-			Console.Error.WriteLine("=== GARAGE\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap GarageScreen/BC/bottom_bar/play_button"));
-			player.Wait(2);
-			Console.Error.WriteLine("=== MAP\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button"));
-			player.Wait(2);
-			Console.Error.WriteLine("=== POPUP\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button"));
-			player.Wait(6);
-			Console.Error.WriteLine("=== ARENA " + Application.loadedLevelName + " energy " + UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy + "\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap GUI/HUD/TC/Transition/Timer"));
-			player.Wait(1);
-			Console.Error.WriteLine(player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1"));
-			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-				player.Wait(1);
-			player.Wait(1);
-			Console.Error.WriteLine("=== RESULT " + Application.loadedLevelName + " " + Globals.FightResult + " " + Globals.WinStarCount + "\n" + player.Show());
-			player.Wait(15);
-			Console.Error.WriteLine("=== RESULT2 " + PlayerProgression.Instance.CurrentProgressionLevel + "\n" + player.Show());
-			Console.Error.WriteLine("gold " + PlayerCurrency.Instance.Gold + " gems " + PlayerCurrency.Instance.Gems + " stars1 " + PlayerProgression.Instance.GetStarCount(1) + " trophies " + ServerCodeWrapper.Instance.MyPvPProfile.PvPTrophies);
-			Console.Error.WriteLine(player.Run("tap LeagueFightResultScreen/fightresult/continue_button"));
-			player.Wait(8);
-			Console.Error.WriteLine("=== MAP2\n" + player.Show());
-			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
-		}
-
+		// Ends the running fight from the pause screen's cheat buttons (empty1 wins, empty2 loses), round by
+		// round, and waits for the menu.
 		static void EndFight(GamePlayer player, string button)
 		{
+			player.Wait(5);
 			for (int round = 0; round < 3 && Application.loadedLevelName != "grade1_garage_ld"; round++)
 			{
 				for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
 					player.Wait(0.5f);
 				player.Wait(0.5f);
-				Console.Error.WriteLine(player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
+				Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
 				for (int i = 0; i < 12 && Application.loadedLevelName != "grade1_garage_ld"; i++)
 					player.Wait(1);
 			}
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+			player.Wait(10);
+		}
+
+		static void FightNode(GamePlayer player, string node, string button)
+		{
+			Assert.Equal("", player.Run("tap " + Nodes + node + "/fight_button"));
+			player.Wait(2);
+			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
+			EndFight(player, button);
 		}
 
 		[Fact]
-		public void ExploreBoss()
+		public void MapShowsNodesStarsCurrentNodeAndBossTimer()
 		{
-			string data;
-			GamePlayer player = Veteran(out data, 5);
-			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
-			player.Wait(2);
-			Console.Error.WriteLine("=== MAP\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap MapScreen/BC/map/map_areas/nodes/node5/boss_fight(Clone)/fight_button"));
+			GamePlayer player = Veteran(3, () =>
+			{
+				PlayerProgression.Instance.SelectedProgressionLevel = 1;
+				PlayerProgression.Instance.SaveStarCount(3);
+				PlayerProgression.Instance.SelectedProgressionLevel = 2;
+				PlayerProgression.Instance.SaveStarCount(1);
+			});
+			string map = player.Show();
+			Assert.Contains(Nodes + "node1/default_fight(Clone)/fight_button/star  [UIProgressBar 1]", map);
+			Assert.Contains(Nodes + "node2/round_fight(Clone)/fight_button/star  [UIProgressBar 0.33]", map);
+			Assert.Contains(Nodes + "node3/timebased_fight(Clone)/fight_button  [UIButton]", map);
+			Assert.DoesNotContain(Nodes + "node3/timebased_fight(Clone)/fight_button/star", map);
+			Assert.DoesNotContain(Nodes + "node4/survival_fight(Clone)/fight_button", map);
+			Assert.Matches("node5/boss_fight\\(Clone\\)/fight_button/bonus/bonus_time  \"(59:\\d\\d|1:00:00)\"", map);
+			Assert.Contains(Nodes + "node10/boss_fight(Clone)/levelnum_bg/levelnum  \"10\"", map);
+			Assert.Contains("MapScreen/BL/screen_tier_name  \"" + MenuBaseScreen.GetTextByTextID("tier1_text").ToUpper() + "\"", map);
+
+			// The boss ahead of the player's node answers with a taunt, not a fight.
+			player.Run("tap " + Nodes + "node5/boss_fight(Clone)/fight_button");
 			player.Wait(1);
-			Console.Error.WriteLine(player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button"));
-			player.Wait(6);
-			EndFight(player, "empty1");
-			player.Wait(12);
-			Console.Error.WriteLine("=== RESULT " + Globals.FightResult + " gold " + PlayerCurrency.Instance.Gold + "\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap LeagueFightResultScreen/fightresult/continue_button"));
+			Assert.DoesNotContain(LeaguePopup + "fight_button", player.Show());
+			Assert.Contains(MenuBaseScreen.GetTextByTextID("npc_play_previos_fight_taunt"), player.Show());
+
+			player.Run("tap NPCManager/Generic/trans");
+			player.Run("tap " + Nodes + "node3/timebased_fight(Clone)/fight_button");
+			player.Wait(1);
+			Assert.Contains(LeaguePopup + "panel_3/fight_reward/reward_gold  \"∞ 350\"", player.Show());
+		}
+
+		[Fact]
+		public void LeagueWinPaysSavesStarsAdvancesAndReplayPaysLess()
+		{
+			GamePlayer player = Veteran(1);
+			FightNode(player, "node1/default_fight(Clone)", "empty1");
+			Assert.Equal(4, UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy);
+			string result = player.Show();
+			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 250\"", result);
+			Assert.Contains(LeagueResult + "panel_2/3star_reward/reward_gems  \"‰ 5\"", result);
+			Assert.Equal("", player.Run("tap " + LeagueResult + "continue_button"));
 			player.Wait(3);
-			Console.Error.WriteLine("=== MAP2 gold " + PlayerCurrency.Instance.Gold + " level " + PlayerProgression.Instance.CurrentProgressionLevel + "\n" + player.Show());
-			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
+			string map = player.Show();
+			Assert.Contains("UserDataBar/TR/gold/value  \"250\"", map);
+			Assert.Contains("UserDataBar/TR/gems/value  \"5\"", map);
+			Assert.Contains("UserDataBar/TL/player_stats/player/trophies  \"‡3\"", map);
+			Assert.Contains(Nodes + "node1/default_fight(Clone)/fight_button/star  [UIProgressBar 1]", map);
+			Assert.Contains(Nodes + "node2/round_fight(Clone)/fight_button  [UIButton]", map);
+			Assert.Equal(2, PlayerProgression.Instance.CurrentProgressionLevel);
+
+			// A replay of a three-star node pays the replay gold and no second star reward (saved GOT_IT, tested YES).
+			player.Run("tap NPCManager/Generic/trans");
+			FightNode(player, "node1/default_fight(Clone)", "empty1");
+			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 60\"", player.Show());
+			Assert.Contains(LeagueResult + "panel_2/3star_reward/reward_gems  \"‰ 0\"", player.Show());
+			Assert.Equal(310, PlayerCurrency.Instance.Gold);
+			Assert.Equal(5, PlayerCurrency.Instance.Gems);
+			Assert.Equal(2, PlayerProgression.Instance.CurrentProgressionLevel);
 		}
 
 		[Fact]
-		public void ExploreQuick()
+		public void LeagueLossPaysLoseGoldAndRetryReopensThePopup()
 		{
-			string data;
-			GamePlayer player = Veteran(out data);
-			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
-			player.Wait(2);
-			Console.Error.WriteLine(player.Run("tap MapScreen/BC/bottom_bar/comingsoon_button"));
+			GamePlayer player = Veteran(1);
+			FightNode(player, "node1/default_fight(Clone)", "empty2");
+			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 45\"", player.Show());
+			Assert.Equal(1, PlayerProgression.Instance.CurrentProgressionLevel);
+			Assert.Equal(0, PlayerProgression.Instance.GetStarCount(1));
+			Assert.Equal("", player.Run("tap " + LeagueResult + "lose/retry_button"));
 			player.Wait(1);
-			Console.Error.WriteLine("=== CHEAT\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap FightModePopup/fightmode/junkyard"));
-			player.Wait(6);
-			Console.Error.WriteLine("=== ARENA " + Application.loadedLevelName);
-			EndFight(player, "empty2");
-			player.Wait(8);
-			Console.Error.WriteLine("=== QRESULT " + Application.loadedLevelName + " " + Globals.FightResult + " gold " + PlayerCurrency.Instance.Gold + "\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap QuickFightResultScreen/fightresult/lose/retry_button"));
+			Assert.Contains(LeaguePopup + "fight_button", player.Show());
+			Assert.Equal(45, PlayerCurrency.Instance.Gold);
+		}
+
+		[Fact]
+		public void NoEnergyOpensRefillInsteadOfFight()
+		{
+			GamePlayer player = Veteran(1, () => UserData.Instance.SelectedRobot.RobotEnergy.DepleteEnergyBar(5));
+			player.Run("tap " + Nodes + "node1/default_fight(Clone)/fight_button");
+			player.Wait(1);
+			player.Run("tap " + LeaguePopup + "fight_button");
+			player.Wait(3);
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+			Assert.Contains("EnergyRefillPopUp/", player.Show());
+		}
+
+		[Fact]
+		public void BossWonWhileTimerRunsPaysTheBonus()
+		{
+			GamePlayer player = Veteran(5);
+			Assert.Contains(Nodes + "node5/boss_fight(Clone)/fight_button/bonus/bonus_reward", player.Show());
+			FightNode(player, "node5/boss_fight(Clone)", "empty1");
+			Assert.Equal(450, PlayerCurrency.Instance.Gold);
+			player.Run("tap " + LeagueResult + "continue_button");
+			player.Wait(3);
+			string map = player.Show();
+			// The bubble colours its words: "<colour>Boss win bonus <colour>∞ <colour>500".
+			Assert.Matches("NPCManager/Generic/msg  \".*" + MenuBaseScreen.GetTextByTextID("boss_win_bonus").Replace("{0}", "") + ".*∞ .*500\"", map);
+			Assert.Equal(950, PlayerCurrency.Instance.Gold);
+			// The timer moves on to the next boss.
+			Assert.Matches("node10/boss_fight\\(Clone\\)/fight_button/bonus/bonus_time  \"(59:\\d\\d|1:00:00)\"", map);
+		}
+
+		[Fact]
+		public void ExpiredBossTimerHidesTheBonusAndMarksItGone()
+		{
+			GamePlayer player = Veteran(5, () => CustomPlayerPref.SetString("BossBonusStartTime", DateTime.Now.AddHours(-2).ToString()));
+			Assert.DoesNotContain(Nodes + "node5/boss_fight(Clone)/fight_button/bonus", player.Show());
+			Assert.Equal(eGotBonusReward.Yes, BonusRewardManager.Instance.IsPlayerTakenReward(0));
+		}
+
+		[Fact]
+		public void QuickFightResultRetryAndPopupFightAgainstTheLevelsOpponent()
+		{
+			GamePlayer player = Veteran(1);
+			player.Run("tap MapScreen/BC/bottom_bar/comingsoon_button");
 			player.Wait(2);
-			Console.Error.WriteLine("=== QPOPUP\n" + player.Show());
-			Console.Error.WriteLine(player.Run("tap QuickFightPopupScreen/fightinfo/fight_button"));
-			player.Wait(6);
-			Console.Error.WriteLine("=== ARENA2 " + Application.loadedLevelName + " " + Globals.OpponentSquad[0].Name);
+			Assert.Equal("", player.Run("tap FightModePopup/fightmode/junkyard"));
+			EndFight(player, "empty2");
+			Assert.Contains("QuickFightResultScreen/fightresult/panel_2/fight_reward/reward_gold  \"∞ 12", player.Show());
+			Assert.Equal(12, PlayerCurrency.Instance.Gold);
+
+			Assert.Equal("", player.Run("tap QuickFightResultScreen/fightresult/lose/retry_button"));
+			player.Wait(1);
+			string popup = player.Show();
+			Assert.Contains("QuickFightPopupScreen/fightinfo/panel_1/opponent_card/robot_name  \"" + MenuBaseScreen.GetTextByTextID("robot_name_sumoistnoodle").ToUpper() + "\"", popup);
+			Assert.Contains("QuickFightPopupScreen/fightinfo/panel_3/fight_reward/reward_gold  \"∞ 75", popup);
+			Assert.Equal("", player.Run("tap QuickFightPopupScreen/fightinfo/fight_button"));
+			player.Wait(4);
+			Assert.Equal("sumoistnoodle", Globals.OpponentSquad[0].Name);
+			Assert.Equal(770, (int)Globals.OpponentSquad[0].Stats.Health.CurrentValue);
 			EndFight(player, "empty1");
-			player.Wait(8);
-			Console.Error.WriteLine("=== QRESULT2 " + Application.loadedLevelName + " " + Globals.FightResult + " gold " + PlayerCurrency.Instance.Gold + "\n" + player.Show());
-			foreach (Exception e in EngineHost.LoggedExceptions) Console.Error.WriteLine("EXC " + e);
+			Assert.Contains("QuickFightResultScreen/fightresult/continue_button", player.Show());
+			Assert.Equal(87, PlayerCurrency.Instance.Gold);
+			Assert.Equal(4, UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy);
+			player.Run("tap QuickFightResultScreen/fightresult/continue_button");
+			player.Wait(1);
+			Assert.Contains(Nodes + "node1/default_fight(Clone)/fight_button", player.Show());
 		}
 	}
 }
