@@ -164,7 +164,7 @@ namespace Game.Tests
 			player.Wait(3);
 			string map = player.Show();
 			// The bubble colours its words: "<colour>Boss win bonus <colour>∞ <colour>500".
-			Assert.Matches("NPCManager/Generic/msg  \".*" + MenuBaseScreen.GetTextByTextID("boss_win_bonus").Replace("{0}", "") + ".*∞ .*500\"", map);
+			Assert.Matches("NPCManager/Generic/[Mm]sg  \".*" + MenuBaseScreen.GetTextByTextID("boss_win_bonus").Replace("{0}", "") + ".*∞ .*500\"", map);
 			Assert.Equal(950, PlayerCurrency.Instance.Gold);
 			// The timer moves on to the next boss.
 			Assert.Matches("node10/boss_fight\\(Clone\\)/fight_button/bonus/bonus_time  \"(59:\\d\\d|1:00:00)\"", map);
