@@ -53,6 +53,9 @@ namespace GameSparks.Server
 	{
 		// The country the server places a new player of this device in (its location).
 		public string NewPlayerCountry;
+		// The currencies the server starts a new player with (gems, gold).
+		public long NewPlayerGems;
+		public long NewPlayerGold;
 		public Dictionary<string, object> OnlineFeatures = new Dictionary<string, object>();
 		public Dictionary<string, object> Properties = new Dictionary<string, object>();
 		public List<GSPlayerRecord> Players = new List<GSPlayerRecord>();
@@ -598,6 +601,8 @@ namespace GameSparks.Server
 			player.UserId = NewId();
 			player.DisplayName = displayName;
 			player.Country = Seed.NewPlayerCountry;
+			player.Currency1 = Seed.NewPlayerGems;
+			player.Currency2 = Seed.NewPlayerGold;
 			Store.Players.Add(player);
 			return player;
 		}
