@@ -25,17 +25,19 @@ namespace Game.Tests
 		public void CheatMenuGrantsCurrencyRobotsNodesAndMailsReport()
 		{
 			GamePlayer player = CheatMenu();
+			int gems = UserData.Instance.BalanceCurrency.Gems;
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			player.Run("tap FightModePopup/fightmode/getGems");
 			player.Run("tap FightModePopup/fightmode/getGold");
 			player.Run("tap FightModePopup/fightmode/unlock_africa_robot");
 			player.Wait(6);
 			string screen = player.Show();
-			Assert.Contains("UserDataBar/TR/gems/value  \"10,000\"", screen);
-			Assert.Contains("UserDataBar/TR/gold/value  \"100,000\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"" + (gems + 10000).ToString("#,0") + "\"", screen);
+			Assert.Contains("UserDataBar/TR/gold/value  \"" + (gold + 100000).ToString("#,0") + "\"", screen);
 			Assert.Contains("sandman", UserData.Instance.OwnedRobots);
 			player.Run("tap FightModePopup/fightmode/send_mail");
 			Assert.StartsWith("mailto:support@studio.example?subject=Player%20report", EngineHost.LastOpenedUrl);
-			Assert.Contains("gold%3A%20100000", EngineHost.LastOpenedUrl);
+			Assert.Contains("gold%3A%20" + (gold + 100000), EngineHost.LastOpenedUrl);
 			player.Run("tap FightModePopup/fightmode/unlock_map_nodes");
 			player.Wait(3);
 			Assert.Equal(6, PlayerProgression.Instance.CurrentProgressionLevel);

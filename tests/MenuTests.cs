@@ -59,13 +59,15 @@ namespace Game.Tests
 		public void StatusBarShowsCurrencyAndLevel()
 		{
 			GamePlayer player = TestGame.Garage();
+			int gems = UserData.Instance.BalanceCurrency.Gems;
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			UserData.Instance.BalanceCurrency.AddGems(40);
 			UserData.Instance.BalanceCurrency.AddGold(900);
 			((MenuController)Object.FindObjectOfType(typeof(MenuController))).UserDataScreenObject.UpdateScreen();
 			player.Wait(3);
 			string screen = player.Show();
-			Assert.Contains("UserDataBar/TR/gems/value  \"40\"", screen);
-			Assert.Contains("UserDataBar/TR/gold/value  \"900\"", screen);
+			Assert.Contains("UserDataBar/TR/gems/value  \"" + (gems + 40).ToString("#,0") + "\"", screen);
+			Assert.Contains("UserDataBar/TR/gold/value  \"" + (gold + 900).ToString("#,0") + "\"", screen);
 			Assert.Contains("UserDataBar/TL/player_stats/player/player_image/bg/level_number  \"1\"", screen);
 		}
 	}

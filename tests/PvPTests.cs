@@ -17,15 +17,18 @@ namespace Game.Tests
 		const string Enter = "PvPScreen/m_pvpListItem/bg/pvp_action/enter_button";
 		const string Board = "LeaderboardPopupScreen/leaderboard/";
 
-		// A player past league node 5 (PvP unlocked and its introduction done) on the PvP screen; the server's trophy
-		// count reaches the game as on a return to the app.
+		// A player past league node 5 (PvP unlocked and its introduction done) with the given balances on the PvP screen; the
+		// server's trophy count reaches the game as on a return to the app.
 		static GamePlayer PvPScreen(int gold, int gems = 0, double trophies = 0, int level = 8, string attacker = null, string result = null)
 		{
 			GamePlayer player = TestGame.Garage();
 			PlayerProgression.Instance.CurrentProgressionLevel = level;
 			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.END;
-			UserData.Instance.BalanceCurrency.AddGold(gold);
-			UserData.Instance.BalanceCurrency.AddGems(gems);
+			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
+			currency.SubtractGold(currency.Gold);
+			currency.SubtractGems(currency.Gems);
+			currency.AddGold(gold);
+			currency.AddGems(gems);
 			GameSparksServer server = GameSparksServer.Instance;
 			server.CurrentPlayer.Profile["trophies"] = trophies;
 			if (attacker != null)

@@ -183,9 +183,6 @@ namespace Game.Tests
 			}
 			Assert.Equal(eFTUE_STAGE.BUY_ROBOT_STAGE, FTUE.Instance.CurrentStageFTUE);
 Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first robot txt\"", player.Show());
-			// The new player's start money (the server stand-in starts new players at none).
-			UserData.Instance.BalanceCurrency.AddGold(1000);
-			UserData.Instance.BalanceCurrency.AddGems(1);
 			const string Info = "RobotCardsScreen/CR/RobotInfoPopUp/RobotInfo/upgrade_panel/";
 			player.Run("tap RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)/sumoistnoodle/robotImage");
 			player.Wait(2);

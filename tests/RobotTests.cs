@@ -35,8 +35,11 @@ namespace Game.Tests
 				UserData.Instance.DeliverRobot(robot);
 			}
 			UserData.Instance.SelectedRobotName = "sumoistnoodle";
-			UserData.Instance.BalanceCurrency.AddGold(gold);
-			UserData.Instance.BalanceCurrency.AddGems(gems);
+			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
+			currency.SubtractGold(currency.Gold);
+			currency.SubtractGems(currency.Gems);
+			currency.AddGold(gold);
+			currency.AddGems(gems);
 			while (XPManager.Instance.CurrentLevel < level)
 				XPManager.Instance.AddCurrentXP("stag");
 			player.Wait(1);

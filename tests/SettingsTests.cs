@@ -146,6 +146,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(codes);
 			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "gems50~50\nrobotsandman~sandman\n");
 			string invalid = "GenericPopup/popup/msg1  \"" + Text("invalid_code_msg") + "\"";
+			int gems = UserData.Instance.BalanceCurrency.Gems;
 			foreach (string code in new[] { "nosuchcode", "GEMS50 ", "gems50", "robotsandman" })
 			{
 				player.Run("tap GarageScreen/BL/gift_button");
@@ -156,7 +157,7 @@ namespace Game.Tests
 				string screen = player.Show();
 				Assert.True((code == "nosuchcode" || code == "gems50") == screen.Contains(invalid), code);
 				if (code == "gems50")
-					Assert.Equal(50, UserData.Instance.BalanceCurrency.Gems);
+					Assert.Equal(gems + 50, UserData.Instance.BalanceCurrency.Gems);
 				player.Run("tap GenericPopup/popup/confirm_button");
 				player.Run("tap RedeemCodePopUp/redeemcode/bg/close_button");
 				player.Wait(0.5f);
@@ -196,6 +197,7 @@ namespace Game.Tests
 		{
 			GamePlayer player = TestGame.Garage();
 			MenuController menu = (MenuController)UnityEngine.Object.FindObjectOfType(typeof(MenuController));
+			int gems = UserData.Instance.BalanceCurrency.Gems;
 			menu.ShowRateUs();
 			player.Wait(0.5f);
 			player.Run("tap RateUsPopup/rateus/yes_button");
@@ -203,7 +205,7 @@ namespace Game.Tests
 			player.Wait(0.5f);
 			Assert.Equal("market://details?id=com.example.game", EngineHost.LastOpenedUrl);
 			Assert.True(FreeGemsManager.Instance.PlayerRateUsTheGame);
-			Assert.Equal(OnlineFeatures.RateUsRewardAndroid, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems + OnlineFeatures.RateUsRewardAndroid, UserData.Instance.BalanceCurrency.Gems);
 			Assert.DoesNotContain("RateUsPopup/", player.Show());
 		}
 
@@ -212,6 +214,7 @@ namespace Game.Tests
 		public void FacebookLoginLogoutAndLikeFollowOnce()
 		{
 			GamePlayer player = TestGame.Garage();
+			int gems = UserData.Instance.BalanceCurrency.Gems;
 			Prime31.FacebookAndroid.DeviceAccount = "Ada";
 			player.Run("tap GarageScreen/BL/settings_button");
 			player.Wait(0.5f);
@@ -233,7 +236,7 @@ namespace Game.Tests
 				player.Run("tap RedeemCodePopUp/redeemcode/bg/close_button");
 				player.Wait(0.5f);
 			}
-			Assert.Equal(FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.FB_LIKE) + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.TWITTER_FOLLOW),
+			Assert.Equal(gems + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.FB_LIKE) + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.TWITTER_FOLLOW),
 				UserData.Instance.BalanceCurrency.Gems);
 		}
 
@@ -284,6 +287,7 @@ namespace Game.Tests
 		public void PhotoSharePaysGoldWithinDailyCap()
 		{
 			GamePlayer player = TestGame.Garage();
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			Prime31.FacebookAndroid.DeviceAccount = "Ada";
 			player.Run("tap GarageScreen/BC/camera_button");
 			player.Wait(0.5f);
@@ -298,7 +302,7 @@ namespace Game.Tests
 				player.Wait(0.5f);
 			}
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Screenshot.png")));
-			Assert.Equal(3 * FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.PHOTO_SHARE), UserData.Instance.BalanceCurrency.Gold);
+			Assert.Equal(gold + 3 * FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.PHOTO_SHARE), UserData.Instance.BalanceCurrency.Gold);
 			Assert.Contains("GenericPopup/popup/title  \"" + Text("no_reward_heading") + "\"", player.Show());
 		}
 
@@ -308,6 +312,7 @@ namespace Game.Tests
 		public void LevelUpSharePaysGoldOnce()
 		{
 			GamePlayer player = TestGame.Garage();
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			Prime31.FacebookAndroid.DeviceAccount = "Ada";
 			string codes = Path.Combine(EngineHost.WwwFolder, "downloads.example", "redeemcode");
 			Directory.CreateDirectory(codes);
@@ -324,7 +329,7 @@ namespace Game.Tests
 				player.Run("tap LevelUpPopUp/level_up/share/facebook_button");
 				player.Run("tap LevelUpPopUp/level_up/share/twitter_button");
 			}
-			Assert.Equal(FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.LEVEL_UP), UserData.Instance.BalanceCurrency.Gold);
+			Assert.Equal(gold + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.LEVEL_UP), UserData.Instance.BalanceCurrency.Gold);
 		}
 
 		// B11: a won quick fight's result screen pays gold for a share on top of the fight's gold.
@@ -383,6 +388,7 @@ namespace Game.Tests
 		public void UpdateGiftPaysOnce()
 		{
 			GamePlayer player = TestGame.Garage();
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			for (int visit = 0; visit < 2; visit++)
 			{
 				player.Run("tap GarageScreen/BC/camera_button");
@@ -393,7 +399,7 @@ namespace Game.Tests
 				player.Run("tap BuildUpdateInfo/info/collect_button");
 				player.Wait(0.5f);
 			}
-			Assert.Equal(20000, UserData.Instance.BalanceCurrency.Gold);
+			Assert.Equal(gold + 20000, UserData.Instance.BalanceCurrency.Gold);
 			Assert.DoesNotContain("BuildUpdateInfo/", player.Show());
 		}
 

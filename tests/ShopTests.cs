@@ -12,26 +12,11 @@ namespace Game.Tests
 		const string PopupMsg = "GenericPopup/popup/msg1";
 		const string PopupOk = "GenericPopup/popup/confirm_button";
 
-		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, then
-		// started anew in the garage with the day's robot offer closed.
-		static GamePlayer Garage(int gems = 0)
+		// TestGame's returning player in the garage, with the billing store's purchases of earlier tests cleared.
+		static GamePlayer Garage()
 		{
-			string data = TestGame.TempFolder();
-			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("grade1_garage_ld");
-			NPCManager.doneShowingPlayerNPC = true;
-			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
-			FTUE.Instance.SaveCurrentFTUEStage();
-			UserData.Instance.BuyRobot("sumoistnoodle");
-			UserData.Instance.DeliverRobot("sumoistnoodle");
-			UserData.Instance.SelectedRobotName = "sumoistnoodle";
-			UserData.Instance.BalanceCurrency.AddGems(gems);
-			player.Wait(0.5f);
 			Billing.Store.Reset();
-			player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("grade1_garage_ld");
-			player.Wait(2);
-			return player;
+			return TestGame.Garage();
 		}
 
 		static MenuController Menu()
@@ -63,25 +48,27 @@ namespace Game.Tests
 			Assert.StartsWith("‰ 250", Text(player, GemCard + "GAME.gempack2/gems_value"));
 			Assert.Equal(string.Format(MenuBaseScreen.GetTextByTextID("offer_text"), 50), Text(player, GemCard + "GAME.gempack2/sale/sale_percentage/discount"));
 
+			int gems = UserData.Instance.BalanceCurrency.Gems;
+			int gold = UserData.Instance.BalanceCurrency.Gold;
 			Tap(player, GemCard + "GAME.gempack2");
 			Assert.Equal("The purchase was not completed.", Text(player, PopupMsg));
-			Assert.Equal(0, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems, UserData.Instance.BalanceCurrency.Gems);
 
 			Billing.Store.SetPaid("GAME.gempack2offer");
 			Tap(player, PopupOk);
 			Tap(player, GemCard + "GAME.gempack2");
-			Assert.Equal(275, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems + 275, UserData.Instance.BalanceCurrency.Gems);
 			Assert.Equal(MenuBaseScreen.GetTextByTextID("iap_purchase_successful"), Text(player, "InAppSuccessPopup/title"));
 			// The paid mark is used up: the same card again is refused.
 			Tap(player, "InAppSuccessPopup/confirm_button");
 			Tap(player, GemCard + "GAME.gempack2");
-			Assert.Equal(275, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems + 275, UserData.Instance.BalanceCurrency.Gems);
 
 			Tap(player, PopupOk);
 			Tap(player, "ShopPopupScreen/shops/bottom_bar/gold_radioBtn");
 			Billing.Store.SetPaid("GAME.goldpack3offer");
 			Tap(player, "ShopPopupScreen/shops/goldShop/gold_shop_list/bundles/GAME.goldpack3");
-			Assert.Equal(36000, UserData.Instance.BalanceCurrency.Gold);
+			Assert.Equal(gold + 36000, UserData.Instance.BalanceCurrency.Gold);
 		}
 
 		// B6: restore asks the store and reports back through IAPManager.RestoreSuccessful.
@@ -142,10 +129,11 @@ namespace Game.Tests
 
 			Tap(player, "ShopPopupScreen/shops/bg/close_button");
 			UserData.Instance.BalanceCurrency.AddGems(half + 1);
+			int gems = UserData.Instance.BalanceCurrency.Gems;
 			Tap(player, "OneTimeDealScreen/CR/RobotInfo/deal/deal_button");
 			Assert.Contains("communistsmasher", UserData.Instance.OwnedRobots);
 			// Half the price is charged (the robot's XP brings a level-up, which pays a few gems back).
-			Assert.InRange(UserData.Instance.BalanceCurrency.Gems, 1, 1 + 50);
+			Assert.InRange(UserData.Instance.BalanceCurrency.Gems, gems - half, gems - half + 50);
 		}
 
 		// C11: each free-gems video pays Globals.WatchVideoGemReward through GrantGems, ten a day.
@@ -154,11 +142,12 @@ namespace Game.Tests
 		{
 			GamePlayer player = Garage();
 			Tap(player, "SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button");
+			int gems = UserData.Instance.BalanceCurrency.Gems;
 			for (int i = 0; i < 10; i++)
 				Tap(player, "UserDataBar/TL/free_gems_button");
-			Assert.Equal(10 * Globals.WatchVideoGemReward, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems + 10 * Globals.WatchVideoGemReward, UserData.Instance.BalanceCurrency.Gems);
 			Tap(player, "UserDataBar/TL/free_gems_button");
-			Assert.Equal(10 * Globals.WatchVideoGemReward, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems + 10 * Globals.WatchVideoGemReward, UserData.Instance.BalanceCurrency.Gems);
 			Assert.Equal(MenuBaseScreen.GetTextByTextID("no_free_gems_video_heading"), Text(player, "GenericPopup/popup/title"));
 		}
 
@@ -167,7 +156,9 @@ namespace Game.Tests
 		[Fact]
 		public void BoostsAreBoughtWithGemsAndEquipped()
 		{
-			GamePlayer player = Garage(15);
+			GamePlayer player = Garage();
+			UserData.Instance.BalanceCurrency.SubtractGems(UserData.Instance.BalanceCurrency.Gems);
+			UserData.Instance.BalanceCurrency.AddGems(15);
 			Tap(player, "SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button");
 			BuffManager.Instance.BuffType = eBuffType.Health;
 			Menu().ShowMiniPopupScreen("BuffPopUpScreen");
