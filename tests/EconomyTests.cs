@@ -22,18 +22,10 @@ namespace Game.Tests
 			m_out = output;
 		}
 
-		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, with the
-		// given balances; then the app is launched again on the same data.
+		// TestGame's returning player with the given balances; then the app is launched again on the same data.
 		static GamePlayer Veteran(string data, int gold, int gems)
 		{
-			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("grade1_garage_ld");
-			NPCManager.doneShowingPlayerNPC = true;
-			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
-			FTUE.Instance.SaveCurrentFTUEStage();
-			UserData.Instance.BuyRobot("sumoistnoodle");
-			UserData.Instance.DeliverRobot("sumoistnoodle");
-			UserData.Instance.SelectedRobotName = "sumoistnoodle";
+			TestGame.Garage(data);
 			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
 			currency.AddGold(gold - currency.Gold);
 			currency.AddGems(gems - currency.Gems);

@@ -8,25 +8,6 @@ namespace Game.Tests
 {
 	public class LeagueTests
 	{
-		// A player past the tutorial, set up as the Splash's "Play Without FTUE" button does, then started anew.
-		static GamePlayer Veteran(out string data, int level = 1)
-		{
-			data = TestGame.TempFolder();
-			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("Loading");
-			NPCManager.doneShowingPlayerNPC = true;
-			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
-			FTUE.Instance.SaveCurrentFTUEStage();
-			UserData.Instance.BuyRobot("sumoistnoodle");
-			UserData.Instance.DeliverRobot("sumoistnoodle");
-			UserData.Instance.SelectedRobotName = "sumoistnoodle";
-			PlayerProgression.Instance.CurrentProgressionLevel = level;
-			player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("grade1_garage_ld");
-			player.Wait(2);
-			return player;
-		}
-
 		static void EndFight(GamePlayer player, string button)
 		{
 			for (int round = 0; round < 3 && Application.loadedLevelName != "grade1_garage_ld"; round++)

@@ -8,26 +8,20 @@ namespace Game.Tests
 {
 	public class RewardTests
 	{
-		// A player set up as the Splash's "Play Without FTUE" button does, then started anew.
-		static GamePlayer PastTutorial(string data = null, int lastDay = 0, eFTUE_STAGE stage = eFTUE_STAGE.COMPLETE_STAGE)
+		// TestGame's returning player at the given tutorial stage, started anew.
+		static GamePlayer PastTutorial(int lastDay = 0, eFTUE_STAGE stage = eFTUE_STAGE.COMPLETE_STAGE)
 		{
-			data = data ?? TestGame.TempFolder();
-			string web = TestGame.Web("1");
-			GamePlayer player = new GamePlayer(data, web);
-			player.StartBehindCheck("InitialSplashOrIntro");
-			NPCManager.doneShowingPlayerNPC = true;
+			string data = TestGame.TempFolder();
+			TestGame.Garage(data);
 			FTUE.Instance.CurrentStageFTUE = stage;
 			FTUE.Instance.SaveCurrentFTUEStage();
-			UserData.Instance.BuyRobot("sumoistnoodle");
-			UserData.Instance.DeliverRobot("sumoistnoodle");
-			UserData.Instance.SelectedRobotName = "sumoistnoodle";
 			// Last played yesterday on that day of the calendar.
 			if (lastDay > 0)
 			{
 				CustomPlayerPref.SetInt("DailyRewardDay", lastDay);
 				CustomPlayerPref.SetString("DailyWinFightTime", DateTime.Now.AddDays(-1).ToString());
 			}
-			player = new GamePlayer(data, web);
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
 			return player;
 		}
@@ -40,7 +34,7 @@ namespace Game.Tests
 		[Fact]
 		public void AchievementStarFromPlayPaysItsGemsOnce()
 		{
-			GamePlayer player = PastTutorial();
+			GamePlayer player = TestGame.Garage();
 			player.Wait(2);
 			AchievementManager.Instance.ReachFightOnMap = 10;
 			UserData.Instance.BalanceCurrency.AddGold(10000);
@@ -112,7 +106,7 @@ namespace Game.Tests
 		[Fact]
 		public void DailyWinBonusPaysAtFiveTenAndTwentyFiveWins()
 		{
-			GamePlayer player = PastTutorial();
+			GamePlayer player = TestGame.Garage();
 			player.Wait(1);
 			MenuController menu = GameObject.Find("Menu/MenuController").GetComponent<MenuController>();
 			int gems = UserData.Instance.BalanceCurrency.Gems;
@@ -135,7 +129,7 @@ namespace Game.Tests
 		[Fact]
 		public void NewsTickerAndLoadingTipShowTheirTexts()
 		{
-			GamePlayer player = PastTutorial();
+			GamePlayer player = TestGame.Garage();
 			player.Wait(1);
 			Assert.Matches("News_Text\\(Clone\\)  \"(Robot fact|League news|Tech news) \\d+:", player.Show());
 			player.Run("tap NewsCast/news_button");
@@ -321,7 +315,7 @@ Assert.Contains("HelpBubble/Msg  \"RGBA(0.000, 0.000, 0.000, 1.000)Build first r
 		[Fact]
 		public void TwoStarNotificationStartsFromOneStarAndCardRollKeepsTheCardList()
 		{
-			GamePlayer player = PastTutorial();
+			GamePlayer player = TestGame.Garage();
 			player.Wait(1);
 			AchievementManager.Instance.WinFightCount = 10;
 			player.Wait(4);

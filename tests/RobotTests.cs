@@ -20,21 +20,16 @@ namespace Game.Tests
 			return player;
 		}
 
-		// A player past the tutorial with the starter robot, made as the Splash's "Play Without FTUE"
-		// button makes one, with the given balances and level.
+		// TestGame's returning player with the given balances, level and further robots.
 		static string PastTutorial(int gold, int gems, int level, params string[] robots)
 		{
 			string data = TestGame.TempFolder();
-			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("grade1_garage_ld");
-			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.COMPLETE_STAGE;
-			FTUE.Instance.SaveCurrentFTUEStage();
-			foreach (string robot in new[] { "sumoistnoodle" }.Concat(robots))
+			GamePlayer player = TestGame.Garage(data);
+			foreach (string robot in robots)
 			{
 				UserData.Instance.BuyRobot(robot);
 				UserData.Instance.DeliverRobot(robot);
 			}
-			UserData.Instance.SelectedRobotName = "sumoistnoodle";
 			PlayerCurrency currency = UserData.Instance.BalanceCurrency;
 			currency.SubtractGold(currency.Gold);
 			currency.SubtractGems(currency.Gems);
