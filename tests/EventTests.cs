@@ -21,6 +21,9 @@ namespace Game.Tests
 			string data = TestGame.TempFolder();
 			TestGame.Garage(data);
 			PlayerProgression.Instance.CurrentProgressionLevel = level;
+			// The tests count the fights' pay from an empty purse.
+			UserData.Instance.BalanceCurrency.SubtractGold(UserData.Instance.BalanceCurrency.Gold);
+			UserData.Instance.BalanceCurrency.SubtractGems(UserData.Instance.BalanceCurrency.Gems);
 			if (setup != null)
 				setup();
 			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));

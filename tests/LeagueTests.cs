@@ -26,6 +26,9 @@ namespace Game.Tests
 			UserData.Instance.DeliverRobot("sumoistnoodle");
 			UserData.Instance.SelectedRobotName = "sumoistnoodle";
 			PlayerProgression.Instance.CurrentProgressionLevel = level;
+			// The tests count the fights' pay from an empty purse.
+			UserData.Instance.BalanceCurrency.SubtractGold(UserData.Instance.BalanceCurrency.Gold);
+			UserData.Instance.BalanceCurrency.SubtractGems(UserData.Instance.BalanceCurrency.Gems);
 			if (setUp != null)
 				setUp();
 			player = new GamePlayer(data, TestGame.Web("1"));
