@@ -28,6 +28,8 @@ namespace Game.Tests
 				setup();
 			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
+			// The fights are played with the same rolls each run.
+			UnityEngine.Random.InitState(7);
 			player.Wait(2);
 			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
 			player.Wait(2);
@@ -41,16 +43,7 @@ namespace Game.Tests
 			Assert.Equal("", player.Run("tap " + popup + "/fightinfo/fight_button"));
 			player.Wait(6);
 			Assert.NotEqual("grade1_garage_ld", Application.loadedLevelName);
-			for (int round = 0; round < 3 && Application.loadedLevelName != "grade1_garage_ld"; round++)
-			{
-				for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
-					player.Wait(0.5f);
-				player.Wait(0.5f);
-				player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button);
-				for (int i = 0; i < 12 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-					player.Wait(1);
-			}
-			player.Wait(12);
+			TestGame.EndFight(player, button);
 		}
 
 		// A copy of the game's data with some files replaced, used by the players made until the returned scope ends.

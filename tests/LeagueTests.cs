@@ -33,6 +33,8 @@ namespace Game.Tests
 				setUp();
 			player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
+			// The fights are played with the same rolls each run.
+			UnityEngine.Random.InitState(7);
 			player.Wait(3);
 			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
 			player.Wait(1);
@@ -43,30 +45,13 @@ namespace Game.Tests
 			return player;
 		}
 
-		// Ends the running fight from the pause screen's cheat buttons (empty1 wins, empty2 loses), round by
-		// round, and waits for the menu.
-		static void EndFight(GamePlayer player, string button)
-		{
-			player.Wait(5);
-			for (int round = 0; round < 3 && Application.loadedLevelName != "grade1_garage_ld"; round++)
-			{
-				for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
-					player.Wait(0.5f);
-				player.Wait(0.5f);
-				Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
-				for (int i = 0; i < 12 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-					player.Wait(1);
-			}
-			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
-			player.Wait(10);
-		}
-
 		static void FightNode(GamePlayer player, string node, string button)
 		{
 			Assert.Equal("", player.Run("tap " + Nodes + node + "/fight_button"));
 			player.Wait(2);
 			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
-			EndFight(player, button);
+			player.Wait(5);
+			TestGame.EndFight(player, button);
 		}
 
 		[Fact]
@@ -188,7 +173,8 @@ namespace Game.Tests
 			player.Run("tap MapScreen/BC/bottom_bar/comingsoon_button");
 			player.Wait(2);
 			Assert.Equal("", player.Run("tap FightModePopup/fightmode/junkyard"));
-			EndFight(player, "empty2");
+			player.Wait(5);
+			TestGame.EndFight(player, "empty2");
 			Assert.Contains("QuickFightResultScreen/fightresult/panel_2/fight_reward/reward_gold  \"∞ 12", player.Show());
 			Assert.Equal(12, PlayerCurrency.Instance.Gold);
 
@@ -201,7 +187,8 @@ namespace Game.Tests
 			player.Wait(4);
 			Assert.Equal("sumoistnoodle", Globals.OpponentSquad[0].Name);
 			Assert.Equal(770, (int)Globals.OpponentSquad[0].Stats.Health.CurrentValue);
-			EndFight(player, "empty1");
+			player.Wait(5);
+			TestGame.EndFight(player, "empty1");
 			Assert.Contains("QuickFightResultScreen/fightresult/continue_button", player.Show());
 			Assert.Equal(87, PlayerCurrency.Instance.Gold);
 			Assert.Equal(4, UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy);

@@ -230,12 +230,8 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			player.Wait(2);
 			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button");
 			player.Wait(6);
-			player.Run("tap GUI/HUD/TC/Transition/Timer");
-			player.Wait(1);
-			player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1");
-			for (int i = 0; i < 20 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-				player.Wait(1);
-			player.Wait(15);
+			TestGame.EndFight(player, "empty1");
+			player.Wait(3);
 		}
 
 		// D12: the fifth won fight of the day pays 2 gems in the bonus popup after the league result, once;

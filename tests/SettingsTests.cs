@@ -269,18 +269,6 @@ namespace Game.Tests
 			Assert.Contains("GenericPopup/popup/title  \"" + Text("restore_successful") + "\"", player.Show());
 		}
 
-		// Wins the fight the arena holds with the pause screen's cheat and waits for the menu's result screen.
-		static void WinFight(GamePlayer player)
-		{
-			for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
-				player.Wait(0.5f);
-			player.Wait(0.5f);
-			player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1");
-			for (int i = 0; i < 15 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-				player.Wait(1);
-			player.Wait(8);
-		}
-
 		// B11: the photo is written and shared for gold: the first tap signs in, the next shares; the fourth
 		// share of the day pays nothing and says so.
 		[Fact]
@@ -344,7 +332,7 @@ namespace Game.Tests
 			player.Wait(1);
 			player.Run("tap FightModePopup/fightmode/junkyard");
 			player.Wait(6);
-			WinFight(player);
+			TestGame.EndFight(player, "empty1");
 			int gold = UserData.Instance.BalanceCurrency.Gold;
 			player.Run("tap QuickFightResultScreen/fightresult/panel_3/facebook_button");
 			player.Run("tap QuickFightResultScreen/fightresult/panel_3/facebook_button");
@@ -373,7 +361,7 @@ namespace Game.Tests
 			player.Wait(1);
 			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/fight_button");
 			player.Wait(6);
-			WinFight(player);
+			TestGame.EndFight(player, "empty1");
 			player.Wait(4);
 			player.Run("tap LeagueFightResultScreen/fightresult/continue_button");
 			player.Wait(5);

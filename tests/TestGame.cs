@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using Host;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -47,6 +48,29 @@ namespace Game.Tests
 			player.StartBehindCheck("grade1_garage_ld");
 			player.Wait(3);
 			return player;
+		}
+
+		// Ends the running fight from the pause screen's cheat buttons (empty1 wins, empty2 loses), round by round,
+		// and waits for the menu's result screen.
+		public static void EndFight(GamePlayer player, string button)
+		{
+			for (int round = 0; round < 3 && Application.loadedLevelName != "grade1_garage_ld"; round++)
+			{
+				for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
+					player.Wait(0.5f);
+				player.Wait(0.5f);
+				Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/" + button));
+				// Until the menu loads, or the next round has begun (both fighters' health is full again).
+				for (int i = 0; i < 15 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				{
+					player.Wait(1);
+					string screen = player.Show();
+					if (screen.Contains("HealthBar/opponent/opponent  [UIProgressBar 1]") && screen.Contains("HealthBar/player/player  [UIProgressBar 1]"))
+						break;
+				}
+			}
+			Assert.Equal("grade1_garage_ld", Application.loadedLevelName);
+			player.Wait(12);
 		}
 
 		public static GamePlayer Player(string version = "1")
