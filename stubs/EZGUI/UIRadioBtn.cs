@@ -69,13 +69,9 @@ public class UIRadioBtn : AutoSpriteControlBase
 	{
 		if (deleted)
 			return;
-		if (!ReceiveInput(ref ptr))
-		{
-			base.OnInput(ref ptr);
-			return;
-		}
+		bool received = ReceiveInput(ref ptr);
 		base.OnInput(ref ptr);
-		if (ptr.evt == whenToInvoke)
+		if (received && ptr.evt == whenToInvoke)
 		{
 			Value = true;
 			InvokeMethod();

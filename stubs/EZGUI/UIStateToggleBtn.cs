@@ -60,13 +60,9 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 	{
 		if (deleted)
 			return;
-		if (!ReceiveInput(ref ptr))
-		{
-			base.OnInput(ref ptr);
-			return;
-		}
+		bool received = ReceiveInput(ref ptr);
 		base.OnInput(ref ptr);
-		if (ptr.evt == whenToInvoke)
+		if (received && ptr.evt == whenToInvoke)
 		{
 			ToggleState();
 			InvokeClick();
