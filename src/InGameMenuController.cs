@@ -728,6 +728,9 @@ public class InGameMenuController : PlayMotionBehaviour
 
     public void RestartFight()
     {
+        // The knockout's win state hid the HUD; the next bout shows it, as the next round does.
+        ShowHUD();
+
         //Reset Player and Holder position
         m_playerSM.Reset();
         m_opponentSM.Reset();

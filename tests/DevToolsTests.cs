@@ -44,6 +44,27 @@ namespace Game.Tests
 			Assert.Contains("UserDataBar/TL/player_stats/player/trophies  \"‡15\"", player.Show());
 		}
 
+		// The cheat's unlock reloads the garage scene, whose door is the persistent one: league and PvP fights still start.
+		[Fact]
+		public void FightsStartAfterUnlockingMapNodes()
+		{
+			foreach (string[] taps in new[] {
+				new[] { "GarageScreen/BC/bottom_bar/play_button", "MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button", "LeagueFightInfoPopupScreen/fightinfo/fight_button" },
+				new[] { "GarageScreen/BC/bottom_bar/pvp_button", "PvPScreen/m_pvpListItem/bg/pvp_action/enter_button", "PvPFightInfoPopupScreen/fightinfo/fight_button" } })
+			{
+				GamePlayer player = CheatMenu();
+				player.Run("tap FightModePopup/fightmode/unlock_map_nodes");
+				player.Wait(3);
+				foreach (string tap in taps)
+				{
+					Assert.Equal("", player.Run("tap " + tap));
+					player.Wait(2);
+				}
+				player.Wait(4);
+				Assert.NotNull(Object.FindObjectOfType(typeof(InGameMenuController)));
+			}
+		}
+
 		[Fact]
 		public void CheatMenuResetsAndFinishesTutorial()
 		{
@@ -157,6 +178,19 @@ namespace Game.Tests
 			Assert.Contains(rows, row => row.StartsWith("2,Daily Reward 0,GOLD,"));
 			Assert.Equal(3, rows.Count(row => row.Contains(",League Fight,")));
 			Assert.Contains("Total League Fight : 3", rows.Last());
+		}
+
+		// A fault in a typed command's handler is logged, as Unity logs it, and the next command runs.
+		[Fact]
+		public void FaultingTapIsLoggedAndPlayGoesOn()
+		{
+			GamePlayer player = new GamePlayer(TestGame.TempFolder(), TestGame.Web("1"));
+			player.StartBehindCheck("Simulation");
+			player.Wait(0.1f);
+			player.Run("type MaxLeagueNum many");
+			Assert.Equal("", player.Run("tap SimulateButton"));
+			Assert.Contains(EngineHost.LoggedExceptions, e => e is System.FormatException);
+			Assert.Contains("MaxLeagueNum  [InputField \"many\"]", player.Show());
 		}
 
 		[Fact]

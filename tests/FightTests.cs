@@ -197,6 +197,9 @@ namespace Game.Tests
 				player.Wait(0.3f);
 			}
 			Assert.True(me.IsInSpecialMove);
+			// The special move slides the HUD off screen: its buttons take no touch.
+			player.Wait(0.5f);
+			Assert.StartsWith("no control", player.Run("hold " + Buttons + "block_button"));
 			float health = foe.HealthMgr.Health;
 			for (int i = 0; i < 3; i++)
 				Assert.Equal("", player.Run("tap qte_asia_g_i(Clone)/qte_button"));

@@ -115,6 +115,28 @@ namespace Game.Tests
 			Assert.Equal(2, PlayerProgression.Instance.CurrentProgressionLevel);
 		}
 
+		// No input is taken before the loaded scene's Start: a Continue typed as the menu loads waits for the result screen.
+		[Fact]
+		public void ContinueTypedAsTheMenuLoadsWaitsForTheResultScreen()
+		{
+			GamePlayer player = Veteran(1);
+			player.Run("tap " + Nodes + "node1/default_fight(Clone)/fight_button");
+			player.Wait(2);
+			player.Run("tap " + LeaguePopup + "fight_button");
+			player.Wait(5);
+			for (int i = 0; i < 30 && player.Run("tap GUI/HUD/TC/Transition/Timer") != ""; i++)
+				player.Wait(0.5f);
+			player.Wait(0.5f);
+			player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/empty1");
+			for (int i = 0; i < 900 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+				player.Wait(0);
+			for (int i = 0; i < 100 && player.Run("tap " + LeagueResult + "continue_button") != ""; i++)
+				player.Wait(0.1f);
+			player.Wait(3);
+			Assert.DoesNotContain(EngineHost.LoggedExceptions, e => e.StackTrace.Contains("HideInfoBubble"));
+			Assert.Contains(Nodes + "node2/round_fight(Clone)/fight_button  [UIButton]", player.Show());
+		}
+
 		[Fact]
 		public void LeagueLossPaysLoseGoldAndRetryReopensThePopup()
 		{

@@ -30,7 +30,7 @@ namespace Game.Tests
 		const string Badge = "GarageScreen/TL/achievement_button/achievement_badge/achievement_count";
 
 		// D11: reaching map fight 10 (as the league result sets it) and earning 10000 gold raise a star
-		// each; the last card (reach map fight: 10, 30, 60 for 5, 10, 25 gems) pays its star once.
+		// each; the cards' stars (5 gems each) are claimed one after the other, each once.
 		[Fact]
 		public void AchievementStarFromPlayPaysItsGemsOnce()
 		{
@@ -44,21 +44,25 @@ namespace Game.Tests
 			player.Wait(1);
 			string screen = player.Show();
 			Assert.Contains("Completed_ratio  \"Completed ratio 2 18\"", screen);
-			Assert.Contains(Card + "achievement_desc  \"Win 10 fights\"", screen);
-			Assert.Contains(Card + "bar_value  \"1 / 2\"", screen);
-			Assert.Contains(Card + "achievement_desc  \"Reach map fight 10\"", screen);
+			Assert.Contains(Card + "achievement_desc#1  \"Win 10 fights\"", screen);
+			Assert.Contains(Card + "bar_value#4  \"1 / 2\"", screen);
+			Assert.Contains(Card + "achievement_desc#6  \"Reach map fight 10\"", screen);
+			Assert.DoesNotContain(Card + "collect_button#1", screen);
+			// Two stars claimed one after the other, each paid once.
 			int gems = UserData.Instance.BalanceCurrency.Gems;
-			player.Run("tap " + Card + "collect_button");
-			player.Run("tap " + Card + "collect_button");
+			player.Run("tap " + Card + "collect_button#6");
+			Assert.StartsWith("no control", player.Run("tap " + Card + "collect_button#6"));
+			player.Run("tap " + Card + "collect_button#5");
 			player.Wait(1);
 			screen = player.Show();
-			Assert.Equal(gems + 5, UserData.Instance.BalanceCurrency.Gems);
-			Assert.Contains(Card + "achievement_desc  \"Reach map fight 30\"", screen);
-			Assert.Contains(Card + "reward_value  \"Reward text ‰ 10\"", screen);
-			Assert.Contains(Card + "bar_value  \"10 / 30\"", screen);
+			Assert.Equal(gems + 10, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Contains(Card + "achievement_desc#6  \"Reach map fight 30\"", screen);
+			Assert.Contains(Card + "reward_value#6  \"Reward text ‰ 10\"", screen);
+			Assert.Contains(Card + "bar_value#6  \"10 / 30\"", screen);
+			Assert.Contains(Card + "bar_value#5  \"10000 / 100000\"", screen);
 			player.Run("tap AchievementsPopupScreen/achievements/bg/close_button");
 			player.Wait(1);
-			Assert.Contains(Badge + "  \"1\"", player.Show());
+			Assert.DoesNotContain(Badge, player.Show());
 		}
 
 		// D12: a player who last played yesterday on day 1 gets day 2's 200 gold when the garage opens,

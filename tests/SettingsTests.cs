@@ -55,13 +55,13 @@ namespace Game.Tests
 			player.Wait(0.5f);
 			player.Run("tap SettingsPopupScreen/settings/language_btn");
 			player.Wait(0.5f);
-			// The last entry of the list (Portuguese).
-			player.Run("tap LanguagePopUp/language/language_scroll_list/Language_container(Clone)/language_button");
+			// The list's entries share one path; the second is French.
+			Assert.Equal("", player.Run("tap LanguagePopUp/language/language_scroll_list/Language_container(Clone)/language_button#2"));
 			player.Run("tap LanguagePopUp/language/back_button");
 			player.Wait(0.5f);
-			Assert.Equal(eLanguages.Portuguese, MenuBaseScreen.SelectedLanguage);
-			Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label  \"Português\"", player.Show());
-			Assert.Equal("Portuguese", Me().Profile["selectedLang"].ToString());
+			Assert.Equal(eLanguages.French, MenuBaseScreen.SelectedLanguage);
+			Assert.Contains("SettingsPopupScreen/settings/language_btn/language_label  \"Français\"", player.Show());
+			Assert.Equal("French", Me().Profile["selectedLang"].ToString());
 		}
 
 		// B3: a player without a name is asked for one (an empty entry asks again, 20 characters at most),

@@ -109,16 +109,7 @@ namespace UnityEngine
 					DoLoadScene(n);
 					op.m_Done = true;
 				}
-				// Start runs for every script live when the frame began, also one that an earlier Start of the same
-				// frame deactivated.
-				foreach (Component c in LiveComponents(true).OrderBy(c => c.m_AwakeOrder))
-				{
-					if (!c.m_Started && !c.m_Destroyed)
-					{
-						c.m_Started = true;
-						Send(c, "Start", null, false);
-					}
-				}
+				RunStarts();
 				foreach (Component c in LiveComponents(true))
 				{
 					if (c.m_Started && IsLive(c))
@@ -184,6 +175,26 @@ namespace UnityEngine
 				Input.EndFrame();
 				s_InFrame = false;
 			}
+		}
+
+		// Start runs for every script live when the frame began, also one that an earlier Start of the same
+		// frame deactivated. The host runs them before it takes input, as no input is handled before them.
+		public static void RunStarts()
+		{
+			foreach (Component c in LiveComponents(true).OrderBy(c => c.m_AwakeOrder))
+			{
+				if (!c.m_Started && !c.m_Destroyed)
+				{
+					c.m_Started = true;
+					Send(c, "Start", null, false);
+				}
+			}
+		}
+
+		// An object kept across scene loads (DontDestroyOnLoad).
+		public static bool IsPersistent(GameObject go)
+		{
+			return go.m_DontDestroy;
 		}
 
 		// Drops every object and all engine state (time, input, coroutines, caches); PlayerPrefs are saved and reloaded.
