@@ -206,6 +206,34 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			Assert.True(UserData.Instance.OwnedRobots.Contains("sumoistnoodle"));
 		}
 
+		// D14 (menu): the tutorial's end (the map's last NPC bubbles) and Skip on the skip prompt both
+		// complete it with the status bar's buttons live.
+		[Fact]
+		public void TutorialEndAndSkipUnlockTheStatusBar()
+		{
+			GamePlayer player = PastTutorial(stage: eFTUE_STAGE.INTRODUCE_EXHIBITION_FIGHT);
+			player.Wait(2);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(3);
+			foreach (string line in new[] { "Ftue npc 21", "Ftue npc 22", "Ftue npc 24" })
+			{
+				Assert.Contains(line, player.Show());
+				player.Run("tap NPCManager/Generic/trans");
+				player.Wait(2);
+			}
+			Assert.Contains("UserDataBar/TR/gems  [UIButton]", player.Show());
+
+			player = PastTutorial(stage: eFTUE_STAGE.GO_TO_MAP_STAGE);
+			player.Wait(2);
+			Assert.Contains("GenericPopup/popup/title  \"Skip tutorial title\"", player.Show());
+			player.Run("tap GenericPopup/popup/no_button");
+			player.Wait(2);
+			string screen = player.Show();
+			Assert.Contains("UserDataBar/TR/gems  [UIButton]", screen);
+			Assert.Contains("GarageScreen/BC/bottom_bar/upgrade_button  [UIButton]", screen);
+			Assert.True(FTUE.Instance.IsFTUEComplete);
+		}
+
 		// D14 (menu): the upgrade step's two NPC bubbles lead to the upgrade screen, one tap each.
 		[Fact]
 		public void TutorialUpgradeStepTalksThroughNpcBubbles()

@@ -187,6 +187,35 @@ namespace Game.Tests
 			Assert.True(new PlayerRobot("sumoistnoodle").IsFullyUpgraded);
 		}
 
+		// C4: the part cards are one radio group: two parts chosen in turn, and back again.
+		[Fact]
+		public void PartsAreChosenInTurnAndBackAgain()
+		{
+			GamePlayer player = TestGame.Garage();
+			const string Cards = "UpgradeScreen/BC/Cards/parts_list/";
+			Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button");
+			Assert.Contains("UpgradeScreen/CC/upgrade_name  \"Light weapon\"", Taps(player, Cards + "light_damage/holder"));
+			Assert.Contains("UpgradeScreen/CC/upgrade_name  \"Armour plating\"", Taps(player, Cards + "health/holder"));
+			Assert.Contains("UpgradeScreen/CC/upgrade_name  \"Light weapon\"", Taps(player, Cards + "light_damage/holder"));
+		}
+
+		// C4: a part delivered while away shows the status bar's notice for a few seconds.
+		[Fact]
+		public void DeliveredPartShowsItsNoticeForAFewSeconds()
+		{
+			string data = PastTutorial(500, 0, 1);
+			GamePlayer player = Relaunch(data);
+			Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button", Parts + "health/upgrade_detail/buy/price_button");
+			CustomPlayerPref.SetString("sumoistnoodleHealthUpgradeStageTime", DateTime.Now.AddSeconds(-1).Ticks.ToString());
+			player.Wait(1);
+			player = Relaunch(data);
+			string notice = "UserDataBar/TC/notification/STText  \"" + string.Format(MenuBaseScreen.GetTextByTextID("upgrade_completed_noti_text"), "Sumoist Noodle") + "\"";
+			// Two seconds after the garage opens it still shows; it is gone three seconds later.
+			Assert.Contains(notice, player.Show());
+			player.Wait(3);
+			Assert.DoesNotContain(notice, player.Show());
+		}
+
 		// C8: upgrades pay XP; the award that reaches the next level opens LevelUpPopup, which pays
 		// its gems and names the unlock, and the unlocked robot can be built.
 		[Fact]
