@@ -16,6 +16,7 @@ public class InGameHelp : PopupBase, IMenuScreen
     {
         base.Awake();
         this.GetAllHandler();
+        ReadData();
     }
 
     // Use this for initialization
@@ -48,6 +49,7 @@ public class InGameHelp : PopupBase, IMenuScreen
     {
         base.ShowScreen(immidiate);
         gameObject.SetActive(true);
+        SetData();
         // Items are repositioned after activation, so layout is worked out while the object is
         // active.
         m_helpScrollList.PositionItems();

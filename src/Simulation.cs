@@ -1303,9 +1303,9 @@ public class Simulation : MonoBehaviour
 		
 		Debug.Log("File Path : " + filePath);
 		
-		// OpenOrCreate does not truncate, so a shorter run leaves the previous run's rows after
-		// its own. The header ends in a comma, giving one more column than the data rows.
-		csvFile = new FileStream(filePath, FileMode.OpenOrCreate);
+		// Each run writes the file anew. The header ends in a comma, giving one more column than
+		// the data rows.
+		csvFile = new FileStream(filePath, FileMode.Create);
 		
 		byte[] bytes = null;
 		bytes = Encoding.ASCII.GetBytes("Sr.No.,EventName,EventDesc,BalanceGold,BalanceGems,CurrentProgressionNode,SelectedRobot,Rating,RobotOwned,\n");

@@ -157,6 +157,33 @@ namespace Game.Tests
 			Assert.Contains(rows, row => row.StartsWith("2,Daily Reward 0,GOLD,"));
 			Assert.Equal(3, rows.Count(row => row.Contains(",League Fight,")));
 			Assert.Contains("Total League Fight : 3", rows.Last());
+
+			// A second, shorter run writes the file anew: the league total is already met, so only its summary follows.
+			player.Run("type MaxLeagueNum 1");
+			player.Run("tap SimulateButton");
+			player.Wait(2);
+			rows = File.ReadAllLines(Path.Combine(data, "simulationData.csv"));
+			Assert.StartsWith("Sr.No.,EventName", rows[0]);
+			Assert.Single(rows, row => row.Contains(",Summary,"));
+			Assert.DoesNotContain(rows, row => row.Contains(",League Fight,"));
+		}
+
+		// With every field left empty the run plays 15 league fights; the league's Gen II nodes make it buy its Gen II robot.
+		[Fact]
+		public void SimulationWithDefaultsBuysGenTwoRobotAndWritesCsv()
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = CheatMenu(data);
+			player.Run("tap FightModePopup/fightmode/getGold");
+			player.Wait(0.5f);
+			player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("Simulation");
+			player.Wait(0.1f);
+			player.Run("tap SimulateButton");
+			player.Wait(5);
+			string[] rows = File.ReadAllLines(Path.Combine(data, "simulationData.csv"));
+			Assert.Contains(rows, row => row.Contains(",Robot Delivered,sunshinegirl,"));
+			Assert.Contains("Total League Fight : 15", rows.Last());
 		}
 
 		[Fact]

@@ -104,6 +104,27 @@ namespace Game.Tests
 			Assert.Contains("EnergyRefillPopUp", player.Show());
 		}
 
+		// A Gen II player (past level 15, a Gen II robot selected) gets its generation's faction event.
+		[Fact]
+		public void GenTwoPlayersEventShowsItsLadderAndStartsItsFight()
+		{
+			GamePlayer player = Map(16, () =>
+			{
+				UserData.Instance.BuyRobot("communistsmasher");
+				UserData.Instance.DeliverRobot("communistsmasher");
+				UserData.Instance.SelectedRobotName = "communistsmasher";
+			});
+			Assert.Equal("", player.Run("tap MapScreen/BC/map/event_areas/page3/EventButton(Clone)"));
+			player.Wait(1);
+			Assert.Contains(Ladder + "blocks/block4/fights_num_text  \"4\"", player.Show());
+			Assert.StartsWith("G_II_", EventManager.Instance.CurrentEventFileName);
+			player.Run("tap " + Ladder + "enter_button");
+			player.Wait(1);
+			Assert.Equal("", player.Run("tap EventFightInfoPopupScreen/fightinfo/fight_button"));
+			player.Wait(6);
+			Assert.Contains("RobotNames/opponent  \"Communist Smasher\"", player.Show());
+		}
+
 		[Fact]
 		public void SpecialEventFightLostThenRetriedAndWon()
 		{

@@ -236,7 +236,9 @@ namespace Game.Tests
 			player.Wait(1);
 			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/help_button"));
 			player.Wait(1);
-			Assert.Contains("InGameMenu/PauseScreen/m_inGameHelpScreen/help/bg/close_button", player.Show());
+			string help = player.Show();
+			Assert.Contains("InGameMenu/PauseScreen/m_inGameHelpScreen/help/bg/close_button", help);
+			Assert.Contains("m_inGameHelpScreen/help/help_list/HelpContainer(Clone)/title  \"" + MenuBaseScreen.GetTextByTextID("help_title_1") + "\"", help);
 			player.Run("key Escape");
 			player.Wait(1);
 			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/restart_button"));

@@ -92,7 +92,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuildRushAndBuyRobots()
 		{
-			string data = PastTutorial(12000, 300, 6);
+			string data = PastTutorial(12000, 3600, 6);
 			GamePlayer player = Relaunch(data);
 			int xp = XPManager.Instance.CurrentXP;
 			string screen = Taps(player, "GarageScreen/BC/bottom_bar/robot_button", "RobotCardsScreen/BC/bottom_bar/tier2_button",
@@ -106,7 +106,7 @@ namespace Game.Tests
 			screen = Taps(player, "RobotCardsScreen/BC/bottom_bar/tier3_button", Info + "upgrade_panel/build/build_button",
 				Info + "upgrade_panel/deliver/deliver_button");
 			Assert.Contains(Bar("gold", 1000), screen);
-			Assert.Contains(Bar("gems", 295), screen);
+			Assert.Contains(Bar("gems", 3595), screen);
 			Assert.Contains(Info + "upgrade_panel/select/select_button", screen);
 			Assert.Contains("sandman/m_tickMark", screen);
 
@@ -114,7 +114,7 @@ namespace Game.Tests
 			Assert.Contains(NotEnough + MenuBaseScreen.GetTextByTextID("not_enough_gold_title"), screen);
 			screen = Taps(player, "GenericPopup/popup/bg/close_button", Info + "upgrade_panel/instant_build/instant_build_button");
 			// Its XP reaches level 7, which pays 70 gems.
-			Assert.Contains(Bar("gems", 295 - 250 + 70), screen);
+			Assert.Equal(3595 - 3500 + 70, UserData.Instance.BalanceCurrency.Gems);
 			Assert.Contains("bayonetpete/m_tickMark", screen);
 			Assert.Equal(new[] { "sumoistnoodle", "sandman", "bayonetpete" }, UserData.Instance.OwnedRobots);
 

@@ -111,6 +111,20 @@ namespace Game.Tests
 			Assert.Null(GamePlayer.FindPath("UserDataBar/TR/banners/starterpack_button"));
 		}
 
+		// C10: the day's robot and the robot pack show their discount off the robots' gem prices.
+		[Fact]
+		public void RobotOffersShowDiscountsBetweenZeroAndHundred()
+		{
+			GamePlayer player = Garage();
+			string text = MenuBaseScreen.GetTextByTextID("starter_pack_offer_percentage");
+			string single = Text(player, "SingleDynamicRobotPopUpScreen/singledynamicpack/offer/offer_percentage");
+			Tap(player, "SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button");
+			Tap(player, "UserDataBar/TR/banners/dynamic_robot_button");
+			string pack = Text(player, "DynamicRobotPackPopUpScreen/dynamicpack/offer/offer_percentage");
+			foreach (string offer in new[] { single, pack })
+				Assert.InRange(int.Parse(offer.Substring(text.IndexOf("{0}"))), 0, 100);
+		}
+
 		// C10: the one-time deal sells the offered robot for half its gem price; too few gems
 		// says so and opens the shop on its gems tab.
 		[Fact]
