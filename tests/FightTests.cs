@@ -241,7 +241,8 @@ namespace Game.Tests
 			player.Wait(1);
 			string help = player.Show();
 			Assert.Contains("InGameMenu/PauseScreen/m_inGameHelpScreen/help/bg/close_button", help);
-			Assert.Contains("m_inGameHelpScreen/help/help_list/HelpContainer(Clone)/title  \"" + MenuBaseScreen.GetTextByTextID("help_title_1") + "\"", help);
+			Assert.Contains("m_inGameHelpScreen/help/help_list/HelpContainer(Clone)/title#1  \"" + MenuBaseScreen.GetTextByTextID("help_title_1") + "\"", help);
+			Assert.Contains("m_inGameHelpScreen/help/help_list/HelpContainer(Clone)/title#2  \"" + MenuBaseScreen.GetTextByTextID("help_title_2") + "\"", help);
 			player.Run("key Escape");
 			player.Wait(1);
 			Assert.Equal("", player.Run("tap InGameMenu/PauseScreen/BC/bottom_bar/restart_button"));
