@@ -1,9 +1,10 @@
 using UnityEngine;
+using Prime31;
 
 /// <summary>
-/// The game's Twitter wrapper: session, login and the tweets the share screens send. No Twitter
-/// account is signed in on this device, so the session is never valid, a login attempt opens none,
-/// and the share screens do not send their tweets.
+/// The game's Twitter wrapper: session, login and the tweets the share screens send, through the
+/// Twitter plugin. The session is valid once an account on the device has logged in; without one
+/// the login opens none and the share screens do not send their tweets.
 /// </summary>
 public class TwitterScript
 {
@@ -23,31 +24,37 @@ public class TwitterScript
 
 	public void SetRequest()
 	{
+		TwitterAndroid.init("YOUR_TWITTER_CONSUMER_KEY", "YOUR_TWITTER_CONSUMER_SECRET");
 	}
 
 	public bool IsSessionValid()
 	{
-		return false;
+		return TwitterAndroid.isLoggedIn();
 	}
 
 	public void TwitterLogin()
 	{
-		Debug.Log("TwitterScript: no Twitter account on this device");
+		TwitterAndroid.showLoginDialog();
 	}
 
 	public void TweetResult(string message)
 	{
+		TwitterAndroid.postStatusUpdate(message);
 	}
 
 	public void TweetForBattery(string message)
 	{
+		TwitterAndroid.postStatusUpdate(message);
 	}
 
 	public void TweetForLevelUp(string message)
 	{
+		TwitterAndroid.postStatusUpdate(message);
 	}
 
 	public void TweetWithImage(string imageFileName, string message)
 	{
+		string path = Application.persistentDataPath + "/" + imageFileName;
+		TwitterAndroid.postStatusUpdate(message, System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null);
 	}
 }

@@ -57,6 +57,53 @@ namespace Game.Tests
 			return screen;
 		}
 
+		// TestGame's returning player with an account of the setting (GAME_FACEBOOK or GAME_TWITTER) on the device, on the
+		// refill popup after the free first refill, one energy spent.
+		static GamePlayer EnergyWithAccount(string setting)
+		{
+			Environment.SetEnvironmentVariable(setting, "Ada");
+			GamePlayer player;
+			try
+			{
+				player = TestGame.Garage();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable(setting, null);
+			}
+			player.Run("tap GarageScreen/BR/energy");
+			player.Wait(1);
+			player.Run("tap " + Energy + "gems_btn");
+			UserData.Instance.SelectedRobot.RobotEnergy.DepleteEnergyBar(1);
+			player.Wait(1);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"4/5\"", player.Show());
+			return player;
+		}
+
+		// C6: with a Facebook account on the device, the popup's invite (the first tap logs in) fills one energy.
+		[Fact]
+		public void FacebookInviteFillsOneEnergy()
+		{
+			GamePlayer player = EnergyWithAccount("GAME_FACEBOOK");
+			player.Run("tap " + Energy + "facebook_invite_btn");
+			player.Run("tap " + Energy + "facebook_invite_btn");
+			player.Wait(1);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", Show(player));
+		}
+
+		// C6: with a Twitter account on the device, the popup's tweet (the first tap logs in) is sent and fills one energy.
+		[Fact]
+		public void TweetFillsOneEnergy()
+		{
+			GamePlayer player = EnergyWithAccount("GAME_TWITTER");
+			int tweets = Prime31.TwitterAndroid.Tweets.Count;
+			player.Run("tap " + Energy + "tweet_button");
+			player.Run("tap " + Energy + "tweet_button");
+			player.Wait(1);
+			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", Show(player));
+			Assert.Equal(tweets + 1, Prime31.TwitterAndroid.Tweets.Count);
+		}
+
 		// C5: research two cards with gold, too little gold for a third; rush one, activate the other
 		// when its research is done; buy one with gems. The active cards raise the robot's rating.
 		[Fact]

@@ -31,8 +31,12 @@ namespace Game.Tests
 			currency.AddGems(gems);
 			GameSparksServer server = GameSparksServer.Instance;
 			server.CurrentPlayer.Profile["trophies"] = trophies;
+			// The attacker's fight in place of the seed's attack.
 			if (attacker != null)
+			{
+				server.CurrentPlayer.DefenseLog.Clear();
 				server.Fight(server.Find(attacker), server.CurrentPlayer.UserId, result, result == "WIN" ? 3 : -3);
+			}
 			EngineHost.SendApplicationPause(false);
 			player.Wait(0.5f);
 			player.Run("tap GarageScreen/BC/bottom_bar/pvp_button");
@@ -146,10 +150,10 @@ namespace Game.Tests
 			Assert.Contains("PvPScreen/", screen);
 		}
 
-		// Kaito beat this player; the defense log reaches the game on its return to the app.
+		// Kaito beat this player: the server's seed gives a new player his attack in its defense log.
 		static GamePlayer AttackedByKaito()
 		{
-			return PvPScreen(0, 0, 0, 8, "seed00000000000000000003", "WIN");
+			return PvPScreen(0, 0, 0, 8);
 		}
 
 		const string Card = "MessagesPopupScreen/messages/defense_log/defense_log_list/FightLogContainer(Clone)/card_holder/";

@@ -106,38 +106,31 @@ namespace Game.Tests
 			Assert.False(CustomAuthentication.Instance.IsAuthenticated);
 		}
 
-		// B7: the attack log, defense log and inbox the server holds show as cards in their tabs.
+		// B7: a new player's messages from the server's seed (a welcome in the inbox, Kaito's attack in the defense log)
+		// and its own attack show as cards in their tabs.
 		[Fact]
 		public void MessagesShowAttackDefenseAndInbox()
 		{
 			string data = TestGame.TempFolder();
 			TestGame.Garage(data);
 			GameSparks.Server.GameSparksServer server = GameSparks.Server.GameSparksServer.Instance;
-			GameSparks.Server.GSPlayerRecord me = Me();
-			GameSparks.Server.GSPlayerRecord other = server.Players.First(p => p != me);
-			server.Fight(me, other.UserId, "WIN", 10);
-			server.Fight(other, me.UserId, "WIN", 12);
-			me.Inbox.Add(new Dictionary<string, object> { { "_id", new Dictionary<string, object> { { "$oid", "m1" } } },
-				{ "messageTitle", "Welcome" }, { "messageDesc", "Thanks for playing" }, { "iosLink", "" }, { "androidLink", "" },
-				{ "otherPlatformLink", "" }, { "action", "" } });
-			me.NewInboxItem = true;
+			GameSparks.Server.GSPlayerRecord other = server.Players.First(p => p != Me());
+			server.Fight(Me(), other.UserId, "WIN", 10);
 			server.Save();
 			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
 			player.Wait(3);
 			player.Run("tap UserDataBar/TL/player_stats/messages_button");
 			player.Wait(1);
-			string screen = player.Show();
-			Assert.Contains("\"Welcome\"", screen);
+			Assert.Contains("\"Welcome to the arena\"", player.Show());
 			player.Run("tap MessagesPopupScreen/messages/bottom_bar/attack_log_radio_btn");
-			screen = player.Show();
-			Assert.Contains("MessagesPopupScreen/messages/attack_log/attack_log_list", screen);
-			Assert.Contains(other.DisplayName, screen);
+			Assert.Contains("attack_log_list/FightLogContainer(Clone)/card_holder/opponent/opponent_name  \"" + other.DisplayName + "\"", player.Show());
 			player.Run("tap MessagesPopupScreen/messages/bottom_bar/defense_log_radio_btn");
-			Assert.Contains("MessagesPopupScreen/messages/defense_log/defense_log_list", player.Show());
+			Assert.Contains("defense_log_list/FightLogContainer(Clone)/card_holder/opponent/opponent_name  \"Kaito\"", player.Show());
 		}
 
-		// B8: a code from the downloaded list gives its gems or robot once; a wrong or used code says so.
+		// B8: on a later garage visit, a code from the downloaded list gives its gems or robot once; a wrong or used code
+		// says so.
 		[Fact]
 		public void RedeemCodesPayOnceAndWrongCodeSaysSo()
 		{
@@ -145,6 +138,14 @@ namespace Game.Tests
 			string codes = Path.Combine(EngineHost.WwwFolder, "downloads.example", "redeemcode");
 			Directory.CreateDirectory(codes);
 			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "gems50~50\nrobotsandman~sandman\n");
+			// A later garage visit (the server's features keep the gift button on), its update gift closed.
+			player.Run("tap GarageScreen/BC/camera_button");
+			player.Wait(0.5f);
+			player.Run("tap PhotoMode/TL/back_button");
+			player.Wait(2);
+			player.Run("tap BuildUpdateInfo/info/ok_button");
+			player.Run("tap BuildUpdateInfo/info/collect_button");
+			player.Wait(0.5f);
 			string invalid = "GenericPopup/popup/msg1  \"" + Text("invalid_code_msg") + "\"";
 			int gems = UserData.Instance.BalanceCurrency.Gems;
 			foreach (string code in new[] { "nosuchcode", "GEMS50 ", "gems50", "robotsandman" })
@@ -191,7 +192,7 @@ namespace Game.Tests
 			Assert.Contains("SettingsPopupScreen/settings/help_btn", player.Show());
 		}
 
-		// B10: rating opens the store page and pays its gems; "no" only marks the game rated.
+		// B10: rating opens the store page and pays the gems the server's features name; "no" only marks the game rated.
 		[Fact]
 		public void RateUsPaysGems()
 		{
@@ -201,11 +202,12 @@ namespace Game.Tests
 			menu.ShowRateUs();
 			player.Wait(0.5f);
 			player.Run("tap RateUsPopup/rateus/yes_button");
+			Assert.Contains("RateUsPopup/rateus/rate_us_reward_msg  \"Rate the game and get 10 ‰ \"", player.Show());
 			player.Run("tap RateUsPopup/rateus/rateus_button");
 			player.Wait(0.5f);
 			Assert.Equal("market://details?id=com.example.game", EngineHost.LastOpenedUrl);
 			Assert.True(FreeGemsManager.Instance.PlayerRateUsTheGame);
-			Assert.Equal(gems + OnlineFeatures.RateUsRewardAndroid, UserData.Instance.BalanceCurrency.Gems);
+			Assert.Equal(gems + 10, UserData.Instance.BalanceCurrency.Gems);
 			Assert.DoesNotContain("RateUsPopup/", player.Show());
 		}
 

@@ -57,6 +57,12 @@ namespace GameSparks.Server
 		public long NewPlayerGems;
 		public long NewPlayerGold;
 		public Dictionary<string, object> OnlineFeatures = new Dictionary<string, object>();
+		// The messages the server gives a new player: inbox items, and attacks by seed players for its defense log
+		// ({ "attacker": userId, "fightResult", "rewardTrophies" }).
+		public List<Dictionary<string, object>> NewPlayerInbox = new List<Dictionary<string, object>>();
+		public List<Dictionary<string, object>> NewPlayerAttacks = new List<Dictionary<string, object>>();
+		// The friends of a Facebook account on the device (the GAME_FACEBOOK setting) who play the game, with their scores.
+		public List<Prime31.FriendData> FacebookFriends = new List<Prime31.FriendData>();
 		public Dictionary<string, object> Properties = new Dictionary<string, object>();
 		public List<GSPlayerRecord> Players = new List<GSPlayerRecord>();
 	}
@@ -604,6 +610,21 @@ namespace GameSparks.Server
 			player.Currency1 = Seed.NewPlayerGems;
 			player.Currency2 = Seed.NewPlayerGold;
 			Store.Players.Add(player);
+			foreach (Dictionary<string, object> item in Seed.NewPlayerInbox)
+			{
+				Dictionary<string, object> message = (Dictionary<string, object>)Copy(item);
+				message["_id"] = new Dictionary<string, object> { { "$oid", NewId() } };
+				player.Inbox.Add(message);
+				player.NewInboxItem = true;
+			}
+			foreach (Dictionary<string, object> attack in Seed.NewPlayerAttacks)
+			{
+				GSPlayerRecord attacker = Find(Str(attack, "attacker"));
+				if (attacker != null)
+				{
+					Fight(attacker, player.UserId, Str(attack, "fightResult"), Num(attack, "rewardTrophies"));
+				}
+			}
 			return player;
 		}
 
@@ -701,7 +722,7 @@ namespace GameSparks.Server
 			return list != null ? list.Select(Copy).ToList() : value;
 		}
 
-		static GSServerSeed LoadSeed()
+		public static GSServerSeed LoadSeed()
 		{
 			foreach (string path in new[] { Path.Combine(AppContext.BaseDirectory, "GameSparks", "seed.json"), Path.Combine(AppContext.BaseDirectory, "seed.json") })
 			{

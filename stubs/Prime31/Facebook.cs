@@ -1,4 +1,4 @@
-// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session, getMe answers its first name, an image post succeeds and the app's scores list the friends a test puts there (Facebook.Friends).
+// Stand-in for the Prime31 Facebook plugin (Prime31.Facebook, FacebookAndroid, FacebookManager, FriendData, FacebookMeResult, HTTPVerb): no Facebook account is on this device, so log-in opens no session and graph requests answer with an error. Only a test's own call or the host's setting may put an account on the device (FacebookAndroid.DeviceAccount); log-in then opens its session, getMe answers its first name, an image post and an app invite succeed (the invite reported through FacebookManager) and the app's scores list the friends put there (Facebook.Friends).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -73,7 +73,7 @@ namespace Prime31
 			graphRequest(path, verb, null, completionHandler);
 		}
 
-		// A test's own call: the device account's friends who play the game, each with its score (league level).
+		// A test's own call or the host's setting: the device account's friends who play the game, each with its score (league level).
 		public static readonly List<FriendData> Friends = new List<FriendData>();
 
 		// With a session open, the app's scores answer the friends; other requests answer the error.
@@ -106,9 +106,20 @@ namespace Prime31
 		}
 	}
 
+	public class FacebookManager
+	{
+		public static event Action appInviteSucceededEvent;
+
+		internal static void OnAppInviteSucceeded()
+		{
+			if (appInviteSucceededEvent != null)
+				appInviteSucceededEvent();
+		}
+	}
+
 	public class FacebookAndroid
 	{
-		// A test's own call: the first name of a Facebook account on the device (null: none).
+		// A test's own call or the host's setting: the first name of a Facebook account on the device (null or empty: none).
 		public static string DeviceAccount;
 		private static bool s_session;
 
@@ -118,13 +129,13 @@ namespace Prime31
 
 		public static bool isSessionValid()
 		{
-			return s_session && DeviceAccount != null;
+			return s_session && !string.IsNullOrEmpty(DeviceAccount);
 		}
 
 		// Without an account on the device the log-in opens no session.
 		public static void loginWithReadPermissions(string[] permissions)
 		{
-			s_session = DeviceAccount != null;
+			s_session = !string.IsNullOrEmpty(DeviceAccount);
 		}
 
 		public static void loginWithPublishPermissions(string[] permissions)
@@ -136,8 +147,11 @@ namespace Prime31
 			s_session = false;
 		}
 
+		// With a session the player sends the invite from the dialog.
 		public static void showAppInviteDialog(string appLinkUrl, string previewImageUrl)
 		{
+			if (isSessionValid())
+				FacebookManager.OnAppInviteSucceeded();
 		}
 
 		public static void showFacebookShareDialog(Dictionary<string, object> parameters)
