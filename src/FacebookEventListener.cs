@@ -1,5 +1,3 @@
-using Prime31;
-
 /// <summary>
 /// State shared with the Facebook plugin's session events: whether a session was opened in this
 /// run. FacebookScript clears it on log-out. A completed app invite for energy pays its reward.
@@ -8,14 +6,8 @@ public class FacebookEventListener
 {
 	public static bool openSession = false;
 
-	// Runs at the process start; subscribes once however often it runs.
-	static FacebookEventListener()
-	{
-		FacebookManager.appInviteSucceededEvent -= appInviteSucceededEvent;
-		FacebookManager.appInviteSucceededEvent += appInviteSucceededEvent;
-	}
-
-	static void appInviteSucceededEvent()
+	// FacebookScript, made once a run, listens with this to the plugin's completed invites.
+	public static void appInviteSucceededEvent()
 	{
 		if (FacebookScript.Instance.EShareType == FacebookScript.ShareType.Energy)
 		{

@@ -37,7 +37,10 @@ public class FacebookScript
 
     FacebookFriendData friendInfo = new FacebookFriendData();
     private FacebookScript()
-    { }
+    {
+        FacebookManager.appInviteSucceededEvent -= FacebookEventListener.appInviteSucceededEvent;
+        FacebookManager.appInviteSucceededEvent += FacebookEventListener.appInviteSucceededEvent;
+    }
 
     private ShareType m_shareType = ShareType.None;
     public string UserID

@@ -24,7 +24,6 @@ public class TwitterScript
 
 	public void SetRequest()
 	{
-		TwitterAndroid.init("YOUR_TWITTER_CONSUMER_KEY", "YOUR_TWITTER_CONSUMER_SECRET");
 	}
 
 	public bool IsSessionValid()

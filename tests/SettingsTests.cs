@@ -112,12 +112,15 @@ namespace Game.Tests
 		public void MessagesShowAttackDefenseAndInbox()
 		{
 			string data = TestGame.TempFolder();
-			TestGame.Garage(data);
+			GamePlayer player = TestGame.Garage(data);
+			player.Run("tap UserDataBar/TL/player_stats/messages_button");
+			player.Run("tap MessagesPopupScreen/messages/bottom_bar/attack_log_radio_btn");
+			Assert.Contains("MessagesPopupScreen/messages/no_messages_text  \"" + Text("no_messages_text") + "\"", player.Show());
 			GameSparks.Server.GameSparksServer server = GameSparks.Server.GameSparksServer.Instance;
 			GameSparks.Server.GSPlayerRecord other = server.Players.First(p => p != Me());
 			server.Fight(Me(), other.UserId, "WIN", 10);
 			server.Save();
-			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
 			player.Wait(3);
 			player.Run("tap UserDataBar/TL/player_stats/messages_button");

@@ -14,10 +14,6 @@ namespace Prime31
 		public static readonly List<string> Tweets = new List<string>();
 		private static bool s_loggedIn;
 
-		public static void init(string consumerKey, string consumerSecret)
-		{
-		}
-
 		public static bool isLoggedIn()
 		{
 			return s_loggedIn && !string.IsNullOrEmpty(DeviceAccount);
