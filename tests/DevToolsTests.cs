@@ -158,16 +158,21 @@ namespace Game.Tests
 			Assert.Equal("special_event_arena_ld", Application.loadedLevelName);
 		}
 
+		// The Simulation scene, on an account with the cheat menu's gold.
+		static GamePlayer Simulation(string data)
+		{
+			CheatMenu(data).Run("tap FightModePopup/fightmode/getGold");
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("Simulation");
+			player.Wait(0.1f);
+			return player;
+		}
+
 		[Fact]
 		public void SimulationPlaysLeagueRunAndWritesCsv()
 		{
 			string data = TestGame.TempFolder();
-			GamePlayer player = CheatMenu(data);
-			player.Run("tap FightModePopup/fightmode/getGold");
-			player.Wait(0.5f);
-			player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("Simulation");
-			player.Wait(0.1f);
+			GamePlayer player = Simulation(data);
 			player.Run("type MaxLeagueNum 3");
 			player.Run("tap CollectDailyReward");
 			player.Run("tap SimulateButton");
@@ -194,12 +199,7 @@ namespace Game.Tests
 		public void SimulationWithDefaultsBuysGenTwoRobotAndWritesCsv()
 		{
 			string data = TestGame.TempFolder();
-			GamePlayer player = CheatMenu(data);
-			player.Run("tap FightModePopup/fightmode/getGold");
-			player.Wait(0.5f);
-			player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("Simulation");
-			player.Wait(0.1f);
+			GamePlayer player = Simulation(data);
 			player.Run("tap SimulateButton");
 			player.Wait(5);
 			string[] rows = File.ReadAllLines(Path.Combine(data, "simulationData.csv"));

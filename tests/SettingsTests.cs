@@ -26,6 +26,18 @@ namespace Game.Tests
 			return GameSparks.Server.GameSparksServer.Instance.CurrentPlayer;
 		}
 
+		// Back to the garage from the photo mode; the update gift, where it opens, is collected.
+		static void LaterGarageVisit(GamePlayer player)
+		{
+			player.Run("tap GarageScreen/BC/camera_button");
+			player.Wait(0.5f);
+			player.Run("tap PhotoMode/TL/back_button");
+			player.Wait(2);
+			player.Run("tap BuildUpdateInfo/info/ok_button");
+			player.Run("tap BuildUpdateInfo/info/collect_button");
+			player.Wait(0.5f);
+		}
+
 		// B1: the first tap on a toggle is skipped by the screen's own flag; the next ones switch and save.
 		[Fact]
 		public void MusicAndSoundTogglesSwitchAndSave()
@@ -142,13 +154,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(codes);
 			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "gems50~50\nrobotsandman~sandman\n");
 			// A later garage visit (the server's features keep the gift button on), its update gift closed.
-			player.Run("tap GarageScreen/BC/camera_button");
-			player.Wait(0.5f);
-			player.Run("tap PhotoMode/TL/back_button");
-			player.Wait(2);
-			player.Run("tap BuildUpdateInfo/info/ok_button");
-			player.Run("tap BuildUpdateInfo/info/collect_button");
-			player.Wait(0.5f);
+			LaterGarageVisit(player);
 			string invalid = "GenericPopup/popup/msg1  \"" + Text("invalid_code_msg") + "\"";
 			int gems = UserData.Instance.BalanceCurrency.Gems;
 			foreach (string code in new[] { "nosuchcode", "GEMS50 ", "gems50", "robotsandman" })
@@ -383,15 +389,7 @@ namespace Game.Tests
 			GamePlayer player = TestGame.Garage();
 			int gold = UserData.Instance.BalanceCurrency.Gold;
 			for (int visit = 0; visit < 2; visit++)
-			{
-				player.Run("tap GarageScreen/BC/camera_button");
-				player.Wait(0.5f);
-				player.Run("tap PhotoMode/TL/back_button");
-				player.Wait(2);
-				player.Run("tap BuildUpdateInfo/info/ok_button");
-				player.Run("tap BuildUpdateInfo/info/collect_button");
-				player.Wait(0.5f);
-			}
+				LaterGarageVisit(player);
 			Assert.Equal(gold + 20000, UserData.Instance.BalanceCurrency.Gold);
 			Assert.DoesNotContain("BuildUpdateInfo/", player.Show());
 		}
