@@ -193,10 +193,7 @@ public class AIGenericSL2 : MonoBehaviour
 			if (opponentState != m_lastSeenOpponentState)
 			{
 				m_lastSeenOpponentState = opponentState;
-				if (m_sm.IsInRange && UnityEngine.Random.value < m_blockChance[Level])
-				{
-					m_bHoldBlock = true;
-				}
+				m_bHoldBlock = m_sm.IsInRange && UnityEngine.Random.value < m_blockChance[Level];
 			}
 
 			if (m_bHoldBlock)

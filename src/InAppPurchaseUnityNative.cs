@@ -6,8 +6,9 @@ using System.Collections.Generic;
 /// Bridge between IAPManager and the platform's billing store (Billing.Store). A buy is sent to
 /// the store and its answer comes back one frame later, as a store's would: a paid purchase goes to
 /// IAPManager.PurchaseSuccessful, which grants the pack; a refused one closes the "processing"
-/// popup and tells the player. Restore asks the store for the purchases it knows and reports
-/// through IAPManager.RestoreSuccessful. Made on first use and kept across scenes.
+/// popup and tells the player. Restore asks the store for the purchases it knows, hands each to
+/// RobotPacksManager.RestoreRobotPack and reports through IAPManager.RestoreSuccessful. Made on
+/// first use and kept across scenes.
 /// </summary>
 public class InAppPurchaseUnityNative : MonoBehaviour
 {
@@ -97,9 +98,11 @@ public class InAppPurchaseUnityNative : MonoBehaviour
 	{
 		yield return null;
 
-		// Consumable packs are not granted again on a restore; the store's list is only reported.
+		// Consumable packs are not granted again on a restore; the robot packs, which are kept, are.
 		List<string> restored = Billing.Store.Restore();
 		Debug.Log("InAppPurchaseUnityNative: restore found " + restored.Count + " purchase(s)");
+		foreach (string productId in restored)
+			RobotPacksManager.Instance.RestoreRobotPack(productId);
 		GenericPopup.HidePopup();
 		IAPManager.Instance.RestoreSuccessful();
 	}

@@ -586,6 +586,9 @@ public class StateManager : PlayMotionBehaviour
 		if(MyInfo.UniqueAbility.Status != eAbilityStatus.Disabled)
 			MyInfo.UniqueAbility.Status = eAbilityStatus.Inactive;
 		
+		// A stun that was running when the round ended ends with it.
+		StunStateActive = false;
+		
 		SpecialCam.SwitchGameCamera();
 		
 		RootMotionController.enabled = true;

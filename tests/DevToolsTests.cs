@@ -194,17 +194,26 @@ namespace Game.Tests
 			Assert.DoesNotContain(rows, row => row.Contains(",League Fight,"));
 		}
 
-		// With every field left empty the run plays 15 league fights; the league's Gen II nodes make it buy its Gen II robot.
+		// On a new device, with every field left empty, the run buys its Gen I robot with the new save's gold and plays
+		// 15 league fights; the league's Gen II nodes make it buy its Gen II robot. A second start goes on from its totals.
 		[Fact]
-		public void SimulationWithDefaultsBuysGenTwoRobotAndWritesCsv()
+		public void SimulationWithDefaultsOnNewDeviceBuysItsRobotsAndWritesCsv()
 		{
 			string data = TestGame.TempFolder();
-			GamePlayer player = Simulation(data);
-			player.Run("tap SimulateButton");
-			player.Wait(5);
-			string[] rows = File.ReadAllLines(Path.Combine(data, "simulationData.csv"));
-			Assert.Contains(rows, row => row.Contains(",Robot Delivered,sunshinegirl,"));
-			Assert.Contains("Total League Fight : 15", rows.Last());
+			for (int start = 1; start <= 2; start++)
+			{
+				GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+				player.StartBehindCheck("Simulation");
+				player.Wait(0.1f);
+				player.Run("tap SimulateButton");
+				player.Wait(5);
+				Assert.Empty(EngineHost.LoggedExceptions);
+				string[] rows = File.ReadAllLines(Path.Combine(data, "simulationData.csv"));
+				Assert.Equal(start == 1, rows.Contains("1,Robot Buy,sandman,0,10,1,,0,0"));
+				Assert.Equal(start == 1 ? 15 : 0, rows.Count(row => row.Contains(",League Fight,")));
+				Assert.Equal(start == 1, rows.Any(row => row.Contains(",Robot Delivered,sunshinegirl,")));
+				Assert.Contains("Total League Fight : 15", rows.Last());
+			}
 		}
 
 		// A fault in a typed command's handler is logged, as Unity logs it, and the next command runs.

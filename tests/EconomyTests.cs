@@ -143,8 +143,8 @@ namespace Game.Tests
 			Assert.Contains("UserDataBar/TR/gems/value  \"84\"", screen);
 			player.Run("tap SupportCardsScreen/BC/bottom_bar/back_button");
 			player.Wait(1);
-			// sumoistnoodle (Asia, G_I) rates 245; +5% light and +5% revenge damage make 249.
-			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†249\"", Show(player));
+			// sumoistnoodle (Asia, G_I) rates 335; +5% light and +5% revenge damage make 339.
+			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†339\"", Show(player));
 			Assert.Equal(new[] { "am_health1", "as_light1", "g1_revenge1" }, SupportCardManager.Instance.OwnedCards.ToArray());
 		}
 

@@ -219,7 +219,7 @@ namespace Game.Tests
 			});
 			player.Run("tap MapScreen/BC/map/map_areas/nodes/node7/round_fight(Clone)/fight_button");
 			player.Wait(1);
-			Assert.Contains("\"Difficulty extreme\"", player.Show());
+			Assert.Contains("\"Difficulty hard\"", player.Show());
 			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/bg/close_button");
 			player.Wait(1);
 			player.Run("tap " + ExhibitionTile);

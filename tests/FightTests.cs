@@ -208,6 +208,29 @@ namespace Game.Tests
 			Assert.False(me.IsInSpecialMove);
 		}
 
+		// A block held when the revenge move starts is let go by lifting the finger, though the HUD has slid off screen;
+		// the move then ends with its damage.
+		[Fact]
+		public void BlockHeldIntoTheRevengeMoveIsReleasedAndTheMoveLands()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			StateManager me = Fighter("PlayerSquad"), foe = Fighter("OpponentSqaud");
+			// The opponent's hits fill the revenge bar.
+			for (int i = 0; i < 120 && !me.RevengeMgr.IsBarFull; i++)
+				player.Wait(0.5f);
+			Assert.Equal("", player.Run("hold " + Buttons + "block_button"));
+			player.Wait(0.5f);
+			Assert.Equal("", player.Run("tap " + Buttons + "revenge"));
+			player.Wait(0.5f);
+			Assert.True(me.IsInSpecialMove);
+			Assert.Equal("", player.Run("release " + Buttons + "block_button"));
+			float health = foe.HealthMgr.Health;
+			player.Wait(8);
+			Assert.True(foe.HealthMgr.Health < health);
+			Assert.False(me.IsInSpecialMove);
+		}
+
 		[Fact]
 		public void AKnockoutWinsAndTheResultScreenShows()
 		{
@@ -258,6 +281,25 @@ namespace Game.Tests
 			Assert.Equal(eFightResult.NONE, Globals.FightResult);
 		}
 
+		// The AI judges each attack of a chain on its own: a blocked hit does not make it block the rest.
+		[Fact]
+		public void OpponentAiJudgesEachAttackOfAChain()
+		{
+			GamePlayer player = Arena(eFightType.KO, eFightCategory.QUICK_FIGHT, "cleaver_se");
+			player.Wait(3);
+			StateManager foe = Fighter("OpponentSqaud");
+			foe.GetComponent<AIGenericSL2>().SmartLevel = 3;
+			string states = "";
+			foe.SetStateEvent += (state, sm) => states += " " + sm.StateName;
+			for (int i = 0; i < 40; i++)
+			{
+				player.Run("tap " + Buttons + "light_attack_button");
+				player.Wait(0.25f);
+			}
+			Assert.Contains("blockreaction", states);
+			Assert.Contains("lightattackreaction", states.Substring(states.IndexOf("blockreaction")));
+		}
+
 		[Fact]
 		public void OpponentAiFightsBack()
 		{
@@ -285,8 +327,11 @@ namespace Game.Tests
 			GamePlayer player = Arena(eFightType.ROUND, eFightCategory.QUICK_FIGHT, "cleaver_se");
 			player.Wait(3);
 			Fighter("OpponentSqaud").GetComponent<AIGenericSL2>().enabled = false;
+			// A stun of the opponent's that runs when the round ends ends with it: the next round's abilities and revenge work.
+			Fighter("PlayerSquad").StunStateActive = true;
 			Beat(player);
 			player.Wait(6);
+			Assert.False(Fighter("PlayerSquad").StunStateActive);
 			Assert.Contains("Rounds/player  [UIProgressBar 0.5]", player.Show());
 			Assert.Equal("grade1_isa_junkyard_ld", Application.loadedLevelName);
 			Assert.True(Fighter("OpponentSqaud").IsReadyToFight);

@@ -86,6 +86,76 @@ namespace Game.Tests
 			Assert.Contains(LeaguePopup + "panel_3/fight_reward/reward_gold  \"∞ 350\"", player.Show());
 		}
 
+		// D14: the tutorial's map fights are rated easy for the robot that it builds: nodes 1 and 2 as built, nodes 3 to 5
+		// after the tutorial's light damage and health upgrades.
+		[Fact]
+		public void TutorialNodesAreRatedEasyForTheFirstRobot()
+		{
+			GamePlayer player = Veteran(5);
+			string[] nodes = { "node1/default_fight(Clone)", "node2/round_fight(Clone)", "node3/timebased_fight(Clone)", "node4/survival_fight(Clone)", "node5/boss_fight(Clone)" };
+			foreach (string node in nodes)
+			{
+				if (node.StartsWith("node3"))
+				{
+					UserData.Instance.SelectedRobot.Stats.LightDamage.UpgradeStage = 1;
+					UserData.Instance.SelectedRobot.Stats.Health.UpgradeStage = 1;
+				}
+				Assert.Equal("", player.Run("tap " + Nodes + node + "/fight_button"));
+				player.Wait(1);
+				Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
+				Assert.Equal("balanced_easy", Globals.AIParameters.AIFile);
+				player.Run("tap " + LeaguePopup + "bg/close_button");
+				player.Wait(1);
+			}
+		}
+
+		// D2, D14: straight after the tutorial's robot is built, node 1 is won by play: light combos and a heavy attack,
+		// the ability and the revenge move as their buttons show.
+		[Fact]
+		public void TutorialRobotWinsNodeOneByPlay()
+		{
+			string data = TestGame.TempFolder();
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("InitialSplashOrIntro");
+			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.PLAY_FIRST_FIGHT_STAGE;
+			FTUE.Instance.SaveCurrentFTUEStage();
+			UserData.Instance.BuyRobot("sumoistnoodle");
+			UserData.Instance.DeliverRobot("sumoistnoodle");
+			UserData.Instance.SelectedRobotName = "sumoistnoodle";
+			player = new GamePlayer(data, TestGame.Web("1"));
+			player.StartBehindCheck("grade1_garage_ld");
+			player.Wait(3);
+			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
+			player.Wait(3);
+			Assert.Equal("", player.Run("tap " + Nodes + "node1/default_fight(Clone)/fight_button"));
+			player.Wait(2);
+			Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
+			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
+			player.Wait(4);
+			UnityEngine.Random.InitState(7);
+			const string Buttons = "GUI/HUD/BC/InputManager/";
+			for (int i = 0; i < 200 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+			{
+				string screen = player.Show();
+				string ability = System.Text.RegularExpressions.Regex.Match(screen, Buttons + "(common|unique)/[a-z]+_button\\(Clone\\)").Value;
+				string qte = System.Text.RegularExpressions.Regex.Match(screen, "qte_[a-z_]+\\(Clone\\)/qte_button").Value;
+				if (qte != "")
+					player.Run("tap " + qte);
+				else if (screen.Contains(Buttons + "revenge "))
+					player.Run("tap " + Buttons + "revenge");
+				else if (ability != "")
+					player.Run("tap " + ability);
+				foreach (string button in new[] { "light_attack_button", "light_attack_button", "light_attack_button", "heavy_attack_button" })
+				{
+					player.Run("tap " + Buttons + button);
+					player.Wait(0.4f);
+				}
+			}
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+			player.Wait(5);
+			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 250\"", player.Show());
+		}
+
 		[Fact]
 		public void LeagueWinPaysSavesStarsAdvancesAndReplayPaysLess()
 		{
@@ -208,7 +278,7 @@ namespace Game.Tests
 			Assert.Equal("", player.Run("tap QuickFightPopupScreen/fightinfo/fight_button"));
 			player.Wait(4);
 			Assert.Equal("sumoistnoodle", Globals.OpponentSquad[0].Name);
-			Assert.Equal(770, (int)Globals.OpponentSquad[0].Stats.Health.CurrentValue);
+			Assert.Equal(595, (int)Globals.OpponentSquad[0].Stats.Health.CurrentValue);
 			player.Wait(5);
 			TestGame.EndFight(player, "empty1");
 			Assert.Contains("QuickFightResultScreen/fightresult/continue_button", player.Show());

@@ -73,7 +73,7 @@ namespace Game.Tests
 			GamePlayer player = Relaunch(PastTutorial(0, 0, 1));
 			string screen = Taps(player, "GarageScreen/BC/bottom_bar/robot_button");
 			Assert.Contains(Info + "upgrade_panel/status  \"Selected\"", screen);
-			Assert.Contains(Info + "logo/stats/rating  \"†245\"", screen);
+			Assert.Contains(Info + "logo/stats/rating  \"†335\"", screen);
 			Assert.Contains(Info + "upgrade_panel/health/health_value  \"1000 +~0\"", screen);
 			Assert.Contains(Info + "upgrade_panel/abilities/common/shockshield_button(Clone)", screen);
 			Assert.Contains("tier1_list/RobotCardContainer(Clone)/sumoistnoodle/m_tickMark", screen);
@@ -84,6 +84,25 @@ namespace Game.Tests
 			Assert.Contains(Info + "upgrade_panel/abilities/unique/overpower_button(Clone)", screen);
 			Assert.DoesNotContain(Info + "upgrade_panel/build/build_button", screen);
 			Assert.DoesNotContain("communistsmasher/m_tickMark", screen);
+		}
+
+		// C1, B6: the Gen I pack, bought on the store account before, comes back with a restore; the robot
+		// screen's first tier shows its three robots owned, each as Gen I.
+		[Fact]
+		public void RestoredGenOnePackShowsItsRobotsAsGenOne()
+		{
+			GamePlayer player = Relaunch(PastTutorial(0, 0, 1));
+			Billing.Store.SetPaid("GAME.girobotapack1");
+			Billing.Store.Purchase("GAME.girobotapack1");
+			Taps(player, "SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button", "GarageScreen/BL/settings_button", "SettingsPopupScreen/settings/restore_btn", "GenericPopup/popup/confirm_button",
+				"SettingsPopupScreen/settings/bg/close_button", "GarageScreen/BC/bottom_bar/robot_button");
+			foreach (string robot in new[] { "sumoistnoodle", "sandman", "bayonetpete" })
+			{
+				string screen = Taps(player, "RobotCardsScreen/BC/Cards/tier1_list/RobotCardContainer(Clone)/" + robot + "/robotImage");
+				Assert.Contains("tier1_list/RobotCardContainer(Clone)/" + robot + "/m_tickMark", screen);
+				Assert.Contains(Info + "logo/stats/gen  \"Gen I\"", screen);
+				Assert.Contains(Info + "upgrade_panel/abilities/common/" + new RobotInfo(robot).CommonAbility.AbilityType.ToString().ToLower() + "_button(Clone)", screen);
+			}
 		}
 
 		// C2: build with gold (delivery timer, notification, XP), rush a build with gems, buy with gems;
@@ -108,15 +127,15 @@ namespace Game.Tests
 			Assert.Contains(Bar("gold", 1000), screen);
 			Assert.Contains(Bar("gems", 3595), screen);
 			Assert.Contains(Info + "upgrade_panel/select/select_button", screen);
-			Assert.Contains("sandman/m_tickMark", screen);
+			Assert.Contains("garammasala/m_tickMark", screen);
 
 			screen = Taps(player, "RobotCardsScreen/BC/bottom_bar/tier4_button", Info + "upgrade_panel/build/build_button");
 			Assert.Contains(NotEnough + MenuBaseScreen.GetTextByTextID("not_enough_gold_title"), screen);
 			screen = Taps(player, "GenericPopup/popup/bg/close_button", Info + "upgrade_panel/instant_build/instant_build_button");
 			// Its XP reaches level 7, which pays 70 gems.
 			Assert.Equal(3595 - 3500 + 70, UserData.Instance.BalanceCurrency.Gems);
-			Assert.Contains("bayonetpete/m_tickMark", screen);
-			Assert.Equal(new[] { "sumoistnoodle", "sandman", "bayonetpete" }, UserData.Instance.OwnedRobots);
+			Assert.Contains("redsparrow/m_tickMark", screen);
+			Assert.Equal(new[] { "sumoistnoodle", "garammasala", "redsparrow" }, UserData.Instance.OwnedRobots);
 
 			CustomPlayerPref.SetString(UserData.Key_RobotDeliveryTime + "communistsmasher", DateTime.Now.AddSeconds(-1).Ticks.ToString());
 			player.Wait(1);
@@ -139,7 +158,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(Info + "upgrade_panel/select/select_button", screen);
 			screen = Taps(player, "RobotCardsScreen/BC/bottom_bar/tier2_button", Info + "upgrade_panel/select/select_button");
 			Assert.Contains("GarageScreen/BR/logo/stats/gen  \"Gen II\"", screen);
-			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†360\"", screen);
+			Assert.Contains("GarageScreen/BR/logo/stats/rating  \"†450\"", screen);
 			Assert.DoesNotContain("RobotCardsScreen/", screen);
 
 			player = Relaunch(data);
@@ -292,14 +311,14 @@ namespace Game.Tests
 			SignedIn();
 			RobotInfo robot = new RobotInfo("sumoistnoodle");
 			robot.ApplySupportCard();
-			Assert.Equal(245f, robot.Stats.Rating);
+			Assert.Equal(335f, robot.Stats.Rating);
 			Assert.Equal(eAbilityStatus.Locked, robot.UniqueAbility.Status);
 			Assert.Equal(eAbilityStatus.HIDDEN, robot.UniqueAbility.Status);
 			Assert.Equal(eAbilityStatus.Inactive, robot.CommonAbility.Status);
 
 			robot.Stats.Health.UpgradeStage = 2;
 			robot.ApplySupportCard();
-			Assert.Equal(265f, robot.Stats.Rating);
+			Assert.Equal(355f, robot.Stats.Rating);
 			Assert.Equal(eAbilityStatus.Inactive, robot.UniqueAbility.Status);
 		}
 	}

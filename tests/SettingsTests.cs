@@ -315,10 +315,10 @@ namespace Game.Tests
 			Prime31.FacebookAndroid.DeviceAccount = "Ada";
 			string codes = Path.Combine(EngineHost.WwwFolder, "downloads.example", "redeemcode");
 			Directory.CreateDirectory(codes);
-			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "robotsandman~sandman\n");
+			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "robotgarammasala~garammasala\n");
 			player.Run("tap GarageScreen/BL/gift_button");
 			player.Wait(0.5f);
-			player.Run("type RedeemCodePopUp/redeemcode/code/enter_code_area robotsandman");
+			player.Run("type RedeemCodePopUp/redeemcode/code/enter_code_area robotgarammasala");
 			player.Run("tap RedeemCodePopUp/redeemcode/code/redeem_btn");
 			player.Wait(3);
 			Assert.Contains("LevelUpPopUp/level_up/level_up_tag/level_numbers/level_number  \"2\"", player.Show());
