@@ -115,14 +115,10 @@ namespace Game.Tests
 		public void TutorialRobotWinsNodeOneByPlay()
 		{
 			string data = TestGame.TempFolder();
-			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
-			player.StartBehindCheck("InitialSplashOrIntro");
+			TestGame.Garage(data);
 			FTUE.Instance.CurrentStageFTUE = eFTUE_STAGE.PLAY_FIRST_FIGHT_STAGE;
 			FTUE.Instance.SaveCurrentFTUEStage();
-			UserData.Instance.BuyRobot("sumoistnoodle");
-			UserData.Instance.DeliverRobot("sumoistnoodle");
-			UserData.Instance.SelectedRobotName = "sumoistnoodle";
-			player = new GamePlayer(data, TestGame.Web("1"));
+			GamePlayer player = new GamePlayer(data, TestGame.Web("1"));
 			player.StartBehindCheck("grade1_garage_ld");
 			player.Wait(3);
 			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
