@@ -86,6 +86,30 @@ namespace Game.Tests
 			Assert.DoesNotContain("communistsmasher/m_tickMark", screen);
 		}
 
+		// C1: each robot's abilities on the robot screen show their name over their text (a locked
+		// unique ability shows its unlock rating; its own text is there for when it unlocks).
+		[Fact]
+		public void EachRobotsAbilitiesShowTheirText()
+		{
+			GamePlayer player = Relaunch(PastTutorial(0, 0, 1));
+			Taps(player, "GarageScreen/BC/bottom_bar/robot_button");
+			string[] tiers = Resources.Load<TextAsset>("data/robot/tier").text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+			for (int tier = 1; tier <= tiers.Length; tier++)
+			{
+				Taps(player, "RobotCardsScreen/BC/bottom_bar/tier" + tier + "_button");
+				foreach (string robot in tiers[tier - 1].Trim().Split(',').Skip(1))
+				{
+					Taps(player, "RobotCardsScreen/BC/Cards/tier" + tier + "_list/RobotCardContainer(Clone)/" + robot + "/robotImage");
+					RobotInfo info = new RobotInfo(robot);
+					string common = info.CommonAbility.AbilityType.ToString().ToLower();
+					string screen = Taps(player, Info + "upgrade_panel/abilities/common");
+					Assert.Contains("HelpBubble/Heading  \"" + MenuBaseScreen.GetTextByTextID(common + "_name") + "\"", screen);
+					Assert.Contains("HelpBubble/Msg  \"" + MenuBaseScreen.GetTextByTextID(common) + "\"", screen);
+					Assert.NotEqual("", MenuBaseScreen.GetTextByTextID(info.UniqueAbility.AbilityType.ToString().ToLower()));
+				}
+			}
+		}
+
 		// C1, B6: the Gen I pack, bought on the store account before, comes back with a restore; the robot
 		// screen's first tier shows its three robots owned, each as Gen I.
 		[Fact]
