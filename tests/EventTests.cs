@@ -217,9 +217,9 @@ namespace Game.Tests
 				CustomPlayerPref.SetString("ExhibitionFightPlayerRobot", "coyote_se");
 				CustomPlayerPref.SetString("ExhibitionFightOpponentRobot", "sumoistnoodle");
 			});
-			player.Run("tap MapScreen/BC/map/map_areas/nodes/node7/round_fight(Clone)/fight_button");
+			player.Run("tap MapScreen/BC/map/map_areas/nodes/node1/default_fight(Clone)/fight_button");
 			player.Wait(1);
-			Assert.Contains("\"Difficulty hard\"", player.Show());
+			Assert.Contains("\"Difficulty easy\"", player.Show());
 			player.Run("tap LeagueFightInfoPopupScreen/fightinfo/bg/close_button");
 			player.Wait(1);
 			player.Run("tap " + ExhibitionTile);
@@ -229,9 +229,9 @@ namespace Game.Tests
 			player.Wait(1);
 			Assert.Equal(Utility.AIFile(eFightType.KO, eDifficulty.MEDIUM), Globals.AIParameters.AIFile);
 			RobotStats stats = Globals.PlayerSquad[0].Stats;
-			Assert.Equal(new[] { 5f, 100f, 580f }, new[] { stats.CriticalHit.BaseValue, stats.Speed.BaseValue, stats.RevengeDamage.BaseValue });
+			Assert.Equal(new[] { 5f, 100f, 350f }, new[] { stats.CriticalHit.BaseValue, stats.Speed.BaseValue, stats.RevengeDamage.BaseValue });
 			stats = Globals.OpponentSquad[0].Stats;
-			Assert.Equal(new[] { 5f, 100f, 550f }, new[] { stats.CriticalHit.BaseValue, stats.Speed.BaseValue, stats.RevengeDamage.BaseValue });
+			Assert.Equal(new[] { 5f, 100f, 350f }, new[] { stats.CriticalHit.BaseValue, stats.Speed.BaseValue, stats.RevengeDamage.BaseValue });
 		}
 
 		// An earlier special event that ended (finished or never run) does not hide the next one, and a

@@ -1,5 +1,6 @@
 // D1-D3, D8: the league map, a league fight and its result, the boss time bonus, the quick fight.
 using System;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,31 @@ namespace Game.Tests
 			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
 			player.Wait(5);
 			TestGame.EndFight(player, button);
+		}
+
+		// Plays the fight to its end as a player does by the buttons: light combos and a heavy attack, the ability and
+		// the revenge move as their buttons show, and the QTE taps.
+		static void PlayByButtons(GamePlayer player)
+		{
+			UnityEngine.Random.InitState(7);
+			const string Buttons = "GUI/HUD/BC/InputManager/";
+			for (int i = 0; i < 200 && Application.loadedLevelName != "grade1_garage_ld"; i++)
+			{
+				string screen = player.Show();
+				string ability = System.Text.RegularExpressions.Regex.Match(screen, Buttons + "(common|unique)/[a-z]+_button\\(Clone\\)").Value;
+				string qte = System.Text.RegularExpressions.Regex.Match(screen, "qte_[a-z_]+\\(Clone\\)/qte_button").Value;
+				if (qte != "")
+					player.Run("tap " + qte);
+				else if (screen.Contains(Buttons + "revenge "))
+					player.Run("tap " + Buttons + "revenge");
+				else if (ability != "")
+					player.Run("tap " + ability);
+				foreach (string button in new[] { "light_attack_button", "light_attack_button", "light_attack_button", "heavy_attack_button" })
+				{
+					player.Run("tap " + Buttons + button);
+					player.Wait(0.4f);
+				}
+			}
 		}
 
 		[Fact]
@@ -128,28 +154,54 @@ namespace Game.Tests
 			Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
 			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
 			player.Wait(4);
-			UnityEngine.Random.InitState(7);
-			const string Buttons = "GUI/HUD/BC/InputManager/";
-			for (int i = 0; i < 200 && Application.loadedLevelName != "grade1_garage_ld"; i++)
-			{
-				string screen = player.Show();
-				string ability = System.Text.RegularExpressions.Regex.Match(screen, Buttons + "(common|unique)/[a-z]+_button\\(Clone\\)").Value;
-				string qte = System.Text.RegularExpressions.Regex.Match(screen, "qte_[a-z_]+\\(Clone\\)/qte_button").Value;
-				if (qte != "")
-					player.Run("tap " + qte);
-				else if (screen.Contains(Buttons + "revenge "))
-					player.Run("tap " + Buttons + "revenge");
-				else if (ability != "")
-					player.Run("tap " + ability);
-				foreach (string button in new[] { "light_attack_button", "light_attack_button", "light_attack_button", "heavy_attack_button" })
-				{
-					player.Run("tap " + Buttons + button);
-					player.Wait(0.4f);
-				}
-			}
+			PlayByButtons(player);
 			Assert.Equal(eFightResult.WIN, Globals.FightResult);
 			player.Wait(5);
 			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 250\"", player.Show());
+		}
+
+		// D2, D14: the fights after the tutorial rise from its nodes: with the tutorial's gold spent on parts (health
+		// and light damage to stage 3, the others to 1), node 8, the first timed fight past it, is rated easy and won
+		// by play.
+		[Fact]
+		public void TutorialsUpgradedRobotWinsNodeEightByPlay()
+		{
+			GamePlayer player = Veteran(8);
+			RobotStats stats = UserData.Instance.SelectedRobot.Stats;
+			stats.Health.UpgradeStage = stats.LightDamage.UpgradeStage = 3;
+			stats.HeavyDamage.UpgradeStage = stats.RevengeDamage.UpgradeStage = stats.CriticalHit.UpgradeStage = stats.Speed.UpgradeStage = 1;
+			Assert.Equal("", player.Run("tap " + Nodes + "node8/timebased_fight(Clone)/fight_button"));
+			player.Wait(2);
+			Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
+			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
+			player.Wait(4);
+			PlayByButtons(player);
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+		}
+
+		// D2, E1-E3: from node 5 on, and through each event's list of fights, no opponent is weaker than the one before.
+		[Fact]
+		public void OpponentsPastTheTutorialNeverWeakenFromOneFightToTheNext()
+		{
+			string[] files = { "league", "holiday", "restricted_fight_1" };
+			foreach (string gen in new[] { "G_I", "G_II", "G_III", "G_IV" })
+				foreach (string faction in new[] { "ASIA", "AFRICA", "AMERICA" })
+					files = files.Append(gen + "_" + faction).ToArray();
+			foreach (string file in files)
+			{
+				string[] lines = Resources.Load<TextAsset>("data/map/" + file).text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+				string[] header = lines[0].TrimStart('#', ' ').Split(',');
+				int[] stats = new[] { "health", "light", "heavy", "crit", "speed", "revenge" }.Select(name => Array.IndexOf(header, name)).ToArray();
+				int[] before = null;
+				foreach (string line in lines.Skip(file == "league" ? 6 : 1))
+				{
+					string[] row = line.Split(',');
+					int[] now = stats.Select(column => int.Parse(row[column])).ToArray();
+					if (before != null)
+						Assert.True(now.Zip(before, (a, b) => a >= b).All(x => x), file + ": " + line);
+					before = now;
+				}
+			}
 		}
 
 		[Fact]
