@@ -55,10 +55,15 @@ namespace Game.Tests
 			TestGame.EndFight(player, button);
 		}
 
-		// Plays the fight to its end as a player does by the buttons: light combos and a heavy attack, the ability and
-		// the revenge move as their buttons show, and the QTE taps.
-		static void PlayByButtons(GamePlayer player)
+		// Opens the node, which is rated easy, and plays its fight to a win as a player does by the buttons: light combos
+		// and a heavy attack, the ability and the revenge move as their buttons show, and the QTE taps.
+		static void WinsByPlayRatedEasy(GamePlayer player, string node)
 		{
+			Assert.Equal("", player.Run("tap " + Nodes + node + "/fight_button"));
+			player.Wait(2);
+			Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
+			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
+			player.Wait(4);
 			UnityEngine.Random.InitState(7);
 			const string Buttons = "GUI/HUD/BC/InputManager/";
 			for (int i = 0; i < 200 && Application.loadedLevelName != "grade1_garage_ld"; i++)
@@ -78,6 +83,7 @@ namespace Game.Tests
 					player.Wait(0.4f);
 				}
 			}
+			Assert.Equal(eFightResult.WIN, Globals.FightResult);
 		}
 
 		[Fact]
@@ -149,13 +155,7 @@ namespace Game.Tests
 			player.Wait(3);
 			player.Run("tap GarageScreen/BC/bottom_bar/play_button");
 			player.Wait(3);
-			Assert.Equal("", player.Run("tap " + Nodes + "node1/default_fight(Clone)/fight_button"));
-			player.Wait(2);
-			Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
-			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
-			player.Wait(4);
-			PlayByButtons(player);
-			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+			WinsByPlayRatedEasy(player, "node1/default_fight(Clone)");
 			player.Wait(5);
 			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 250\"", player.Show());
 		}
@@ -170,13 +170,7 @@ namespace Game.Tests
 			RobotStats stats = UserData.Instance.SelectedRobot.Stats;
 			stats.Health.UpgradeStage = stats.LightDamage.UpgradeStage = 3;
 			stats.HeavyDamage.UpgradeStage = stats.RevengeDamage.UpgradeStage = stats.CriticalHit.UpgradeStage = stats.Speed.UpgradeStage = 1;
-			Assert.Equal("", player.Run("tap " + Nodes + "node8/timebased_fight(Clone)/fight_button"));
-			player.Wait(2);
-			Assert.Contains(LeaguePopup + "panel_1/difficulty/difficulty_status  \"" + MenuBaseScreen.GetTextByTextID("difficulty_easy") + "\"", player.Show());
-			Assert.Equal("", player.Run("tap " + LeaguePopup + "fight_button"));
-			player.Wait(4);
-			PlayByButtons(player);
-			Assert.Equal(eFightResult.WIN, Globals.FightResult);
+			WinsByPlayRatedEasy(player, "node8/timebased_fight(Clone)");
 		}
 
 		// D2, E1-E3: from node 5 on, and through each event's list of fights, no opponent is weaker than the one before.
