@@ -189,7 +189,7 @@ public class AchievementNotificationEffect : PlayMotionBehaviour {
 		}
 		
 		// Idle time is measured in real time, so it keeps running while game time is scaled or
-		// paused. A Fly step that follows an idle step gets no new target here.
+		// paused.
 		if(effects[step].state == EffectTransition.eTransitionState.StayIdle) {
 			if(Time.realtimeSinceStartup >= (tempTime + (effects[step].idleTime))) {
 				step++;
@@ -204,6 +204,9 @@ public class AchievementNotificationEffect : PlayMotionBehaviour {
 				if(effects[step].state == EffectTransition.eTransitionState.FadeIn ||
 				   effects[step].state == EffectTransition.eTransitionState.FadeOut) {
 					m_fade = effects[step].fadeFrom;
+				}
+				if(effects[step].state == EffectTransition.eTransitionState.Fly) {
+					tpos = transform.position + effects[step].flyTarget;
 				}
 				if(effects[step].state == EffectTransition.eTransitionState.Translate &&
 				   effects[step].translateTarget != null) {
@@ -327,6 +330,11 @@ public class AchievementNotificationEffect : PlayMotionBehaviour {
 			tpos = effects[step].translateTarget.position;
 			tpos.y = transform.position.y;
 			tpos.z = transform.position.z;
+		}
+		tempTime = Time.realtimeSinceStartup;
+		m_fade = effects[step].fadeFrom;
+		if(effects[step].state == EffectTransition.eTransitionState.Fly) {
+			tpos = transform.position + effects[step].flyTarget;
 		}
 		
 			if(srNodes != null) {
