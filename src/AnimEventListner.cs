@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Thinksquirrel.Utilities;
 
 /// <summary>
@@ -52,7 +53,7 @@ public class AnimEventListner : PlayMotionBehaviour
     private bool m_slowToNormalMotion = false;
     /// <summary>
     /// Static, so it is shared by every listener: while one robot is in slow motion, the other's
-    /// StartSlowMotion returns early. Only the easing back to normal clears it.
+    /// StartSlowMotion returns early. The easing back to normal, or SwitchOffTrails, clears it.
     /// </summary>
     private static bool m_isSlowMotionActive = false;
 
@@ -584,7 +585,7 @@ public class AnimEventListner : PlayMotionBehaviour
             string[] splitStrings = effectName.Split(new char[] { '~' });
             effectName = splitStrings[0];
             boneReference = splitStrings[1];
-            effectDuration = float.Parse(splitStrings[2]);
+            effectDuration = float.Parse(splitStrings[2], CultureInfo.InvariantCulture);
         }
 
         EffectType reference = m_effectManager.getEffect(effectName);
@@ -702,7 +703,7 @@ public class AnimEventListner : PlayMotionBehaviour
             string[] splitStrings = effectName.Split(new char[] { '~' });
             effectName = splitStrings[0];
             boneReference = splitStrings[1];
-            effectDuration = float.Parse(splitStrings[2]);
+            effectDuration = float.Parse(splitStrings[2], CultureInfo.InvariantCulture);
         }
 
         EffectType reference = m_effectManager.getEffect(effectName);
@@ -793,7 +794,7 @@ public class AnimEventListner : PlayMotionBehaviour
                 }
                 else
                 {
-                    return;
+                    ++i;
                 }
             }
         }
@@ -910,7 +911,7 @@ public class AnimEventListner : PlayMotionBehaviour
 
     /// <summary>
     /// Saves the current scale so StopSlowMotion can go back to it. Time.timeScale of 0 counts as
-    /// paused and is left alone. The argument is parsed with Convert.ToSingle under the current
+    /// paused and is left alone. The argument is parsed with Convert.ToSingle under the invariant
     /// culture.
     /// </summary>
     private void StartSlowMotion(string timeScale)
@@ -922,7 +923,7 @@ public class AnimEventListner : PlayMotionBehaviour
             return;
         
         m_originalTimeScale = Time.timeScale;
-        m_targetTimeScale = Convert.ToSingle(timeScale);
+        m_targetTimeScale = Convert.ToSingle(timeScale, CultureInfo.InvariantCulture);
         m_isSlowMotionActive = true;
         m_normalToSlowMotion = true;      
     }
@@ -949,7 +950,7 @@ public class AnimEventListner : PlayMotionBehaviour
         }
 
         m_originalFOV = m_gameCamera.fieldOfView;
-        m_targetFOV = Convert.ToSingle(fov);
+        m_targetFOV = Convert.ToSingle(fov, CultureInfo.InvariantCulture);
 
         if (m_targetFOV > m_originalFOV)
         {
@@ -1036,6 +1037,9 @@ public class AnimEventListner : PlayMotionBehaviour
         if (Time.timeScale != 0)
         {
             Time.timeScale = m_originalTimeScale;
+            m_normalToSlowMotion = false;
+            m_slowToNormalMotion = false;
+            m_isSlowMotionActive = false;
             m_gameCamera.fieldOfView = m_originalFOV;
         }
         if (m_effectManager == null)

@@ -1700,7 +1700,7 @@ public class StateManager : PlayMotionBehaviour
 	
 	private void CreateAbilityVFX(RobotAbility ability)
 	{
-		float duration = ability.EffectDuration;
+		string duration = ability.EffectDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	
 		switch(ability.AbilityType)
 		{
@@ -1804,7 +1804,7 @@ public class StateManager : PlayMotionBehaviour
 	// Synchronization on variable time values (VERY IMPORTANT CODE)
 	public void OpponentVFX(RobotAbility ability)
 	{
-		float duration = ability.EffectDuration;
+		string duration = ability.EffectDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		
 		if(ability.AbilityType == eRobotAbility.Stun)
 		{
