@@ -98,6 +98,7 @@ public class BlinkColor : PlayMotionBehaviour
 
     public void Activate()
     {
+        m_deactivate = false;
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
