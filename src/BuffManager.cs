@@ -72,7 +72,7 @@ public class BuffManager
             int buffCount           = int.Parse(trimLine[2].Trim());
             int buffPriceInGems     = int.Parse(trimLine[3].Trim());
             // The raw percentage is passed on; BuffData divides it by 100.
-            float buffEffectInPerc  = float.Parse(trimLine[4].Trim());
+            float buffEffectInPerc  = float.Parse(trimLine[4].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 
             BuffData buffData = new BuffData(buffType, buffProductID, buffCount,buffPriceInGems, buffEffectInPerc);
             m_buffData.Add(buffData); 
