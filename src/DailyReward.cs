@@ -205,7 +205,7 @@ public class DailyRewardManager {
         time = Convert.ToDateTime(dailyRewardTime) - DateTime.Now;
         // check the next day reward will expired
         if (time.TotalSeconds <= 0.0f) {
-            DailyWinFightCounts = 0;
+            CheckForDailyLoginReward();
         }
         // Counted after the possible reset, so the first win of a new day gives 1.
         DailyWinFightCounts++;

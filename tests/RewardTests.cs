@@ -105,6 +105,21 @@ namespace Game.Tests
 				Assert.Equal(robots + 1, UserData.Instance.OwnedRobots.Count);
 		}
 
+		// D12: a fight won after midnight, before the garage's login check, keeps that day's login reward.
+		[Fact]
+		public void WinAfterMidnightKeepsTheDaysLoginReward()
+		{
+			GamePlayer player = PastTutorial(lastDay: 1);
+			player.Wait(2);
+			// As the result screens ask after a win.
+			DailyRewardManager.Instance.IsPlayerWinDailyBonus();
+			int gold = UserData.Instance.BalanceCurrency.Gold;
+			player.Run("tap SingleDynamicRobotPopUpScreen/singledynamicpack/bg/close_button");
+			player.Wait(2);
+			Assert.Contains("DailyRewardCollectionPopup/amount  \"∞ 200\"", player.Show());
+			Assert.Equal(gold + 200, UserData.Instance.BalanceCurrency.Gold);
+		}
+
 		// D12: the won fights of a day pay 2, 5 and 10 gems at exactly 5, 10 and 25, as the result
 		// screens ask after a win.
 		[Fact]
