@@ -132,16 +132,17 @@ public class EnergyRefillPopUp : PopupBase, IMenuScreen
             });
         }
 
-        // Without a selected robot the assignment is skipped, and the lines after it then read the
-        // selected robot anyway.
+        // Without a selected robot the assignment and the lines after it are skipped.
         if (UserData.Instance.SelectedRobot != null)
-        m_energySystem = UserData.Instance.SelectedRobot.RobotEnergy;
+        {
+            m_energySystem = UserData.Instance.SelectedRobot.RobotEnergy;
 
-        // Registers this popup so the energy system can call UpdateScreen when energy changes
-        // while it is open.
-        m_energySystem.UpdateScreen = this;
-        m_energyMeter.RobotCurrentEnergy = UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy;
-        m_energyMeter.UpdateRobotEnergy();
+            // Registers this popup so the energy system can call UpdateScreen when energy changes
+            // while it is open.
+            m_energySystem.UpdateScreen = this;
+            m_energyMeter.RobotCurrentEnergy = UserData.Instance.SelectedRobot.RobotEnergy.CurrentEnergy;
+            m_energyMeter.UpdateRobotEnergy();
+        }
     }
 
     public bool HideScreen(bool immidiate = false)
