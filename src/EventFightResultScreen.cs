@@ -140,14 +140,17 @@ public class EventFightResultScreen : MenuBaseScreen, IMenuScreen
         // would pay out the next fight's reward.
         IncrementEventProgression();
 
-        // When no rewarded video is ready, the gem offer is hidden. Otherwise, its reward text is
-        // cleared until a video has been watched.
+        // When no rewarded video is ready, the gem offer is hidden. Otherwise, it is shown and its
+        // reward text is cleared until a video has been watched.
+        m_isWatchVideoClicked = false;
+        m_watchVideoBtn.gameObject.SetActive(true);
         if (!CustomHeyzap.RewardedVideoAdAvailable())
         {
             m_earnGem.SetActive(false);
         }
         else
         {
+            m_earnGem.SetActive(true);
             Transform reward = m_earnGem.transform.Find("reward");
             reward.GetComponent<SpriteText>().Text = string.Empty;
         }
