@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Lazily created singleton managing a timed exhibition fight between two robots chosen from the
@@ -219,19 +220,19 @@ public class ExhibitionFightManager {
 			eGenerationType gen = (eGenerationType)(int.Parse (tokens [1].Trim ()));
 			eGenCategoryType category = (eGenCategoryType)(int.Parse (tokens [2].Trim ()));
 
-			float PlayerHealth = float.Parse (tokens [3].Trim ());
-			float PlayerLight = float.Parse (tokens [4].Trim ());
-			float PlayerHeavy = float.Parse (tokens [5].Trim ());
-			float PlayerCriticalHit = float.Parse (tokens [6].Trim ());
-			float PlayerSpeed = float.Parse (tokens [7].Trim ());
-			float PlayerRevengeDamage = float.Parse (tokens [8].Trim ());
+			float PlayerHealth = float.Parse (tokens [3].Trim (), CultureInfo.InvariantCulture);
+			float PlayerLight = float.Parse (tokens [4].Trim (), CultureInfo.InvariantCulture);
+			float PlayerHeavy = float.Parse (tokens [5].Trim (), CultureInfo.InvariantCulture);
+			float PlayerCriticalHit = float.Parse (tokens [6].Trim (), CultureInfo.InvariantCulture);
+			float PlayerSpeed = float.Parse (tokens [7].Trim (), CultureInfo.InvariantCulture);
+			float PlayerRevengeDamage = float.Parse (tokens [8].Trim (), CultureInfo.InvariantCulture);
 
-			float OpponentHealth = float.Parse (tokens [9].Trim ());
-			float OpponentLight = float.Parse (tokens [10].Trim ());
-			float OpponentHeavy = float.Parse (tokens [11].Trim ());
-			float OpponentCriticalHit = float.Parse (tokens [12].Trim ());
-			float OpponentSpeed = float.Parse (tokens [13].Trim ());
-			float OpponentRevengeDamage = float.Parse (tokens [14].Trim ());
+			float OpponentHealth = float.Parse (tokens [9].Trim (), CultureInfo.InvariantCulture);
+			float OpponentLight = float.Parse (tokens [10].Trim (), CultureInfo.InvariantCulture);
+			float OpponentHeavy = float.Parse (tokens [11].Trim (), CultureInfo.InvariantCulture);
+			float OpponentCriticalHit = float.Parse (tokens [12].Trim (), CultureInfo.InvariantCulture);
+			float OpponentSpeed = float.Parse (tokens [13].Trim (), CultureInfo.InvariantCulture);
+			float OpponentRevengeDamage = float.Parse (tokens [14].Trim (), CultureInfo.InvariantCulture);
 
 			int Health_Buy_Price = int.Parse (tokens [15].Trim ());
 
