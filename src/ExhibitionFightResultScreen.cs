@@ -119,6 +119,7 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
 		m_iFightWinGoldReward = 0;
 		m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
 		m_bIsTransitionComplete = false;
+		m_isWatchVideoClicked = false;
 		// ShowFightInfo must run first, because it sets the reward that the started coroutine
 		// reads after its first wait.
 		ShowFightInfo();	
@@ -135,6 +136,8 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
 		}
 		else
 		{
+			m_earnGem.SetActive(true);
+			m_watchVideoBtn.gameObject.SetActive(true);
 			SpriteText txt = m_earnGem.transform.Find("reward").GetComponent<SpriteText>();
 			txt.Text = string.Empty;
 		}
@@ -505,9 +508,8 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
 	
 	private void WatchVideoDelegate(IUIObject obj)
 	{
-		// The flag is set before any check. After that, UpdateScreen hides the button and shows
-		// the gem reward even if no video played.
-		m_isWatchVideoClicked = true;
+		// The flag is set only when a rewarded video is shown. After that, UpdateScreen hides the
+		// button and shows the gem reward.
 		// Both click events are posted before the network check, so they are recorded even when no
 		// ad can be shown.
 		CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("user_activity_clicks_v2", "result_screen", "gem_watch_video", 0);
@@ -517,6 +519,7 @@ public class ExhibitionFightResultScreen : MenuBaseScreen, IMenuScreen
 			if (CustomHeyzap.RewardedVideoAdAvailable()){
 				if(CustomHeyzap.CanWatchFreeVideoAd())
 				{
+					m_isWatchVideoClicked = true;
 					CustomHeyzap.ShowRewardedAd(eAdRewardType.Gems);
 				}
 				else
