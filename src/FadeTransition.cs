@@ -36,8 +36,9 @@ public class FadeTransition : MonoBehaviour
 
                 if(m_callback != null)
                 {
-                    m_callback();
+                    System.Action callback = m_callback;
                     m_callback = null;
+                    callback();
                 }
             }
 
@@ -58,8 +59,9 @@ public class FadeTransition : MonoBehaviour
 
                 if(m_callback != null)
                 {
-                    m_callback();
+                    System.Action callback = m_callback;
                     m_callback = null;
+                    callback();
                 }
             }
 
