@@ -195,6 +195,11 @@ public class FightTutorial : MenuBaseScreen {
 	/// </summary>
 	private void UpdateFightTutorial()
 	{
+		// A step that has already reached its target waits for the next step's detail to reset the count.
+		if (MAX_ATTEMPTS > 0 && m_attempts >= MAX_ATTEMPTS)
+		{
+			return;
+		}
 		m_attempts ++;
 		if (m_attempts >= MAX_ATTEMPTS)
 		{
