@@ -51,7 +51,7 @@ public class FreeGemsManager {
 		{
 			// Any line containing "#" anywhere is skipped, not just lines that start with it.
 			// Lines are split on '\n' only, so a trailing '\r' is removed by Trim.
-			if(line.Contains("#") || string.IsNullOrEmpty(line))
+			if(line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
 			{
 				continue;
 			}
