@@ -208,8 +208,8 @@ public class GameNotificationEffect : TorriMexBehaviour
 			}
 		}
 		
-        // The idle timer is set only when a step advances into StayIdle, so a sequence that starts
-        // with StayIdle uses the time set in Start.
+        // The idle timer is set when a step advances into StayIdle, and by Activate when the
+        // sequence starts with StayIdle.
         if (effects[step].state == (EffectTransition.eTransitionState.StayIdle) && Time.time >= (tempTime + effects[step].idleTime))
         {
 			step ++;	
@@ -229,6 +229,11 @@ public class GameNotificationEffect : TorriMexBehaviour
                 || effects[step].state == (EffectTransition.eTransitionState.FadeOut))
 			{   
                 m_fade = effects[step].fadeFrom;             
+            }
+            
+            if(effects[step].state == EffectTransition.eTransitionState.Fly)
+            {
+                tpos = transform.position + effects[step].flyTarget;
             }
         }
         
@@ -350,6 +355,15 @@ public class GameNotificationEffect : TorriMexBehaviour
 		m_fade = 1f;
 		m_bEnabled = true;
 		gameObject.SetActive(true);
+
+		if (effects[step].state == EffectTransition.eTransitionState.StayIdle)
+		{
+			tempTime = Time.time;
+		}
+		if (effects[step].state == EffectTransition.eTransitionState.Fly)
+		{
+			tpos = basePos + effects[step].flyTarget;
+		}
 
 		transform.localScale = baseScale;
 		transform.position = basePos;
