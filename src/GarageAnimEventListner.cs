@@ -91,10 +91,13 @@ public class GarageAnimEventListner : PlayMotionBehaviour
 					if(tempType.attach)    			                                                        
 						g.transform.parent = socket;
 
-					// Local reset runs whether or not the effect was parented; unparented, it sits
-					// at world origin, not at the socket.
-					g.transform.localRotation = Quaternion.identity;
-					g.transform.localPosition = Vector3.zero;
+					// Local reset runs only when the effect was parented; unparented, it stays at
+					// the socket position.
+					if(tempType.attach)
+					{
+						g.transform.localRotation = Quaternion.identity;
+						g.transform.localPosition = Vector3.zero;
+					}
 						                        
 					// Only On records the instance, so Off and SwitchOffTrails reach nothing
 					// spawned by Trigger, EffectOnRobotName, MissileOn or
@@ -143,8 +146,10 @@ public class GarageAnimEventListner : PlayMotionBehaviour
 		EffectType tempType = m_effectManager.getEffect(effectName);
 		EffectType type = new EffectType();
 		
-		// The bone is looked up before the default is applied, so without a "~" override the
-		// lookup uses an empty name and the default boneReference is never used for the socket.
+		// The default boneReference is applied before the bone is looked up, so without a "~"
+		// override the effect's default bone is used for the socket.
+		if (bone == string.Empty && tempType != null)
+			bone = tempType.boneReference;
 		Transform socket = EffectManagerHelper.getBone(this.transform, bone);
 		if(socket == null)
 			return;
