@@ -30,6 +30,9 @@ public class GenericPopup : MenuBaseScreen {
 	private static UIButton m_buyButton;
     private static UIButton m_yesButton;
     private static UIButton m_noButton;
+    // The yes/no captions that a custom-caption popup replaced; put back when it closes.
+    private static string m_yesDefaultTxt;
+    private static string m_noDefaultTxt;
 	private static PopupType m_popupType;
 	private static Action<string> m_callback;
 	private static GameObject m_gameObject;
@@ -110,6 +113,12 @@ public class GenericPopup : MenuBaseScreen {
     /// </summary>
     private static void ClosePopop() {
         m_isAnyPopupVisible = false;
+        if (m_yesDefaultTxt != null) {
+            m_yesButton.GetComponentInChildren<SpriteText>(true).Text = m_yesDefaultTxt;
+            m_noButton.GetComponentInChildren<SpriteText>(true).Text = m_noDefaultTxt;
+            m_yesDefaultTxt = null;
+            m_noDefaultTxt = null;
+        }
 		m_confirmButton.gameObject.SetActive(false);
 		m_buyButton.gameObject.SetActive(false);
         m_yesButton.gameObject.SetActive(false);
@@ -282,6 +291,10 @@ public class GenericPopup : MenuBaseScreen {
                 m_yesButton.gameObject.SetActive(true);
                 m_noButton.gameObject.SetActive(true);
                 m_closeButton.gameObject.SetActive(true);
+                if (m_yesDefaultTxt == null) {
+                    m_yesDefaultTxt = m_yesButton.GetComponentInChildren<SpriteText>().Text;
+                    m_noDefaultTxt = m_noButton.GetComponentInChildren<SpriteText>().Text;
+                }
                 m_yesButton.GetComponentInChildren<SpriteText>().Text = button1Txt;
                 m_noButton.GetComponentInChildren<SpriteText>().Text = button2Txt;
                 Debug.Log(button1Txt + " " + button2Txt);

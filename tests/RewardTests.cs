@@ -251,6 +251,12 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			Assert.Contains("UserDataBar/TR/gems  [UIButton]", screen);
 			Assert.Contains("GarageScreen/BC/bottom_bar/upgrade_button  [UIButton]", screen);
 			Assert.True(FTUE.Instance.IsFTUEComplete);
+			// The back button's quit prompt has its own captions again, not the skip prompt's.
+			player.Run("key Escape");
+			player.Wait(0.5f);
+			screen = player.Show();
+			Assert.Contains("GenericPopup/popup/msg1  \"" + MenuBaseScreen.GetTextByTextID("android_exit_popup_msg") + "\"", screen);
+			Assert.DoesNotContain(MenuBaseScreen.GetTextByTextID("skip_text"), screen);
 		}
 
 		// D14 (menu): the upgrade step's two NPC bubbles lead to the upgrade screen, one tap each.
