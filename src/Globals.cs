@@ -201,15 +201,15 @@ public class Globals
 	}
 
 	/// <summary>
-	/// Reads as 0 while music is disabled, and that 0 overwrites the cached volume, so the fallback
-	/// after re-enabling is 0 unless a volume was stored.
+	/// Reads as 0 while music is disabled; the cached volume is kept, so it is used again after
+	/// re-enabling unless a volume was stored.
 	/// </summary>
 	public static float MusicVol {
 		get {
 			if (MusicSetting == eToggle.ENABLED) {
 				m_musicVol = CustomPlayerPref.GetFloat (key_MusicVolume, m_musicVol);
 			} else {
-				m_musicVol = 0;
+				return 0;
 			}
 			return m_musicVol;
 		}
