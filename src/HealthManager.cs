@@ -342,7 +342,7 @@ public class HealthManager : TorriMexBehaviour
 
         // Uses the same thresholds as StarCount. The star buttons are only looked up for players,
         // so this must stay player-only.
-        if(UnitType == eUnitType.Player)
+        if(UnitType == eUnitType.Player && m_oneStar != null)
         {
             if (m_fHealth >= (m_fMaxHealth * m_threeStarPercentage))
             {
