@@ -7,6 +7,9 @@ public class HelpBubble : TorriMexBehaviour {
 
     private static UIButton m_transButton = null;
     private static InfoBubble m_popup = null;
+    private static BoxCollider m_ftueCol = null;
+    private static Vector3 m_ftueColSize;
+    private static Collider m_ftueTransCol = null;
 
 	// Use this for initialization
 	protected override void Awake () {
@@ -62,17 +65,30 @@ public class HelpBubble : TorriMexBehaviour {
         {
             col = (BoxCollider)m_transButton.GetComponent<Collider>();
         }
+        m_ftueCol = col;
+        m_ftueColSize = col.size;
         col.size = Vector3.zero;
 
         Transform ft = m_popup.transform.Find("trans_1");
         if (ft != null)
         {
-            ft.GetComponent<Collider>().enabled = false;
+            m_ftueTransCol = ft.GetComponent<Collider>();
+            m_ftueTransCol.enabled = false;
         }
     }
 
     public static void HideBubble()
     {
+        if (m_ftueCol != null)
+        {
+            m_ftueCol.size = m_ftueColSize;
+            m_ftueCol = null;
+        }
+        if (m_ftueTransCol != null)
+        {
+            m_ftueTransCol.enabled = true;
+            m_ftueTransCol = null;
+        }
         m_popup.HideInfoBubble();
     }
 }
