@@ -182,8 +182,8 @@ public class HitList : MenuBaseScreen
         nodes[index - 1].Find("cross").GetChild(0).GetComponent<Animation>().Play();
 
         int total = 0;
-        // This range covers six levels, level-5 to level, unlike the five in LoadBosses.
-        for(int i = PlayerProgression.Instance.CurrentProgressionLevel - 5; i <= PlayerProgression.Instance.CurrentProgressionLevel; i++)
+        // This range covers five levels, level-4 to level, as in LoadBosses.
+        for(int i = PlayerProgression.Instance.CurrentProgressionLevel - 4; i <= PlayerProgression.Instance.CurrentProgressionLevel; i++)
         {
             total += PlayerProgression.Instance.GetStarCount(i);
         }
@@ -196,14 +196,15 @@ public class HitList : MenuBaseScreen
         {
             yield return new WaitForSeconds(1.0f);
 
-            // Unlike LoadBosses, this reads the boss name from the current progression level.
-            string bossname = MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.CurrentProgressionLevel].BossName;
+            // As in LoadBosses, this reads the boss name from the node's last level.
+            string bossname = MapScreenManager.Instance.MapDataList[(index + 1) * 5].BossName;
 
             GameObject boss = nodes[index].Find("boss").gameObject;
             boss.GetComponent<Renderer>().material.mainTexture = Resources.Load("boss/other/" + bossname) as Texture;
             boss.GetComponent<Renderer>().material.SetTexture("_AlphaTex", Resources.Load("boss/other/" + bossname + "_Alpha") as Texture);
 
             nodes[index].GetComponent<UIButton>().SetValueChangedDelegate(MapNavDelegate);
+            nodes[index].GetComponent<UIButton>().controlIsEnabled = true;
             nodes[index].GetComponent<UIButton>().gameObject.SetActive(true);
         }
 
