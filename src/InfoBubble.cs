@@ -488,6 +488,16 @@ public class InfoBubble : MenuBaseScreen
         // Cancels any fade-out in progress so re-showing during a hide wins.
         m_fadeOut = false;
 
+        if (m_upgradeBtn != null)
+        {
+            m_upgradeBtn.gameObject.SetActive(false);
+            m_getRobotBtn.gameObject.SetActive(false);
+            m_researchBtn.gameObject.SetActive(false);
+            m_buyRobotBtn.gameObject.SetActive(false);
+            m_specificResearchBtn.gameObject.SetActive(false);
+            m_rewardBtn.gameObject.SetActive(false);
+        }
+
         m_fadeIn = true;
         m_transform.localScale = offScale;
         m_targetScale = onScale;
