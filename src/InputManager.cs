@@ -126,7 +126,10 @@ public class InputManager : TorriMexBehaviour
 		m_blockButton.IsControlEnabled = false;
 		if (Globals.FightControlType == eFightControlType.Swipe)
 		{
+			TrackTapAndSwipe.Tap -= OnTap;
 			TrackTapAndSwipe.Tap += OnTap;
+			TrackTapAndSwipe.Swipe -= OnSwipe;
+			TrackTapAndSwipe.TapAndHold -= OnTapAndHold;
 		}
 	}
 
@@ -138,7 +141,9 @@ public class InputManager : TorriMexBehaviour
 		if (Globals.FightControlType == eFightControlType.Swipe)
 		{
 			TrackTapAndSwipe.Tap -= OnTap;
+			TrackTapAndSwipe.Swipe -= OnSwipe;
 			TrackTapAndSwipe.Swipe += OnSwipe;
+			TrackTapAndSwipe.TapAndHold -= OnTapAndHold;
 		}
 	}
 
@@ -149,7 +154,9 @@ public class InputManager : TorriMexBehaviour
 		m_blockButton.IsControlEnabled = true;
 		if (Globals.FightControlType == eFightControlType.Swipe)
 		{
+			TrackTapAndSwipe.Tap -= OnTap;
 			TrackTapAndSwipe.Swipe -= OnSwipe;
+			TrackTapAndSwipe.TapAndHold -= OnTapAndHold;
 			TrackTapAndSwipe.TapAndHold += OnTapAndHold;
 		}
 	}
@@ -161,7 +168,9 @@ public class InputManager : TorriMexBehaviour
 		m_blockButton.IsControlEnabled = true;
 		if (Globals.FightControlType == eFightControlType.Swipe)
 		{
+			TrackTapAndSwipe.Tap -= OnTap;
 			TrackTapAndSwipe.Tap += OnTap;
+			TrackTapAndSwipe.Swipe -= OnSwipe;
 			TrackTapAndSwipe.Swipe += OnSwipe;
 		}
 	}
