@@ -45,6 +45,8 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 
 	private GameObject m_reduceTrophiesHint;
 
+	private bool m_weeklyLoading;
+
 	/// <summary>
 	/// Weekly is the tab loaded the first time ShowScreen runs.
 	/// </summary>
@@ -231,8 +233,9 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 			}
 			break;
 		case LeaderBoardTypes.Weekly:
-			if (m_weeklyScrollList.Count == 0)
+			if (m_weeklyScrollList.Count == 0 && !m_weeklyLoading)
 			{
+				m_weeklyLoading = true;
 				m_loader.SetActive(true);
 				ServerCodeWrapper.Instance.LoadWeeklyLeaderboard(MakeWeeklyScrollList);
 			}
@@ -299,6 +302,7 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 	/// </summary>
 	private void MakeWeeklyScrollList(PvPWeeklyLeaderboard leaderboard)
 	{
+		m_weeklyLoading = false;
 		int num = 0;
 		if (leaderboard == null)
 		{

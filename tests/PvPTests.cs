@@ -219,6 +219,17 @@ namespace Game.Tests
 			Assert.Equal(new[] { "IronMaria", ServerCodeWrapper.Instance.MyPvPProfile.DisplayName, "BoltKid" }, Names(player.Show(), "local_list"));
 		}
 
+		[Fact]
+		public void WeeklyListRevisitedBeforeItsReplyListsOnce()
+		{
+			GamePlayer player = PvPScreen(0, 0, 20);
+			player.Run("tap PvPScreen/TL/leaderboard_button");
+			player.Run("tap " + Board + "bottom_bar/global_radio_button");
+			player.Run("tap " + Board + "bottom_bar/weekly_radio_button");
+			player.Wait(1);
+			Assert.Equal(new[] { "IronMaria", "Lena", "BoltKid", "Kaito", "Kaito", "IronMaria", "BoltKid" }, Names(player.Show(), "weekly_list"));
+		}
+
 		static string[] Names(string screen, string list)
 		{
 			return screen.Split('\n').Where(l => l.Contains("/" + list + "/LeaderboardCollectionItem(Clone)/m_PlayerName"))
