@@ -182,6 +182,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         this.m_iFightWinGemsReward = 0;
         this.m_starReward.CurrentNumber = this.m_iFightWinGemsReward;
         this.m_bIsTransitionComplete = false;
+        this.m_isWatchVideoClicked = false;
         this.ShowFightInfo();
         this.LoadMyRobot();
         this.LoadOpponentRobot();
@@ -194,6 +195,8 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         }
         else
         {
+            this.m_earnGem.SetActive(true);
+            this.m_watchVideoBtn.gameObject.SetActive(true);
             this.m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty;
         }
         if (!Globals.IsNonIncentiveAdsDisabled)
@@ -408,6 +411,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
     /// </summary>
     private IEnumerator ShowWinItems()
     {
+        this.stars.SetActive(true);
         if (this.m_waitTime != 0f)
         {
             this.m_waitTime = 1.5f;
