@@ -162,8 +162,8 @@ public class LevelUpPopup : PopupBase, IMenuScreen
 		m_line6.SetActive(false);
 		
 		// The string form of StartCoroutine is used so HideScreen can stop the coroutine by name.
-		// The extra argument is ignored because ShowItems takes no parameters.
-		StartCoroutine("ShowItems", 1);		
+		// ShowItems takes no parameters, so no argument is passed.
+		StartCoroutine("ShowItems");		
 	}
 	
 	public void ButtonControl(bool enable)
