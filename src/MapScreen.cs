@@ -1019,6 +1019,7 @@ public class MapScreen : MenuBaseScreen, IMenuScreen
         // Check For Boss Fight--------------------------------
         if(MapScreenManager.Instance.MapDataList[PlayerProgression.Instance.SelectedProgressionLevel].FightType == eFightType.BOSS
             && m_currentBossBonusObject != null
+            && m_currentBossBonusObject == m_mapNodes[PlayerProgression.Instance.SelectedProgressionLevel].GetChild(0).gameObject
             && m_currentBossBonusObject.GetComponent<LeagueChampionShip>() != null)
         {
             m_canGiveBonusRewardToPlayer = true;
