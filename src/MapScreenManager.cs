@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 public class MapScreenManager
 {
@@ -35,14 +36,14 @@ public class MapScreenManager
             
             string ownerName= baseTokens[3].Trim();
             
-            float fightTime = float.Parse(baseTokens[6].Trim());
+            float fightTime = float.Parse(baseTokens[6].Trim(), CultureInfo.InvariantCulture);
             string opponentName= baseTokens[7].Trim();
-            float health= float.Parse(baseTokens[8].Trim());
-            float lightDamage= float.Parse(baseTokens[9].Trim());
-            float heavyDamage= float.Parse(baseTokens[10].Trim());
-            float criticatlHit= float.Parse(baseTokens[11].Trim());
-            float speed= float.Parse(baseTokens[12].Trim());
-            float revengeDamage= float.Parse(baseTokens[13].Trim());
+            float health= float.Parse(baseTokens[8].Trim(), CultureInfo.InvariantCulture);
+            float lightDamage= float.Parse(baseTokens[9].Trim(), CultureInfo.InvariantCulture);
+            float heavyDamage= float.Parse(baseTokens[10].Trim(), CultureInfo.InvariantCulture);
+            float criticatlHit= float.Parse(baseTokens[11].Trim(), CultureInfo.InvariantCulture);
+            float speed= float.Parse(baseTokens[12].Trim(), CultureInfo.InvariantCulture);
+            float revengeDamage= float.Parse(baseTokens[13].Trim(), CultureInfo.InvariantCulture);
 
             int fightWinReward= int.Parse(baseTokens[14].Trim());
             int fullStarReward= int.Parse(baseTokens[15].Trim());
