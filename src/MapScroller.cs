@@ -234,9 +234,9 @@ public class MapScroller : TorriMexBehaviour
 			m_targetPos = thisTransform.position;
 			thisTransform.Translate(m_scrollDirection * DeltaTime * scrollingSpeed);
 			
-			// A drag may move the map at most 2 units from where the press began; beyond that the
-			// map is put back to last frame's position.
-			if (Mathf.Abs(pagePosition - thisTransform.position.y) > 2f)
+			// With paging, a drag may move the map at most 2 units from where the press began;
+			// beyond that the map is put back to last frame's position.
+			if (EnablePaging && Mathf.Abs(pagePosition - thisTransform.position.y) > 2f)
 			{
 				thisTransform.position = m_targetPos;
 			}
