@@ -306,10 +306,9 @@ public class MessagesPopupScreen : PopupBase, IMenuScreen
             return;
         }
 
-        // Unlike the defense and inbox lists, an attack list that already has rows is kept and not
-        // rebuilt, so newer server entries appear only while it is empty.
+        // Same clear-then-rebuild rule as the defense list.
         if (m_attackLogScrollList.Count > 0)
-            return;
+            m_attackLogScrollList.ClearList(true);
 
         for (int i = 0; i < iServerLogItemCount; i++)
         {
