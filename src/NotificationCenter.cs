@@ -116,7 +116,7 @@ public class NotificationCenter: MonoBehaviour
 
         List<Component> removeList = new List<Component>();
 
-        foreach (Component observer in list)
+        foreach (Component observer in new List<Component>(list))
         {
             // Destroyed observers are collected and removed after the loop, because removing while
             // iterating a List throws.
