@@ -451,10 +451,11 @@ public class NotificationManager : PopupBase
 
 	public void ShowCriticalHitEffect(eUnitType unitType, Vector3 pos)
 	{
-		// The hit point becomes viewport coordinates from 0 to 1, with the z set to this object's
-		// depth so the effect draws in the GUI plane. The offsets added below are applied after
-		// that conversion.
-		pos = guiCamera.WorldToViewportPoint(pos);
+		// The hit point becomes viewport coordinates from 0 to 1 and then a point in the GUI
+		// camera's world, with the z set to this object's depth so the effect draws in the GUI
+		// plane. The offsets added below are applied in GUI world units.
+		pos = Camera.main.WorldToViewportPoint(pos);
+		pos = guiCamera.ViewportToWorldPoint(pos);
 		pos.z = transform.position.z;
 
 		if (unitType == eUnitType.Player)
@@ -478,7 +479,8 @@ public class NotificationManager : PopupBase
 			return;
 		}
 
-		pos = guiCamera.WorldToViewportPoint(pos);
+		pos = Camera.main.WorldToViewportPoint(pos);
+		pos = guiCamera.ViewportToWorldPoint(pos);
 		pos.z = transform.position.z;
 
 		if (unitType == eUnitType.Player)

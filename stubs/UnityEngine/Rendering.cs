@@ -223,6 +223,23 @@ namespace UnityEngine
 	{
 		public float fieldOfView { get; set; } = 60f;
 
+		// The first enabled camera on an active object tagged MainCamera.
+		public static Camera main
+		{
+			get
+			{
+				foreach (GameObject go in EngineHost.AllGameObjects())
+				{
+					Camera camera = go.activeInHierarchy && go.CompareTag("MainCamera") ? go.GetComponent<Camera>() : null;
+					if (camera != null && camera.enabled)
+					{
+						return camera;
+					}
+				}
+				return null;
+			}
+		}
+
 		// Perspective projection from the camera's transform; the screen is Screen.width x Screen.height.
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
@@ -236,6 +253,15 @@ namespace UnityEngine
 			float nx = local.x / (local.z * tan * aspect);
 			float ny = local.y / (local.z * tan);
 			return new Vector3((nx + 1f) * 0.5f, (ny + 1f) * 0.5f, local.z);
+		}
+
+		// The inverse of WorldToViewportPoint: z is the distance in front of the camera.
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			float tan = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
+			float aspect = (float)Screen.width / Screen.height;
+			Vector3 local = new Vector3((position.x * 2f - 1f) * position.z * tan * aspect, (position.y * 2f - 1f) * position.z * tan, position.z);
+			return transform.position + transform.rotation * local;
 		}
 	}
 
