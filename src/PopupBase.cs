@@ -133,19 +133,25 @@ public class PopupBase : MenuBaseScreen
 		if (immidiate)
 		{
 			m_fadeAlpha = 1f;
-			// Unlike HideScreen, there is no null check here. An immediate show before Start has
-			// collected the child nodes would throw.
-			for (int i = 0; i < m_allSRNodes.Length; i++)
+			m_fadeOut = false;
+			// As in HideScreen, child nodes not yet collected by Start are skipped.
+			if (m_allSRNodes != null)
 			{
-				Color color = m_allSRNodes[i].Color;
-				color.a = m_fadeAlpha;
-				m_allSRNodes[i].SetColor(color);
+				for (int i = 0; i < m_allSRNodes.Length; i++)
+				{
+					Color color = m_allSRNodes[i].Color;
+					color.a = m_fadeAlpha;
+					m_allSRNodes[i].SetColor(color);
+				}
 			}
-			for (int j = 0; j < m_allSTNodes.Length; j++)
+			if (m_allSTNodes != null)
 			{
-				Color color2 = m_allSTNodes[j].Color;
-				color2.a = m_fadeAlpha;
-				m_allSTNodes[j].SetColor(color2);
+				for (int j = 0; j < m_allSTNodes.Length; j++)
+				{
+					Color color2 = m_allSTNodes[j].Color;
+					color2.a = m_fadeAlpha;
+					m_allSTNodes[j].SetColor(color2);
+				}
 			}
 		}
 		else
