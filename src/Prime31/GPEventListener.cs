@@ -256,8 +256,9 @@ namespace Prime31
 					FileSystem.Instance.GameDataList = Convertor.ByteArrayToObject(snapshot.snapshotData) as List<GameData>;
 				}
 			}
-			catch
+			catch (System.Exception e)
 			{
+				Debug.LogError("loadSnapshotSucceededEvent: could not read snapshot data: " + e.Message);
 			}
             CustomAuthentication.Instance.LoadSnapshotSuccess();
 		}
