@@ -29,7 +29,7 @@ public class ProgressBarFill : MonoBehaviour
 		{
 			return;
 		}
-		if (m_progressBar.Value == m_targetValue)
+		if (m_progressBar.Value == m_targetValue && m_targetValue == m_actualTargetVal)
 		{
 			return ;
 		}
