@@ -62,9 +62,8 @@ public class PvPData
         TextAsset dataList = (TextAsset)Resources.Load ("data/pvp/entry_fee", typeof(TextAsset));
         string[] dataLines = dataList.text.Split ('\n');
         foreach (string str in dataLines) {
-            // Unlike the bot loader, lines are not trimmed here; a whitespace-only or "\r"-only
-            // line gets parsed and fails in Enum.Parse.
-            if (string.IsNullOrEmpty (str) || str.StartsWith("#")) 
+            // A whitespace-only or "\r"-only line is skipped, as are comment lines.
+            if (string.IsNullOrEmpty (str.Trim ()) || str.StartsWith("#")) 
             {
                 continue;
             }
