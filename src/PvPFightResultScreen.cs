@@ -148,6 +148,10 @@ public class PvPFightResultScreen : MenuBaseScreen, IMenuScreen
         {
             m_earnGem.SetActive(false);
         }
+        else
+        {
+            m_earnGem.SetActive(true);
+        }
         
 		ServerCodeWrapper.Instance.CreatePvPFightLog(Globals.FightResult.ToString(),Globals.WinStarCount);
 		
@@ -314,6 +318,7 @@ public class PvPFightResultScreen : MenuBaseScreen, IMenuScreen
 	
 	private IEnumerator ShowWinItems()
 	{
+		stars.SetActive(true);
 		if(m_waitTime != 0)
 			m_waitTime = 1.5f;
 		yield return new WaitForSeconds(m_waitTime);
