@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using GameSparks.Core;
 
 /// <summary>
@@ -164,14 +165,14 @@ public class PvPProfile
 		m_criticalHitUpgradeStage = Convert.ToInt32(data.GetDouble("criticalHitUpgradeStage"));
 		m_speedUpgradeStage = Convert.ToInt32(data.GetDouble("speedUpgradeStage"));
 		m_revengeDamageUpgradeStage = Convert.ToInt32(data.GetDouble("revengeDamageUpgradeStage"));
-		// Card bonuses arrive as strings and are parsed with the current culture; a null string
+		// Card bonuses arrive as strings and are parsed with the invariant culture; a null string
 		// yields 0, while text that is not a number throws FormatException.
-		m_healthCardBonus = Convert.ToSingle(data.GetString("healthCardBonus"));
-		m_lightDamageCardBonus = Convert.ToSingle(data.GetString("lightDamageCardBonus"));
-		m_heavyDamageCardBonus = Convert.ToSingle(data.GetString("heavyDamageCardBonus"));
-		m_criticalHitCardBonus = Convert.ToSingle(data.GetString("criticalHitCardBonus"));
-		m_speedCardBonus = Convert.ToSingle(data.GetString("speedCardBonus"));
-		m_revengeDamageCardBonus = Convert.ToSingle(data.GetString("revengeDamageCardBonus"));
+		m_healthCardBonus = Convert.ToSingle(data.GetString("healthCardBonus"), CultureInfo.InvariantCulture);
+		m_lightDamageCardBonus = Convert.ToSingle(data.GetString("lightDamageCardBonus"), CultureInfo.InvariantCulture);
+		m_heavyDamageCardBonus = Convert.ToSingle(data.GetString("heavyDamageCardBonus"), CultureInfo.InvariantCulture);
+		m_criticalHitCardBonus = Convert.ToSingle(data.GetString("criticalHitCardBonus"), CultureInfo.InvariantCulture);
+		m_speedCardBonus = Convert.ToSingle(data.GetString("speedCardBonus"), CultureInfo.InvariantCulture);
+		m_revengeDamageCardBonus = Convert.ToSingle(data.GetString("revengeDamageCardBonus"), CultureInfo.InvariantCulture);
 		// Robot stays null when no robot name was sent, so callers of Robot must handle null.
 		if (!string.IsNullOrEmpty(m_robotName))
 		{
