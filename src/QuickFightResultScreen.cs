@@ -159,6 +159,7 @@ public class QuickFightResultScreen : MenuBaseScreen ,IMenuScreen
         }
         else
         {
+            m_earnGem.SetActive(true);
             m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty;
         }
 		
