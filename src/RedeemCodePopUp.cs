@@ -172,7 +172,7 @@ public class RedeemCodePopUp : PopupBase, IMenuScreen
                         string[] dataPairs = dataLine.Split('~');
                         if (dataPairs.Length > 1)
                         {
-                            redeemcodePairs.Add(dataPairs[0].Trim(), dataPairs[1].Trim());
+                            redeemcodePairs[dataPairs[0].Trim()] = dataPairs[1].Trim();
                         }
                     }
                 }

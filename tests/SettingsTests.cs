@@ -152,7 +152,8 @@ namespace Game.Tests
 			GamePlayer player = TestGame.Garage();
 			string codes = Path.Combine(EngineHost.WwwFolder, "downloads.example", "redeemcode");
 			Directory.CreateDirectory(codes);
-			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "gems50~50\nrobotsandman~sandman\n");
+			// The downloaded list may hold a line twice.
+			File.WriteAllText(Path.Combine(codes, "redeemcode.txt"), "gems50~50\ngems50~50\nrobotsandman~sandman\n");
 			// A later garage visit (the server's features keep the gift button on), its update gift closed.
 			LaterGarageVisit(player);
 			string invalid = "GenericPopup/popup/msg1  \"" + Text("invalid_code_msg") + "\"";
