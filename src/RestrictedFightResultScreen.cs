@@ -128,6 +128,7 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
         m_iFightWinGoldReward = 0;
         m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
         m_bIsTransitionComplete = false;
+        m_isWatchVideoClicked = false;
 
         // ShowFightInfo must run before IncrementRestrictedFightProgression. GetNodeData reads the
         // reward for the fight just played, and the fight number changes once progression is
@@ -145,6 +146,8 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
         else
         {
             // The reward label stays blank until UpdateAfterWatchVideo fills it.
+            m_earnGem.SetActive(true);
+            m_watchVideoBtn.gameObject.SetActive(true);
             m_earnGem.transform.Find("reward").GetComponent<SpriteText>().Text = string.Empty;
         }
 
@@ -515,9 +518,7 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
     
     private void WatchVideoDelegate(IUIObject obj)
     {
-        // The flag is set before any availability check. UpdateScreen therefore hides the button
-        // and shows the gem label even when no video was played.
-        m_isWatchVideoClicked = true;
+        // The flag is set only when a rewarded video is actually shown.
         
         CustomAnalytics.PostCustomEvent_ST1_ST2_N_V("user_activity_clicks_v2", "result_screen", "gem_watch_video", 0);
         CustomAnalytics.PostCustomEvent_ST1_ST2_ST3_N_V("incentive_ad_v2", "global", "shown", Utility.NetworkStatus, 0);
@@ -529,6 +530,7 @@ public class RestrictedFightResultScreen : MenuBaseScreen, IMenuScreen
             {
                 if(CustomHeyzap.CanWatchFreeVideoAd())
                 {
+                    m_isWatchVideoClicked = true;
                     CustomHeyzap.ShowRewardedAd(eAdRewardType.Gems);
                 }
                 
