@@ -63,7 +63,7 @@ public class RestrictionFightInfoPopupScreen : PopupBase, IMenuScreen
         base.Start();
 
         // Resolved in Start, not Awake, because the map screen may not exist yet during Awake.
-        // ShowScreen reads this manager, so it must not run before Start.
+        // ShowScreen reads this manager; if it runs before Start, GetNodeData resolves it first.
         m_restrictionModeManager = MenuControllerObject.MapScreenObject.EventHandler.RestrictionFightManager;
     }
 
@@ -249,6 +249,11 @@ public class RestrictionFightInfoPopupScreen : PopupBase, IMenuScreen
 
     private void GetNodeData()
     {
+        if (m_restrictionModeManager == null)
+        {
+            m_restrictionModeManager = MenuControllerObject.MapScreenObject.EventHandler.RestrictionFightManager;
+        }
+
         m_iSelectedNode = Globals.SelectedRestrictionFight;
         m_iCurrentFightNumber = m_restrictionModeManager.GetCurrentFightNumber(m_iSelectedNode);
 
