@@ -73,9 +73,8 @@ public class RevengeManager : PlayMotionBehaviour
 		}
 		
 		m_fRevengePoints += points;
-		// The full flag is set only when the total goes over the maximum. A total that lands
-		// exactly on it leaves the flag false.
-		if (m_fRevengePoints > m_fMaxRevengePoints)
+		// The full flag is set when the total reaches or goes over the maximum.
+		if (m_fRevengePoints >= m_fMaxRevengePoints)
 		{
 			m_fRevengePoints = m_fMaxRevengePoints;
 			m_isBarFull = true;
