@@ -40,6 +40,8 @@ public class RobotInfo
         TextAsset robotData = (TextAsset)Resources.Load("data/robot/" + name);
 
         ReadRobotData(robotData);
+
+        ChangeAbilityStatus();
     }
 
     /// <summary>
@@ -51,9 +53,8 @@ public class RobotInfo
     {
         m_strName = name.Trim();
 
-        // The untrimmed name is used for the resource path here, unlike the other constructors, so
-        // any surrounding whitespace makes the load fail.
-        TextAsset robotData = (TextAsset)Resources.Load("data/robot/" + name);
+        // The trimmed name is used for the resource path, as in the other constructors.
+        TextAsset robotData = (TextAsset)Resources.Load("data/robot/" + m_strName);
         string[] str = robotData.text.Split('\n');
 
         int i = 0;
@@ -149,7 +150,7 @@ public class RobotInfo
 
     /// <summary>
     /// Loads the robot like the protected constructor, then applies saved upgrade stages and card
-    /// bonuses. The ability check runs before these are applied, so it uses the rating before
+    /// bonuses. The ability check runs after these are applied, so it uses the rating after
     /// upgrades.
     /// </summary>
     public RobotInfo(string name, int healthUpgradeStage, int lightDamageUpgradeStage, int heavyDamageUpgradeStage, int criticalHitUpgradeStage, int speedUpgradeStage, int revengeDamageUpgradeStage,
@@ -190,9 +191,6 @@ public class RobotInfo
         m_uniqueAbility = new RobotAbility(RobotAbilityList.AbilityList[(int)ability]);
         m_ratingToUnlockUniqueAbility = System.Convert.ToInt32(str[i].Trim()); i++;
 
-        ChangeAbilityStatus();
-
-
         m_stats.Health.UpgradeStage = healthUpgradeStage;
         m_stats.LightDamage.UpgradeStage = lightDamageUpgradeStage;
         m_stats.HeavyDamage.UpgradeStage = heavyDamageUpgradeStage;
@@ -206,6 +204,8 @@ public class RobotInfo
         m_stats.CriticalHit.SetCardBonusPercentage(criticalHitCardBonus);
         m_stats.Speed.SetCardBonusPercentage(speedCardBonus);
         m_stats.RevengeDamage.SetCardBonusPercentage(revengeDamageCardBonus);
+
+        ChangeAbilityStatus();
     }
 
     /// <summary>
