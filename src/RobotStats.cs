@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -264,33 +265,33 @@ public class RobotStats {
             
         int couter = 10;
         string[] splitProcess = lines[couter].Trim().Split(',');		//health
-        healthBase = Convert.ToSingle(splitProcess[0].Trim());
-        healthMultiply = Convert.ToSingle(splitProcess[1].Trim());
+        healthBase = Convert.ToSingle(splitProcess[0].Trim(), CultureInfo.InvariantCulture);
+        healthMultiply = Convert.ToSingle(splitProcess[1].Trim(), CultureInfo.InvariantCulture);
 
         ++couter;
         splitProcess = lines[couter].Trim().Split(',');		//light damage
-        lightBase = Convert.ToSingle(splitProcess[0].Trim());
-        lightMultiply = Convert.ToSingle(splitProcess[1].Trim());
+        lightBase = Convert.ToSingle(splitProcess[0].Trim(), CultureInfo.InvariantCulture);
+        lightMultiply = Convert.ToSingle(splitProcess[1].Trim(), CultureInfo.InvariantCulture);
 
         ++couter;
         splitProcess = lines[couter].Trim().Split(',');		//heavy damage
-        heavyBase = Convert.ToSingle(splitProcess[0].Trim());
-        heavyMultiply = Convert.ToSingle(splitProcess[1].Trim());
+        heavyBase = Convert.ToSingle(splitProcess[0].Trim(), CultureInfo.InvariantCulture);
+        heavyMultiply = Convert.ToSingle(splitProcess[1].Trim(), CultureInfo.InvariantCulture);
 
         ++couter;
         splitProcess = lines[couter].Trim().Split(',');		//revenge damage
-        revengeDamageBase = Convert.ToSingle(splitProcess[0].Trim());
-        revengeMultiply = Convert.ToSingle(splitProcess[1].Trim());
+        revengeDamageBase = Convert.ToSingle(splitProcess[0].Trim(), CultureInfo.InvariantCulture);
+        revengeMultiply = Convert.ToSingle(splitProcess[1].Trim(), CultureInfo.InvariantCulture);
 
         ++couter;
         splitProcess = lines[couter].Trim().Split(',');		//critical hit
-        criticalHitBase = Convert.ToSingle(splitProcess[0].Trim());
-        criticalMultiply = Convert.ToSingle(splitProcess[1].Trim());
+        criticalHitBase = Convert.ToSingle(splitProcess[0].Trim(), CultureInfo.InvariantCulture);
+        criticalMultiply = Convert.ToSingle(splitProcess[1].Trim(), CultureInfo.InvariantCulture);
 
         ++couter;
         splitProcess = lines[couter].Trim().Split(',');		//speed
-        speedBase = Convert.ToSingle(splitProcess[0].Trim());
-        speedMultiply = Convert.ToSingle(splitProcess[1].Trim());
+        speedBase = Convert.ToSingle(splitProcess[0].Trim(), CultureInfo.InvariantCulture);
+        speedMultiply = Convert.ToSingle(splitProcess[1].Trim(), CultureInfo.InvariantCulture);
 
         //read upgrade data
 
@@ -305,7 +306,7 @@ public class RobotStats {
         {
             splitProcess = lines[couter].Split(',');
 
-            upgradeVal = System.Convert.ToSingle(splitProcess[0]);
+            upgradeVal = System.Convert.ToSingle(splitProcess[0], CultureInfo.InvariantCulture);
             goldAmount = System.Convert.ToInt32(splitProcess[1]);
             durationVal = System.Convert.ToInt32(splitProcess[2]);
             robotCurrencyAmount = System.Convert.ToInt32(splitProcess[3]);
@@ -322,7 +323,7 @@ public class RobotStats {
         {
             splitProcess = lines[couter].Split(',');
 
-            upgradeVal = System.Convert.ToSingle(splitProcess[0]);
+            upgradeVal = System.Convert.ToSingle(splitProcess[0], CultureInfo.InvariantCulture);
             goldAmount = System.Convert.ToInt32(splitProcess[1]);
             durationVal = System.Convert.ToInt32(splitProcess[2]);
             robotCurrencyAmount = System.Convert.ToInt32(splitProcess[3]);
@@ -337,7 +338,7 @@ public class RobotStats {
         {
             splitProcess = lines[couter].Split(',');
 
-            upgradeVal = System.Convert.ToSingle(splitProcess[0]);
+            upgradeVal = System.Convert.ToSingle(splitProcess[0], CultureInfo.InvariantCulture);
             goldAmount = System.Convert.ToInt32(splitProcess[1]);
             durationVal = System.Convert.ToInt32(splitProcess[2]);
             robotCurrencyAmount = System.Convert.ToInt32(splitProcess[3]);
@@ -353,7 +354,7 @@ public class RobotStats {
         {
             splitProcess = lines[couter].Split(',');
 
-            upgradeVal = System.Convert.ToSingle(splitProcess[0]);
+            upgradeVal = System.Convert.ToSingle(splitProcess[0], CultureInfo.InvariantCulture);
             goldAmount = System.Convert.ToInt32(splitProcess[1]);
             durationVal = System.Convert.ToInt32(splitProcess[2]);
             robotCurrencyAmount = System.Convert.ToInt32(splitProcess[3]);
@@ -368,7 +369,7 @@ public class RobotStats {
         {
             splitProcess = lines[couter].Split(',');
 
-            upgradeVal = System.Convert.ToSingle(splitProcess[0]);
+            upgradeVal = System.Convert.ToSingle(splitProcess[0], CultureInfo.InvariantCulture);
             goldAmount = System.Convert.ToInt32(splitProcess[1]);
             durationVal = System.Convert.ToInt32(splitProcess[2]);
             robotCurrencyAmount = System.Convert.ToInt32(splitProcess[3]);
@@ -386,7 +387,7 @@ public class RobotStats {
         {
             splitProcess = lines[couter].Split(',');
 
-            upgradeVal = System.Convert.ToSingle(splitProcess[0]);
+            upgradeVal = System.Convert.ToSingle(splitProcess[0], CultureInfo.InvariantCulture);
             goldAmount = System.Convert.ToInt32(splitProcess[1]);
             durationVal = System.Convert.ToInt32(splitProcess[2]);
             robotCurrencyAmount = System.Convert.ToInt32(splitProcess[3]);

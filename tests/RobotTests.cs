@@ -1,5 +1,6 @@
 // C1–C4, C8: robots in the garage (browse, build, buy, select, upgrade) and XP with its level-up.
 using System;
+using System.Globalization;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -84,6 +85,24 @@ namespace Game.Tests
 			Assert.Contains(Info + "upgrade_panel/abilities/unique/overpower_button(Clone)", screen);
 			Assert.DoesNotContain(Info + "upgrade_panel/build/build_button", screen);
 			Assert.DoesNotContain("communistsmasher/m_tickMark", screen);
+		}
+
+		// C1: on a device whose culture writes a decimal comma, the robot files' dot decimals give the
+		// same rating.
+		[Fact]
+		public void RobotScreenRatesAlikeUnderACommaCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				GamePlayer player = Relaunch(PastTutorial(0, 0, 1));
+				Assert.Contains(Info + "logo/stats/rating  \"†335\"", Taps(player, "GarageScreen/BC/bottom_bar/robot_button"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		// C1: each robot's abilities on the robot screen show their name over their text (a locked
