@@ -607,7 +607,7 @@ public class ServerCodeWrapper : MonoBehaviour
 					{
 						// An opponent counts as found only when "player_Data" is present; every
 						// other outcome reports false once and clears the callback.
-						if(response.ScriptData.BaseData["player_Data"] != null)
+						if(response.ScriptData.BaseData.ContainsKey("player_Data") && response.ScriptData.BaseData["player_Data"] != null)
 						{
 							m_opponenetProfile = new PvPProfile(response.ScriptData);
 							
