@@ -83,8 +83,8 @@ public class SpecialEventFightResultScreen : MenuBaseScreen, IMenuScreen
 	protected override void Update ()
 	{
 		base.Update ();
-		// Any touch, even one that starts on a button, skips the remaining delays. Nothing here
-		// sets the value back to non-zero apart from the WaitTime setter.
+		// Any touch, even one that starts on a button, skips the remaining delays. Only ShowScreen
+		// and the WaitTime setter set the value back to non-zero.
 		if(Input.touchCount > 0)
 		{
 			m_waitTime = 0.0f;
@@ -154,6 +154,7 @@ public class SpecialEventFightResultScreen : MenuBaseScreen, IMenuScreen
 		m_fightWinGoldReward.CurrentNumber = m_iFightWinGoldReward;
 		
 		m_bIsTransitionComplete = false;
+		m_waitTime = 1f;
 		
 		ShowFightInfo();
 		
