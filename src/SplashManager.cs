@@ -167,6 +167,10 @@ public class SplashManager : TorriMexBehaviour {
 									loader.SetActive(false);
 									m_statusTxt.Text = string.Empty;
 								}
+							} else {
+								m_statusTxt.Text = MenuBaseScreen.GetTextByTextID("no_internet_msg");
+								loader.SetActive(false);
+								m_retryBtn.gameObject.SetActive(true);
 							}
 
 							// Custom Authentication should be performed only after every single
@@ -177,6 +181,10 @@ public class SplashManager : TorriMexBehaviour {
 								CustomAuthentication.Instance.Authenticate(null);
 							}
 						});
+					} else {
+						m_statusTxt.Text = MenuBaseScreen.GetTextByTextID("no_internet_msg");
+						loader.SetActive(false);
+						m_retryBtn.gameObject.SetActive(true);
 					}
 				});
 				ServerCodeWrapper.Instance.PushRegistration();
@@ -196,7 +204,10 @@ public class SplashManager : TorriMexBehaviour {
 		m_retryBtn.gameObject.SetActive(false);
 		m_statusTxt.Text = string.Empty;
 
-		if (versionValidationDone) {
+		if (assetsDownloadFail) {
+			assetsDownloadFail = false;
+			StartCoroutine(LoadAssetBundles());
+		} else if (versionValidationDone) {
 			if (ServerCodeWrapper.Instance.IsServiceAvailable) {
 				Authentication();
 			} else {
@@ -246,10 +257,17 @@ public class SplashManager : TorriMexBehaviour {
 		yield return www;
 		if (www.error == null) {
 			TorriMexAB.mainBundle = www.assetBundle;
+			loader.SetActive(false);
+			m_statusTxt.Text = string.Empty;
+			if (Globals.CheatEnabled == false) {
+				Invoke("LoadMenu", 0.0f);
+			}
+			tempshowButtons = Globals.CheatEnabled;
 		} else {
 			assetsDownloadFail = true;
 			loader.SetActive(false);
 			m_statusTxt.Text = MenuBaseScreen.GetTextByTextID("assets_bundle_download_fail");
+			m_retryBtn.gameObject.SetActive(true);
 		}
 	}
 
