@@ -176,12 +176,12 @@ public class SquadManager : TorriMexBehaviour
 
 		// Only the next index is tried; if that member is dead the call fails even when a later
 		// member is still alive.
-		m_activeSquadIndex++;
-		return SwitchMember(m_activeSquadIndex);
+		return SwitchMember(m_activeSquadIndex + 1);
 	}
 	
 	public bool SwitchMember(int index)
 	{
+		int previousIndex = m_activeSquadIndex;
 		m_activeSquadIndex = index;
 
 		// Wraps past the end to the first member, so with three members index 3 becomes 0.
@@ -192,6 +192,7 @@ public class SquadManager : TorriMexBehaviour
 		
 		if(m_squadMembers[m_activeSquadIndex].IsDead)
 		{
+			m_activeSquadIndex = previousIndex;
 			return false;
 		}
 		

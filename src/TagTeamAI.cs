@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Tag-team switching for an opponent squad of more than one robot, on the squad object. When the
-/// fighting member is low on health and idle it tags out to the next living member
+/// fighting member is low on health and idle it tags out to the next member, if that one stands
 /// (SquadManager.SwitchMember, which also keeps the settling time between switches). Whenever the
 /// active member changes, by a tag or after a knockout, the incoming robot takes over the HUD bars,
 /// and the game camera's opponent point from the outgoing one.
@@ -57,16 +57,11 @@ public class TagTeamAI : MonoBehaviour
 		if (member.HealthMgr.Health / member.HealthMgr.MaxHealth > SWITCH_HEALTH_PERCENTAGE)
 			return false;
 
-		// Only worth it while another member is still standing with more health (one not switched
-		// in yet has not started: no health set, fresh).
-		for (int i = 0; i < m_squad.SquadMemebers.Count; i++)
-		{
-			SquadManager.Squad other = m_squad.SquadMemebers[i];
-			if (other.sm != member && !other.IsDead && (other.sm.HealthMgr.MaxHealth <= 0f || other.sm.HealthMgr.Health > member.HealthMgr.Health))
-				return true;
-		}
-
-		return false;
+		// Only worth it while the next member, the one SwitchMember tries, is still standing with more
+		// health (one not switched in yet has not started: no health set, fresh).
+		int active = m_squad.SquadMemebers.FindIndex(squad => squad.sm == member);
+		SquadManager.Squad next = m_squad.SquadMemebers[(active + 1) % m_squad.SquadMemebers.Count];
+		return next.sm != member && !next.IsDead && (next.sm.HealthMgr.MaxHealth <= 0f || next.sm.HealthMgr.Health > member.HealthMgr.Health);
 	}
 
 	private void LinkMember(StateManager outgoing, StateManager incoming)
