@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Lazily created singleton tracking support cards through buy, delivery and activation, keeping
@@ -107,7 +108,7 @@ public class SupportCardManager
 			SupportCardData card = new SupportCardData (parameterList [3].Trim());
 			card.CardCatergory = (eCardCategory) Enum.Parse (typeof(eCardCategory), parameterList [2].ToUpper());
 
-			card.CardValue = float.Parse (parameterList [4]);
+			card.CardValue = float.Parse (parameterList [4], CultureInfo.InvariantCulture);
 
 			coinAmount = int.Parse (parameterList[5]);
 			gemAmount = int.Parse (parameterList [6]);
@@ -630,14 +631,14 @@ public class SupportCardManager
 				// non-NONE type applies.
 				if (card.CardGeneration != eGenerationType.NONE) 
 				{
-					if (robotInfo.Generation == card.CardGeneration.ToString ()) 
+					if (robotInfo != null && robotInfo.Generation == card.CardGeneration.ToString ()) 
 					{
 						bonus += card.CardValue;
 					}
 				}
 				else if (card.CardFaction != eFactionType.NONE) 
 				{
-					if (robotInfo.Faction == card.CardFaction.ToString ()) 
+					if (robotInfo != null && robotInfo.Faction == card.CardFaction.ToString ()) 
 					{
 						bonus += card.CardValue;
 					}
