@@ -65,7 +65,17 @@ public class Test1 : MonoBehaviour
                                             Application.LoadLevel("InitialSplashOrIntro");
                                     }
                                 }
+                                else
+                                {
+                                    strMsg = "Connection error.";
+                                    connectionError = true;
+                                }
                             });
+                        }
+                        else
+                        {
+                            strMsg = "Connection error.";
+                            connectionError = true;
                         }
                     });
 
