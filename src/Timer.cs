@@ -72,10 +72,9 @@ public class Timer : PlayMotionBehaviour
             m_stTimer = this.GetComponentInChildren<SpriteText>();
         }
         
-        m_timerBaseColor = m_stTimer.Color;
-
         if (m_stTimer != null)
         {
+            m_timerBaseColor = m_stTimer.Color;
             // Format "0#" pads to two digits, e.g. 7.6 shows as "08" because the float is rounded,
             // not truncated.
             m_stTimer.Text = m_timerVal.ToString("0#");
@@ -125,7 +124,7 @@ public class Timer : PlayMotionBehaviour
             m_stTimer.Text = m_timerVal.ToString("0#");
         }
 
-        if (m_startBlinking)
+        if (m_startBlinking && m_stTimer != null)
         {
             if (m_fadeout)
             {
