@@ -22,8 +22,8 @@ public class UISFXHelper : TorriMexBehaviour
 	public bool bDontDestroy = true;
 	
 	/// <summary>
-	/// Static and never cleared, so a second instance running Awake would throw on the first
-	/// repeated key.
+	/// Static and never cleared, so only the first instance running Awake fills it; later
+	/// instances reuse it.
 	/// </summary>
 	public static Dictionary<string, AudioClip> uiSfxDict = new Dictionary<string, AudioClip>();
 	
@@ -34,7 +34,8 @@ public class UISFXHelper : TorriMexBehaviour
 
 		// Loaded in Awake, before any Start, so other scripts can read the table in their own
 		// Start.
-		ReadUISfxDataAndMakeList();
+		if(uiSfxDict.Count == 0)
+			ReadUISfxDataAndMakeList();
 
 		if(bDontDestroy)
 			DontDestroyOnLoad(gameObject);

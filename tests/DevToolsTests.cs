@@ -80,10 +80,13 @@ namespace Game.Tests
 			Assert.Equal("special_event_arena_ld", Application.loadedLevelName);
 
 			player = CheatMenu(data);
+			EngineHost.LoggedExceptions.Clear();
 			player.Run("tap FightModePopup/fightmode/FinishFTUE");
 			player.Wait(1);
 			Assert.Equal("Splash", Application.loadedLevelName);
 			Assert.Equal(eFTUE_STAGE.COMPLETE_STAGE, FTUE.Instance.CurrentStageFTUE);
+			// The Splash scene's second sound helper keeps the table that the first one read.
+			Assert.DoesNotContain(EngineHost.LoggedExceptions, e => e is System.ArgumentException);
 		}
 
 		[Fact]
