@@ -332,15 +332,16 @@ public class AnimEventListner : PlayMotionBehaviour
             {
                 effectToPlay.effectName = reference.effectName;
 
-                // Spawned at the bone position with no rotation. The local reset below only lines
-                // it up with the bone when attach is set; otherwise the world position is set to
-                // zero.
+                // Spawned at the bone position with no rotation. The local reset below lines it up
+                // with the bone when attach is set; otherwise it stays at the bone position.
                 GameObject effectRef = (GameObject)Instantiate(reference.assetBundleReference, bone.transform.position, Quaternion.identity);
                 effectToPlay.reference_LOD0 = effectRef;
                 if (reference.attach)
+                {
                     effectRef.transform.parent = bone;
-                effectRef.transform.localRotation = Quaternion.identity;
-                effectRef.transform.localPosition = Vector3.zero;
+                    effectRef.transform.localRotation = Quaternion.identity;
+                    effectRef.transform.localPosition = Vector3.zero;
+                }
                 // Registered so Off or SwitchOffTrails can turn it off later.
                 m_activeEffects.Add(effectToPlay);
             }
@@ -392,8 +393,9 @@ public class AnimEventListner : PlayMotionBehaviour
         EffectType reference = m_effectManager.getEffect(effectName);
         EffectType effectToPlay = new EffectType();
 
-        // The bone is looked up before the default fallback, so with no '~' this searches with an
-        // empty name, and the later default bone assignment has no effect.
+        // With no '~' the effect's default bone is used.
+        if (string.IsNullOrEmpty(boneReference) && reference != null)
+            boneReference = reference.boneReference;
         Transform bone = EffectManagerHelper.getBone(transform, boneReference);
         if (bone == null)
             return;
@@ -439,6 +441,8 @@ public class AnimEventListner : PlayMotionBehaviour
         EffectType reference = m_effectManager.getEffect(effectName);
         EffectType effectToPlay = new EffectType();
 
+        if (string.IsNullOrEmpty(boneReference) && reference != null)
+            boneReference = reference.boneReference;
         Transform bone = EffectManagerHelper.getBone(transform, boneReference);
         if (bone == null)
             return;

@@ -196,6 +196,8 @@ public class GarageAnimEventListner : PlayMotionBehaviour
 		EffectType tempType = m_effectManager.getEffect(effectName);
 		EffectType type = new EffectType();
 
+		if (bone == string.Empty && tempType != null)
+			bone = tempType.boneReference;
 		Transform socket = EffectManagerHelper.getBone(this.transform, bone);
 		if(socket == null)
 			return;
