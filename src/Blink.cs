@@ -80,6 +80,7 @@ public class Blink : PlayMotionBehaviour {
 	}
 
 	public void Activate() {
+		m_deactivate = false;
 		if(!gameObject.activeSelf) {
 			gameObject.SetActive(true);
 			// Starts at alpha zero with fadeout on, so on the first frame it goes below zero,
