@@ -112,12 +112,12 @@ public class BotsSystem : MonoBehaviour {
 				criticalHitUpgradeStage	= Convert.ToInt32(dataPairs[12].Trim());
 				speedUpgradeStage		= Convert.ToInt32(dataPairs[13].Trim());
 
-				healthCardBonus			= Convert.ToSingle(dataPairs[14].Trim());
-				lightDamageCardBonus	= Convert.ToSingle(dataPairs[15].Trim());
-				heavyDamageCardBonus	= Convert.ToSingle(dataPairs[16].Trim());
-				revengeDamageCardBonus	= Convert.ToSingle(dataPairs[17].Trim());
-				criticalHitCardBonus	= Convert.ToSingle(dataPairs[18].Trim());
-				speedCardBonus			= Convert.ToSingle(dataPairs[19].Trim());
+				healthCardBonus			= Convert.ToSingle(dataPairs[14].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+				lightDamageCardBonus	= Convert.ToSingle(dataPairs[15].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+				heavyDamageCardBonus	= Convert.ToSingle(dataPairs[16].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+				revengeDamageCardBonus	= Convert.ToSingle(dataPairs[17].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+				criticalHitCardBonus	= Convert.ToSingle(dataPairs[18].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+				speedCardBonus			= Convert.ToSingle(dataPairs[19].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 
 				achievementsCount		= Convert.ToInt32(dataPairs[20].Trim());
 				fightCount				= Convert.ToInt32(dataPairs[21].Trim());

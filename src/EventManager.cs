@@ -360,20 +360,20 @@ public class EventManager {
 			eFightType eFightType = (eFightType)Enum.Parse(typeof(eFightType), tokens[1].ToUpper().Trim());
 			string mapName = tokens[2].Trim(); 
 			string mapImage =  tokens[3].Trim(); 
-			float gold = float.Parse(tokens[4].Trim()); 
+			float gold = float.Parse(tokens[4].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 			string totalExp = tokens[5].Trim();
 			//experience
-			float experiencePoint = float.Parse(tokens[6].Trim()); 
+			float experiencePoint = float.Parse(tokens[6].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 			
-			float health = float.Parse(tokens[7].Trim()); 
+			float health = float.Parse(tokens[7].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 			
-			float light = float.Parse(tokens[8].Trim()); 
+			float light = float.Parse(tokens[8].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 			
 			//heavy
-			float heavy = float.Parse(tokens[9].Trim()); 
+			float heavy = float.Parse(tokens[9].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
 			
-			float revengeDamage = float.Parse(tokens[10].Trim()); 
-			float critHit = float.Parse(tokens[11].Trim());
+			float revengeDamage = float.Parse(tokens[10].Trim(), System.Globalization.CultureInfo.InvariantCulture); 
+			float critHit = float.Parse(tokens[11].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			
 			int robotCount = int.Parse(tokens[12].Trim()); 
 			

@@ -88,7 +88,7 @@ public class FightSFXHelper : TorriMexBehaviour
 						float delay = 0;
 						
 						if(eachRowDataArray.Length > 2)
-							delay = System.Convert.ToSingle(eachRowDataArray[2]);
+							delay = System.Convert.ToSingle(eachRowDataArray[2], System.Globalization.CultureInfo.InvariantCulture);
 						
 						if(tempdict.ContainsKey(eachRowDataArray[1].Trim()))
 						{

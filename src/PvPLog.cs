@@ -92,12 +92,12 @@ public class PvPLogItem
 			m_criticalHitUpgradeStage 	  = Convert.ToInt32(data["oppCriticalHitUpgradeStage"]);
 			m_speedUpgradeStage 		  = Convert.ToInt32(data["oppSpeedUpgradeStage"]);
 			m_revengeDamageUpgradeStage   = Convert.ToInt32(data["oppRevengeDamageUpgradeStage"]);
-			m_healthCardBonus 			  = Convert.ToSingle(data["oppHealthCardBonus"]);
-			m_lightDamageCardBonus 		  = Convert.ToSingle(data["oppLightDamageCardBonus"]);
-			m_heavyDamageCardBonus 		  = Convert.ToSingle(data["oppHeavyDamageCardBonus"]);
-			m_criticalHitCardBonus 		  = Convert.ToSingle(data["oppCriticalHitCardBonus"]);
-			m_speedCardBonus 			  = Convert.ToSingle(data["oppSpeedCardBonus"]);
-			m_revengeDamageCardBonus 	  = Convert.ToSingle(data["oppRevengeDamageCardBonus"]);
+			m_healthCardBonus 			  = Convert.ToSingle(data["oppHealthCardBonus"], System.Globalization.CultureInfo.InvariantCulture);
+			m_lightDamageCardBonus 		  = Convert.ToSingle(data["oppLightDamageCardBonus"], System.Globalization.CultureInfo.InvariantCulture);
+			m_heavyDamageCardBonus 		  = Convert.ToSingle(data["oppHeavyDamageCardBonus"], System.Globalization.CultureInfo.InvariantCulture);
+			m_criticalHitCardBonus 		  = Convert.ToSingle(data["oppCriticalHitCardBonus"], System.Globalization.CultureInfo.InvariantCulture);
+			m_speedCardBonus 			  = Convert.ToSingle(data["oppSpeedCardBonus"], System.Globalization.CultureInfo.InvariantCulture);
+			m_revengeDamageCardBonus 	  = Convert.ToSingle(data["oppRevengeDamageCardBonus"], System.Globalization.CultureInfo.InvariantCulture);
 
 			// The stats are copied into new RobotInfo, so later changes to the opponent's robot do
 			// not change the log.

@@ -158,10 +158,10 @@ public class RobotAbilityList
                 {
                 }
 
-                ra.CoolDownDuration = System.Convert.ToSingle(strSingleAbility[1].Trim());
-                ra.EffectDuration = System.Convert.ToSingle(strSingleAbility[2].Trim());
+                ra.CoolDownDuration = System.Convert.ToSingle(strSingleAbility[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                ra.EffectDuration = System.Convert.ToSingle(strSingleAbility[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 ra.EffectCount = System.Convert.ToInt32(strSingleAbility[3].Trim());
-                ra.EffectPercentage = System.Convert.ToSingle(strSingleAbility[4].Trim());
+                ra.EffectPercentage = System.Convert.ToSingle(strSingleAbility[4].Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 // List position matters: RobotInfo looks up an ability by casting its enum to an
                 // index. Row order in the file must therefore match the enum order.
                 ra.Status = eAbilityStatus.Disable;

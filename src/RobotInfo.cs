@@ -61,8 +61,8 @@ public class RobotInfo
         m_strName = str[i].Trim(); i++;
         m_strGeneration = str[i].Trim(); i++;
         m_strFaction = str[i].Trim(); i++;
-        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim()); i++;
-        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
 
         float criticalHitStart = 0;
         float criticalHitIncrementPerUpgrade = 0;
@@ -74,18 +74,18 @@ public class RobotInfo
         i = 10;
         // Each of these lines is "label,value", and only field 1 is used. In the file, speed end
         // comes before speed start.
-        string[] strPrice = str[i].Trim().Split(','); criticalHitStart =  System.Convert.ToSingle(strPrice[1].Trim()); i++;
-        strPrice = str[i].Trim().Split(','); criticalHitIncrementPerUpgrade = System.Convert.ToSingle(strPrice[1].Trim()); i++;
-        strPrice = str[i].Trim().Split(','); criticalHitEnd = System.Convert.ToSingle(strPrice[1].Trim()); i++;
-        strPrice = str[i].Trim().Split(','); speedEnd = System.Convert.ToSingle(strPrice[1].Trim()); i++;
-        strPrice = str[i].Trim().Split(','); speedStart = System.Convert.ToSingle(strPrice[1].Trim()); i++;
-        strPrice = str[i].Trim().Split(','); speedIncrementPerUpgrade = System.Convert.ToSingle(strPrice[1].Trim()); i++;
+        string[] strPrice = str[i].Trim().Split(','); criticalHitStart =  System.Convert.ToSingle(strPrice[1].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        strPrice = str[i].Trim().Split(','); criticalHitIncrementPerUpgrade = System.Convert.ToSingle(strPrice[1].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        strPrice = str[i].Trim().Split(','); criticalHitEnd = System.Convert.ToSingle(strPrice[1].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        strPrice = str[i].Trim().Split(','); speedEnd = System.Convert.ToSingle(strPrice[1].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        strPrice = str[i].Trim().Split(','); speedStart = System.Convert.ToSingle(strPrice[1].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        strPrice = str[i].Trim().Split(','); speedIncrementPerUpgrade = System.Convert.ToSingle(strPrice[1].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
         
         m_stats = new RobotStats(health,lightDamage,heavyDamage,criticalHit,speed,revengeDamage,criticalHitStart, criticalHitIncrementPerUpgrade, criticalHitEnd, speedStart, speedIncrementPerUpgrade, speedEnd);
 
         i = 16;
         m_stateManagerDataName = str[i].Trim(); i++;
-        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
         m_unlockLevel = System.Convert.ToInt32(str[i].Trim()); i++;
 
         //ability
@@ -119,8 +119,8 @@ public class RobotInfo
         m_strName = str[i].Trim(); i++;
         m_strGeneration = str[i].Trim(); i++;
         m_strFaction = str[i].Trim(); i++;
-        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim()); i++;
-        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
 
         // price
         m_price = new GameCurrency(0, 0, 0);
@@ -133,7 +133,7 @@ public class RobotInfo
 
         i = 16;
         m_stateManagerDataName = str[i].Trim(); i++;
-        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
         m_unlockLevel = System.Convert.ToInt32(str[i].Trim()); i++;
 
         //ability
@@ -165,8 +165,8 @@ public class RobotInfo
         m_strName = str[i].Trim(); i++;
         m_strGeneration = str[i].Trim(); i++;
         m_strFaction = str[i].Trim(); i++;
-        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim()); i++;
-        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
 
         // price
         m_price = new GameCurrency(0, 0, 0);
@@ -179,7 +179,7 @@ public class RobotInfo
 
         i = 16;
         m_stateManagerDataName = str[i].Trim(); i++;
-        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
         m_unlockLevel = System.Convert.ToInt32(str[i].Trim()); i++;
 
         //ability
@@ -228,8 +228,8 @@ public class RobotInfo
         m_strName = str[i].Trim(); i++;
         m_strGeneration = str[i].Trim(); i++;
         m_strFaction = str[i].Trim(); i++;
-        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim()); i++;
-        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_fCapsuleRadius = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
+        m_fScaleMultipler = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
         int gold = 0;
         int gems = 0;
         int equipment = 0;
@@ -260,7 +260,7 @@ public class RobotInfo
 
         i = 16;
         m_stateManagerDataName = str[i].Trim(); i++;
-        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim()); i++;
+        m_blobShadowScale = System.Convert.ToSingle(str[i].Trim(), System.Globalization.CultureInfo.InvariantCulture); i++;
         m_unlockLevel = System.Convert.ToInt32(str[i].Trim()); i++;
 
         //ability

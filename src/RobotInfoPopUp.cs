@@ -435,7 +435,7 @@ public class RobotInfoPopUp : MenuBaseScreen, IMenuScreen
 					animEvent.stringParameter = animEvent.stringParameter + "~" + textData[4].Trim();
 			
 			if(textData[1].Trim() != "NA")
-				animEvent.time = 0.033333335f * System.Convert.ToSingle(textData[1].Trim());
+				animEvent.time = 0.033333335f * System.Convert.ToSingle(textData[1].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 			
 			if(textData[2].Trim() != "NA")
 				anim[textData[0].Trim()].clip.AddEvent(animEvent);

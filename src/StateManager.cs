@@ -1907,18 +1907,18 @@ public class StateManager : PlayMotionBehaviour
 				stateInfo.NextState = coloumns[6];
 				// Frame columns in the state table are authored at 30 fps and stored as seconds; a
 				// HitFrameTime of 15 becomes 0.5 s of clip time.
-				stateInfo.HitFrameTime = (Convert.ToSingle(coloumns[7])/30.0f);
-				stateInfo.HitDistance = Convert.ToSingle(coloumns[8]);
-				stateInfo.Damage = Convert.ToSingle(coloumns[9]);
-				stateInfo.AbilityPoint = Convert.ToSingle(coloumns[10]);
-				stateInfo.RevengePoint = Convert.ToSingle(coloumns[11]);
+				stateInfo.HitFrameTime = (Convert.ToSingle(coloumns[7], System.Globalization.CultureInfo.InvariantCulture)/30.0f);
+				stateInfo.HitDistance = Convert.ToSingle(coloumns[8], System.Globalization.CultureInfo.InvariantCulture);
+				stateInfo.Damage = Convert.ToSingle(coloumns[9], System.Globalization.CultureInfo.InvariantCulture);
+				stateInfo.AbilityPoint = Convert.ToSingle(coloumns[10], System.Globalization.CultureInfo.InvariantCulture);
+				stateInfo.RevengePoint = Convert.ToSingle(coloumns[11], System.Globalization.CultureInfo.InvariantCulture);
 				// StateTransitionTime and AnimOverTime use the same 30 fps conversion, so a value
 				// of 9 means the queued state may start at 0.3 s.
-				stateInfo.StateTransitionTime = (Convert.ToSingle(coloumns[12])/30.0f);
-				stateInfo.AnimOverTime = (Convert.ToSingle(coloumns[13])/30.0f);
-				stateInfo.AnimationSpeed = Convert.ToSingle(coloumns[14]);
-				stateInfo.BackDisplacementValue = Convert.ToSingle(coloumns[15]);
-				stateInfo.CapsuleMultipler = Convert.ToSingle(coloumns[16]);
+				stateInfo.StateTransitionTime = (Convert.ToSingle(coloumns[12], System.Globalization.CultureInfo.InvariantCulture)/30.0f);
+				stateInfo.AnimOverTime = (Convert.ToSingle(coloumns[13], System.Globalization.CultureInfo.InvariantCulture)/30.0f);
+				stateInfo.AnimationSpeed = Convert.ToSingle(coloumns[14], System.Globalization.CultureInfo.InvariantCulture);
+				stateInfo.BackDisplacementValue = Convert.ToSingle(coloumns[15], System.Globalization.CultureInfo.InvariantCulture);
+				stateInfo.CapsuleMultipler = Convert.ToSingle(coloumns[16], System.Globalization.CultureInfo.InvariantCulture);
 				
 				m_stateInfo.Add(stateInfo.StateName, stateInfo);
 			}
@@ -1966,7 +1966,7 @@ public class StateManager : PlayMotionBehaviour
 				// Event time is a frame number at 30 fps; "NA" leaves the time at 0, which is the
 				// start of the clip.
 				if(coloumns[1].Trim() != "NA")
-					evt.time = ((1.0f/30.0f) * Convert.ToSingle(coloumns[1].Trim()));
+					evt.time = ((1.0f/30.0f) * Convert.ToSingle(coloumns[1].Trim(), System.Globalization.CultureInfo.InvariantCulture));
 				string statename = coloumns[0].Trim();
 				
 				// Special-move reaction events go on the opponent's clips, because the opponent is

@@ -75,7 +75,7 @@ public class UISFXHelper : TorriMexBehaviour
 					float delay = 0;
 
 					if(eachRowDataArray.Length > 2)
-						delay = System.Convert.ToSingle(eachRowDataArray[2].Trim());
+						delay = System.Convert.ToSingle(eachRowDataArray[2].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 					
 					// A clip used by several events is loaded once and shared through this cache.
 					if(tempdict.ContainsKey(eachRowDataArray[1].Trim()))
