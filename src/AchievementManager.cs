@@ -73,7 +73,7 @@ public class AchievementManager
         foreach (string line in data)
         {
             // Ignore comment lines
-            if (line.Contains("#") || string.IsNullOrEmpty(line))
+            if (line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
             {
                 // Any line holding '#' anywhere is skipped, so an achievement name cannot contain
                 // '#'. A line with fewer than seven fields throws on index, and a non-number

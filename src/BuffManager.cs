@@ -58,7 +58,7 @@ public class BuffManager
         foreach (string line in data)
         {
             // Ignore comment lines
-            if (line.Contains("#") || string.IsNullOrEmpty(line))
+            if (line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
             {
                 continue;
             }

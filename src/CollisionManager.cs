@@ -145,7 +145,7 @@ public class CollisionManager : PlayMotionBehaviour
         string[] lines = reactionsConfig.text.Split('\n');
         foreach (string row in lines)
         {
-            if (!string.IsNullOrEmpty(row) && !row.StartsWith("#"))
+            if (!string.IsNullOrEmpty(row.Trim()) && !row.StartsWith("#"))
             {
                 string[] values = row.Split(',');
                 ReactionStates data = new ReactionStates();

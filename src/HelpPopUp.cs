@@ -124,7 +124,7 @@ public class HelpPopUp : PopupBase ,IMenuScreen  {
 
         foreach (string line in lines)
         {
-            if (line.Contains("#") || string.IsNullOrEmpty(line))
+            if (line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
             {
                 continue;
             }

@@ -103,7 +103,7 @@ public class InGameHelp : PopupBase, IMenuScreen
         {
             // Lines containing '#' anywhere are treated as comments and skipped along with empty
             // ones; a trailing '\r' from CRLF files stays on the last column.
-            if (line.Contains("#") || string.IsNullOrEmpty(line))
+            if (line.Contains("#") || string.IsNullOrEmpty(line.Trim()))
                 continue;
             // Each line needs at least two comma-separated columns, title id then desc id, or
             // columns[1] throws.
