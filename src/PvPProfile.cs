@@ -130,9 +130,9 @@ public class PvPProfile
 		{
 			return;
 		}
-		// The real profile sits under "player_Data"; the indexer throws if that key is absent, and
-		// a null value leaves every field at its default.
-		data = (GSData)data.BaseData["player_Data"];
+		// The real profile sits under "player_Data"; without that key, or with a null value, every
+		// field stays at its default.
+		data = data.BaseData.ContainsKey("player_Data") ? (GSData)data.BaseData["player_Data"] : null;
 		if (data == null)
 		{
 			return;
