@@ -95,8 +95,8 @@ public class BuffManager
         
         // The flag is stored as 0 or 1 because only ints are saved; any nonzero stored value reads
         // back as true.
-        int Userint = CustomPlayerPref.GetInt("BuffPurchasedTut", Convert.ToInt32(m_bIsBuffIntroduced));
-        m_bIsBuffIntroduced = Convert.ToBoolean(Userint);
+        int storedBuffIntroduced = CustomPlayerPref.GetInt("BuffPurchasedTut", Convert.ToInt32(m_bIsBuffIntroduced));
+        m_bIsBuffIntroduced = Convert.ToBoolean(storedBuffIntroduced);
     }
 
     public static BuffManager Instance

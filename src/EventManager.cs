@@ -214,15 +214,15 @@ public class EventManager {
 	/// </summary>
 	private void ReturnRandomEventFight()
 	{
-		int randomESelectedvent = UnityEngine.Random.Range(0,m_totalEventsList.Count);
-		if(m_playedEventsList.Contains(m_totalEventsList[randomESelectedvent]))
+		int randomEventIndex = UnityEngine.Random.Range(0,m_totalEventsList.Count);
+		if(m_playedEventsList.Contains(m_totalEventsList[randomEventIndex]))
 		{
-			m_totalEventsList.Remove(m_totalEventsList[randomESelectedvent]);
+			m_totalEventsList.Remove(m_totalEventsList[randomEventIndex]);
 			ReturnRandomEventFight();
 		}
 		else
 		{
-			CurrentEventFight = m_totalEventsList[randomESelectedvent];
+			CurrentEventFight = m_totalEventsList[randomEventIndex];
 			m_playedEventsList.Add(CurrentEventFight);
 			CustomPlayerPref.SetInt(Key_PlayedEventsCount, m_playedEventsList.Count);
 			CustomPlayerPref.SetString(Key_PlayedEvents+m_playedEventsList.Count, CurrentEventFight.ToString());

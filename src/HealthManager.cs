@@ -50,10 +50,10 @@ public class HealthManager : TorriMexBehaviour
         {
             // The star buttons are looked up as siblings of the health bar, so for a player
             // HealthBar must be assigned before Start runs.
-            Transform yolo = HealthBar.transform.parent;
-            m_oneStar = yolo.Find("one_star").GetComponent<UIButton>();
-            m_twoStar = yolo.Find("two_star").GetComponent<UIButton>();
-            m_threeStar = yolo.Find("three_star").GetComponent<UIButton>();
+            Transform starsParent = HealthBar.transform.parent;
+            m_oneStar = starsParent.Find("one_star").GetComponent<UIButton>();
+            m_twoStar = starsParent.Find("two_star").GetComponent<UIButton>();
+            m_threeStar = starsParent.Find("three_star").GetComponent<UIButton>();
 
             // Stars only mean something in league and PvP fights, so they are hidden otherwise but
             // still updated by UpdateHealthBar.

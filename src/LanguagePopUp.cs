@@ -126,15 +126,15 @@ public class LanguagePopUp : PopupBase, IMenuScreen
 			m_languageScrollList.AddItem(go);
 			m_languageScrollList.PositionItems();
 
-			SpriteText l = go.transform.Find("language_button/lang_label").GetComponent<SpriteText>();
-			l.Text = language[i];
+			SpriteText languageLabel = go.transform.Find("language_button/lang_label").GetComponent<SpriteText>();
+			languageLabel.Text = language[i];
 
-			SpriteText lL = go.transform.Find("language_button/language_used").GetComponent<SpriteText>();
-			lL.Text = languages[i];
+			SpriteText languageUsedLabel = go.transform.Find("language_button/language_used").GetComponent<SpriteText>();
+			languageUsedLabel.Text = languages[i];
 
 			// The enum name rides along on a hidden label so ChangeLanguageDelegate can read it
 			// back from the tapped button.
-			lL.gameObject.layer = LayerMask.NameToLayer("HideGUI");
+			languageUsedLabel.gameObject.layer = LayerMask.NameToLayer("HideGUI");
 		}
 	}
 	

@@ -278,11 +278,11 @@ public class MessagesPopupScreen : PopupBase, IMenuScreen
 
         for (int i = 0; i < iServerLogItemCount; i++)
         {
-            GameObject oBj = (GameObject)Instantiate(m_fightLogPrefab);
-            m_defenseLogScrollList.AddItem(oBj);
+            GameObject logItem = (GameObject)Instantiate(m_fightLogPrefab);
+            m_defenseLogScrollList.AddItem(logItem);
             // Each row is placed right after it is added, before its card is filled with data.
             m_defenseLogScrollList.PositionItems();
-            oBj.GetComponentInChildren<FightLogCard>(true).SetData(ServerCodeWrapper.Instance.DefenseLog.ItemList[i]);
+            logItem.GetComponentInChildren<FightLogCard>(true).SetData(ServerCodeWrapper.Instance.DefenseLog.ItemList[i]);
         }
 
         // The list is built while active and then hidden if its tab is not selected.
@@ -312,10 +312,10 @@ public class MessagesPopupScreen : PopupBase, IMenuScreen
 
         for (int i = 0; i < iServerLogItemCount; i++)
         {
-            GameObject oBj = (GameObject)Instantiate(m_fightLogPrefab);
-            m_attackLogScrollList.AddItem(oBj);
+            GameObject logItem = (GameObject)Instantiate(m_fightLogPrefab);
+            m_attackLogScrollList.AddItem(logItem);
             m_attackLogScrollList.PositionItems();
-            oBj.GetComponentInChildren<FightLogCard>(true).SetData(ServerCodeWrapper.Instance.AttackLog.ItemList[i]);
+            logItem.GetComponentInChildren<FightLogCard>(true).SetData(ServerCodeWrapper.Instance.AttackLog.ItemList[i]);
         }
 
         if (!m_attackRadioBtn.Value)
@@ -346,10 +346,10 @@ public class MessagesPopupScreen : PopupBase, IMenuScreen
 
 		for ( int i = 0; i < iServerLogItemCount; i++ )
 		{
-			GameObject oBj = (GameObject)Instantiate( m_inboxPrefab );
-			m_inboxScrollList.AddItem( oBj );
+			GameObject inboxItem = (GameObject)Instantiate( m_inboxPrefab );
+			m_inboxScrollList.AddItem( inboxItem );
 			m_inboxScrollList.PositionItems();
-			oBj.GetComponentInChildren<InboxCard>( true ).SetData( ServerCodeWrapper.Instance.InboxData.ItemList[ i ] );
+			inboxItem.GetComponentInChildren<InboxCard>( true ).SetData( ServerCodeWrapper.Instance.InboxData.ItemList[ i ] );
 		}
 
 		if ( !m_inboxRadioBtn.Value )
