@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TranslationSpace;
 
 public class DynamicRobotPackPopupScreen : PopupBase, IMenuScreen
 {

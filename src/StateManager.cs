@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System;
 using System.Collections.Generic;
-using Postbox.Foundation.Types.Singleton;
 using Object = UnityEngine.Object;
 
 [RequireComponent(typeof(HealthManager))]
