@@ -240,7 +240,7 @@ public class LevelUpPopup : PopupBase, IMenuScreen
 		yield return new WaitForSeconds(0.1f);
 		
 		// The continue arrow and close button appear only while the tutorial is at or before the
-		// LEVELUP stage.
+		// INTRO_HIT_LIST stage.
 		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE <= eFTUE_STAGE.INTRO_HIT_LIST)
 		{
 			m_continueArrow.SetActive(true);

@@ -29,7 +29,7 @@ public class NPCManager : PlayMotionBehaviour
 
     /// <summary>
     /// Persisted flag; Awake restores it only when the saved key is 1 and the FTUE stage is not
-    /// STAGE_0.
+    /// INTRO.
     /// </summary>
     public static bool doneShowingPlayerNPC = false;
 

@@ -24,7 +24,7 @@ public class Tips : PlayMotionBehaviour
 		int iTipsValue = Random.Range (1, m_iTotalTipsCount);
 		m_tips.Text = MenuBaseScreen.GetTextByTextID("game_tips_" + iTipsValue);
 		
-		// Players before FTUE stage 6 see the tutorial hint instead of the random tip.
+		// Players before PLAY_FIRST_FIGHT_STAGE see the tutorial hint instead of the random tip.
 		if(!FTUE.Instance.IsFTUEComplete && FTUE.Instance.CurrentStageFTUE < eFTUE_STAGE.PLAY_FIRST_FIGHT_STAGE)
 		{
 			m_tips.Text = MenuBaseScreen.GetTextByTextID("npc_learn_fight_taunt");
