@@ -4,20 +4,12 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class FightTests
 	{
 		const string Buttons = "GUI/HUD/BC/InputManager/";
-
-		readonly ITestOutputHelper m_out;
-
-		public FightTests(ITestOutputHelper output)
-		{
-			m_out = output;
-		}
 
 		static StateManager Fighter(string squad)
 		{
@@ -81,7 +73,7 @@ namespace Game.Tests
 			Globals.FightCategory = category;
 			Globals.FightTime = 10;
 			Globals.PlayerSquad.Clear();
-			Globals.PlayerSquad.Add((RobotInfo)UserData.Instance.SelectedRobot);
+			Globals.PlayerSquad.Add(UserData.Instance.SelectedRobot);
 			Globals.OpponentSquad.Clear();
 			foreach (string opponent in opponents)
 				Globals.OpponentSquad.Add(new RobotInfo(opponent));

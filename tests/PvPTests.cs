@@ -64,11 +64,6 @@ namespace Game.Tests
 			player.Wait(20);
 		}
 
-		static string Line(string screen, string start)
-		{
-			return screen.Split('\n').FirstOrDefault(l => l.StartsWith(start)) ?? "";
-		}
-
 		[Fact]
 		public void EntryFeeIsChargedOnEnter()
 		{
@@ -239,9 +234,8 @@ namespace Game.Tests
 		[Fact]
 		public void SeasonEndShowsLastWeeksRankOnceAndAwardsBadge()
 		{
-			GameSparksServer server = GameSparksServer.Instance;
 			GamePlayer player = PvPScreen(0);
-			server = GameSparksServer.Instance;
+			GameSparksServer server = GameSparksServer.Instance;
 			server.CurrentPlayer.Weekly[GameSparksServer.CurrentWeek - 1] = 30;
 			player.Run("tap PvPScreen/TL/leaderboard_button");
 			player.Wait(1);

@@ -285,13 +285,13 @@ namespace Game.Tests
 		{
 			GamePlayer player = Relaunch(PastTutorial(3600, 17, 1));
 			string health = Parts + "health/upgrade_detail/buy/";
-			string screen = Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button", health + "instant_price_button", health + "instant_price_button");
+			Taps(player, "GarageScreen/BC/bottom_bar/upgrade_button", health + "instant_price_button", health + "instant_price_button");
 			Assert.Equal(30, XPManager.Instance.CurrentXP);
-			screen = Taps(player, health + "instant_price_button");
+			string screen = Taps(player, health + "instant_price_button");
 			Assert.Contains(NotEnough + MenuBaseScreen.GetTextByTextID("not_enough_gems_title"), screen);
 			Assert.DoesNotContain("LevelUpPopUp/", screen);
 
-			screen = Taps(player, "GenericPopup/popup/bg/close_button", health + "price_button");
+			Taps(player, "GenericPopup/popup/bg/close_button", health + "price_button");
 			player.Wait(2);
 			screen = player.Show();
 			Assert.Contains("LevelUpPopUp/level_up/level_up_tag/level_numbers/level_number  \"2\"", screen);

@@ -7,7 +7,6 @@ namespace Game.Tests
 {
 	public class ShopTests
 	{
-		const string Gems = "UserDataBar/TR/gems/value";
 		const string GemCard = "ShopPopupScreen/shops/gemsShop/gems_shop_list/bundles/";
 		const string PopupMsg = "GenericPopup/popup/msg1";
 		const string PopupOk = "GenericPopup/popup/confirm_button";
