@@ -308,11 +308,11 @@ public class QuickFightResultScreen : MenuBaseScreen ,IMenuScreen
 			// empty string, so " +0" is written out instead.
 			if(bonusReward == 0)
 			{
-				((SpriteText)m_fightWinGoldReward.GetComponent<SpriteText>()).Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +0");
+				m_fightWinGoldReward.GetComponent<SpriteText>().Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +0");
 			}
 			else
 			{
-				((SpriteText)m_fightWinGoldReward.GetComponent<SpriteText>()).Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +###,###,###");
+				m_fightWinGoldReward.GetComponent<SpriteText>().Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +###,###,###");
 			}
 		}
 		#endregion
@@ -384,11 +384,11 @@ public class QuickFightResultScreen : MenuBaseScreen ,IMenuScreen
 			UserData.Instance.BalanceCurrency.AddGold( bonusReward );
 			if(bonusReward == 0)
 			{
-				((SpriteText)m_fightWinGoldReward.GetComponent<SpriteText>()).Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +0");
+				m_fightWinGoldReward.GetComponent<SpriteText>().Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +0");
 			}
 			else
 			{
-				((SpriteText)m_fightWinGoldReward.GetComponent<SpriteText>()).Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +###,###,###");
+				m_fightWinGoldReward.GetComponent<SpriteText>().Text = "\u221E "+ m_iFightWinGoldReward.ToString("###,###,###") + new Color(0.9f,0.44f,0.0f,1) + bonusReward.ToString(" +###,###,###");
 			}
 		}
 		#endregion

@@ -88,7 +88,7 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	/// <summary>Makes a copy of prefab and adds it as the last item.</summary>
 	public IUIListObject CreateItem(GameObject prefab)
 	{
-		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		GameObject go = UnityEngine.Object.Instantiate(prefab);
 		if (go == null)
 			return null;
 		return AddItem(go);
