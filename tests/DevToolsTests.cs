@@ -1,4 +1,4 @@
-// F1-F3: the developer tools live while Globals.CheatEnabled is true: the cheat menu, the splash's developer buttons,
+// The developer tools live while Globals.CheatEnabled is true: the cheat menu, the splash's developer buttons,
 // the economy simulation and the bot accounts.
 using System.IO;
 using System.Linq;

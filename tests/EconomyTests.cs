@@ -1,4 +1,4 @@
-// C5–C7: support cards, robot energy and the salary payout.
+// Support cards, robot energy and the salary payout.
 using System;
 using System.Linq;
 using Host;
@@ -80,7 +80,7 @@ namespace Game.Tests
 			return player;
 		}
 
-		// C6: with a Facebook account on the device, the popup's invite (the first tap logs in) fills one energy.
+		// With a Facebook account on the device, the popup's invite (the first tap logs in) fills one energy.
 		[Fact]
 		public void FacebookInviteFillsOneEnergy()
 		{
@@ -91,7 +91,7 @@ namespace Game.Tests
 			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", Show(player));
 		}
 
-		// C6: with a Twitter account on the device, the popup's tweet (the first tap logs in) is sent and fills one energy.
+		// With a Twitter account on the device, the popup's tweet (the first tap logs in) is sent and fills one energy.
 		[Fact]
 		public void TweetFillsOneEnergy()
 		{
@@ -104,7 +104,7 @@ namespace Game.Tests
 			Assert.Equal(tweets + 1, Prime31.TwitterAndroid.Tweets.Count);
 		}
 
-		// C5: research two cards with gold, too little gold for a third; rush one, activate the other
+		// Research two cards with gold, too little gold for a third; rush one, activate the other
 		// when its research is done; buy one with gems. The active cards raise the robot's rating.
 		[Fact]
 		public void SupportCardsResearchBuyRushAndActivate()
@@ -148,7 +148,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { "am_health1", "as_light1", "g1_revenge1" }, SupportCardManager.Instance.OwnedCards.ToArray());
 		}
 
-		// C6: fights spend energy, time brings it back, the first refill is free, the next costs 5 gems
+		// Fights spend energy, time brings it back, the first refill is free, the next costs 5 gems
 		// (refused while full), and a rewarded video fills it.
 		[Fact]
 		public void EnergySpentRefilledOverTimeAndWithGems()
@@ -195,7 +195,7 @@ namespace Game.Tests
 			Assert.Contains(Energy + "energy_bg/energy_count  \"5/5\"", Show(player));
 		}
 	
-		// C7: the salary accrued since the first launch, capped at the storage, is collected; the rate
+		// The salary accrued since the first launch, capped at the storage, is collected; the rate
 		// mission is skipped for gems (the next one refused for too few); two upgrades complete the
 		// capacity mission, which the badge announces and the popup collects.
 		[Fact]

@@ -1,4 +1,4 @@
-// D4-D7: event, special event, restricted and exhibition fights: map marker, ladder, info popup, fight, result.
+// Event, special event, restricted and exhibition fights: map marker, ladder, info popup, fight, result.
 using System;
 using System.IO;
 using Host;

@@ -1,4 +1,4 @@
-// E1–E6 and the tutorial fight of D14: arena scenes, the fight's state machine, AI, result and pause screen.
+// Arena scenes, the tutorial fight, the fight's state machine, AI, result and pause screen.
 using System;
 using System.Linq;
 using Host;

@@ -1,4 +1,4 @@
-// D1-D3, D8: the league map, a league fight and its result, the boss time bonus, the quick fight.
+// The league map, a league fight and its result, the boss time bonus, the quick fight.
 using System;
 using System.Linq;
 using Host;
@@ -118,7 +118,7 @@ namespace Game.Tests
 			Assert.Contains(LeaguePopup + "panel_3/fight_reward/reward_gold  \"∞ 350\"", player.Show());
 		}
 
-		// D14: the tutorial's map fights are rated easy for the robot that it builds: nodes 1 and 2 as built, nodes 3 to 5
+		// The tutorial's map fights are rated easy for the robot that it builds: nodes 1 and 2 as built, nodes 3 to 5
 		// after the tutorial's light damage and health upgrades.
 		[Fact]
 		public void TutorialNodesAreRatedEasyForTheFirstRobot()
@@ -141,7 +141,7 @@ namespace Game.Tests
 			}
 		}
 
-		// D2, D14: straight after the tutorial's robot is built, node 1 is won by play: light combos and a heavy attack,
+		// Straight after the tutorial's robot is built, node 1 is won by play: light combos and a heavy attack,
 		// the ability and the revenge move as their buttons show.
 		[Fact]
 		public void TutorialRobotWinsNodeOneByPlay()
@@ -160,7 +160,7 @@ namespace Game.Tests
 			Assert.Contains(LeagueResult + "panel_2/fight_reward/reward_gold  \"∞ 250\"", player.Show());
 		}
 
-		// D2, D14: the fights after the tutorial rise from its nodes: with the tutorial's gold spent on parts (health
+		// The fights after the tutorial rise from its nodes: with the tutorial's gold spent on parts (health
 		// and light damage to stage 3, the others to 1), node 8, the first timed fight past it, is rated easy and won
 		// by play.
 		[Fact]
@@ -173,7 +173,7 @@ namespace Game.Tests
 			WinsByPlayRatedEasy(player, "node8/timebased_fight(Clone)");
 		}
 
-		// D2, E1-E3: from node 5 on, and through each event's list of fights, no opponent is weaker than the one before.
+		// From node 5 on, and through each event's list of fights, no opponent is weaker than the one before.
 		[Fact]
 		public void OpponentsPastTheTutorialNeverWeakenFromOneFightToTheNext()
 		{

@@ -1,4 +1,4 @@
-// A2-A5: sign-in behind the licence check, the menu, screen switching and the status bar.
+// Sign-in behind the licence check, the menu, screen switching and the status bar.
 using Host;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// D9-D10: PvP against the GameSparks server stand-in (entry fee, matchmaking, next opponent, auto-start, fight, result and
+// PvP against the GameSparks server stand-in (entry fee, matchmaking, next opponent, auto-start, fight, result and
 // fight log, revenge, opponent profile) and the global, country and weekly leaderboards with the season end.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// D11-D13 and the menu's tutorial steps of D14: achievements, daily rewards, NPC advice, news, tips.
+// Achievements, daily rewards, NPC advice, news, tips, and the menu's tutorial steps.
 using System;
 using Host;
 using UnityEngine;
@@ -29,7 +29,7 @@ namespace Game.Tests
 		const string Card = "AchievementsPopupScreen/achievements/achievement_list/AchievementCardContainer(Clone)/card/card_holder/";
 		const string Badge = "GarageScreen/TL/achievement_button/achievement_badge/achievement_count";
 
-		// D11: reaching map fight 10 (as the league result sets it) and earning 10000 gold raise a star
+		// Reaching map fight 10 (as the league result sets it) and earning 10000 gold raise a star
 		// each; the cards' stars (5 gems each) are claimed one after the other, each once.
 		[Fact]
 		public void AchievementStarFromPlayPaysItsGemsOnce()
@@ -65,7 +65,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(Badge, player.Show());
 		}
 
-		// D12: a player who last played yesterday on day 1 gets day 2's 200 gold when the garage opens,
+		// A player who last played yesterday on day 1 gets day 2's 200 gold when the garage opens,
 		// once; one on day 6 gets day 7's random gems, card or robot.
 		[Fact]
 		public void DailyLoginRewardPaysEachDayOnce()
@@ -105,7 +105,7 @@ namespace Game.Tests
 				Assert.Equal(robots + 1, UserData.Instance.OwnedRobots.Count);
 		}
 
-		// D12: a fight won after midnight, before the garage's login check, keeps that day's login reward.
+		// A fight won after midnight, before the garage's login check, keeps that day's login reward.
 		[Fact]
 		public void WinAfterMidnightKeepsTheDaysLoginReward()
 		{
@@ -120,7 +120,7 @@ namespace Game.Tests
 			Assert.Equal(gold + 200, UserData.Instance.BalanceCurrency.Gold);
 		}
 
-		// D12: the won fights of a day pay 2, 5 and 10 gems at exactly 5, 10 and 25, as the result
+		// The won fights of a day pay 2, 5 and 10 gems at exactly 5, 10 and 25, as the result
 		// screens ask after a win.
 		[Fact]
 		public void DailyWinBonusPaysAtFiveTenAndTwentyFiveWins()
@@ -144,7 +144,7 @@ namespace Game.Tests
 			Assert.Equal(gems + 17, UserData.Instance.BalanceCurrency.Gems);
 		}
 
-		// D13: the news ticker shows a news text; the loading screen a tip, or the tutorial hint early on.
+		// The news ticker shows a news text; the loading screen a tip, or the tutorial hint early on.
 		[Fact]
 		public void NewsTickerAndLoadingTipShowTheirTexts()
 		{
@@ -158,7 +158,7 @@ namespace Game.Tests
 			Assert.Matches("tips  \"Tip \\d+:", player.Show());
 		}
 
-		// D14 (menu): from the first launch, after the tutorial fight is won: the hit list's NPC lines, the
+		// From the first launch, after the tutorial fight is won: the hit list's NPC lines, the
 		// name prompt (an empty name asks again), the bosses' lines, the robot cards with the build bubble,
 		// build and deliver, select, the skip prompt, then the map's first-fight bubble and its node.
 		[Fact]
@@ -225,7 +225,7 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			Assert.True(UserData.Instance.OwnedRobots.Contains("sumoistnoodle"));
 		}
 
-		// D14 (menu): the tutorial's end (the map's last NPC bubbles) and Skip on the skip prompt both
+		// The tutorial's end (the map's last NPC bubbles) and Skip on the skip prompt both
 		// complete it with the status bar's buttons live.
 		[Fact]
 		public void TutorialEndAndSkipUnlockTheStatusBar()
@@ -259,7 +259,7 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			Assert.DoesNotContain(MenuBaseScreen.GetTextByTextID("skip_text"), screen);
 		}
 
-		// D14 (menu): the upgrade step's two NPC bubbles lead to the upgrade screen, one tap each.
+		// The upgrade step's two NPC bubbles lead to the upgrade screen, one tap each.
 		[Fact]
 		public void TutorialUpgradeStepTalksThroughNpcBubbles()
 		{
@@ -287,7 +287,7 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			player.Wait(3);
 		}
 
-		// D12: the fifth won fight of the day pays 2 gems in the bonus popup after the league result, once;
+		// The fifth won fight of the day pays 2 gems in the bonus popup after the league result, once;
 		// the sixth pays nothing.
 		[Fact]
 		public void FifthLeagueWinOfTheDayPaysTheDailyBonusOnce()
@@ -318,7 +318,7 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			Assert.Equal(6, DailyRewardManager.Instance.DailyWinFightCounts);
 		}
 
-		// D13: after a won league fight the support NPC advises the cheapest upgrade the player can pay;
+		// After a won league fight the support NPC advises the cheapest upgrade the player can pay;
 		// its upgrade button opens the upgrade screen. Within 30 minutes it is not repeated.
 		[Fact]
 		public void UpgradeAdviceAfterAWinOpensTheUpgradeScreen()
@@ -337,7 +337,7 @@ Assert.Contains("HelpBubble/Msg  \"Build first robot txt\"", player.Show());
 			Assert.DoesNotContain("NPCManager/Generic/Msg", player.Show());
 		}
 
-		// D13: from the third fight of a session on, the support NPC offers a one-time deal on an unowned
+		// From the third fight of a session on, the support NPC offers a one-time deal on an unowned
 		// robot of the player's tier (a level 16 player is in tier II); tapping the bubble opens the deal
 		// screen for that robot.
 		[Fact]

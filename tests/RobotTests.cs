@@ -1,4 +1,4 @@
-// C1–C4, C8: robots in the garage (browse, build, buy, select, upgrade) and XP with its level-up.
+// Robots in the garage (browse, build, buy, select, upgrade) and XP with its level-up.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -67,7 +67,7 @@ namespace Game.Tests
 			return "UserDataBar/TR/" + currency + "/value  \"" + value.ToString("#,0") + "\"";
 		}
 
-		// C1: tier tabs, the selected robot's info and a locked robot's info.
+		// Tier tabs, the selected robot's info and a locked robot's info.
 		[Fact]
 		public void BrowseTiersShowsRobotInfoAndState()
 		{
@@ -87,7 +87,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("communistsmasher/m_tickMark", screen);
 		}
 
-		// C1: on a device whose culture writes a decimal comma, the robot files' dot decimals give the
+		// On a device whose culture writes a decimal comma, the robot files' dot decimals give the
 		// same rating.
 		[Fact]
 		public void RobotScreenRatesAlikeUnderACommaCulture()
@@ -105,7 +105,7 @@ namespace Game.Tests
 			}
 		}
 
-		// C1: each robot's abilities on the robot screen show their name over their text (a locked
+		// Each robot's abilities on the robot screen show their name over their text (a locked
 		// unique ability shows its unlock rating; its own text is there for when it unlocks).
 		[Fact]
 		public void EachRobotsAbilitiesShowTheirText()
@@ -129,7 +129,7 @@ namespace Game.Tests
 			}
 		}
 
-		// C1, B6: the Gen I pack, bought on the store account before, comes back with a restore; the robot
+		// The Gen I pack, bought on the store account before, comes back with a restore; the robot
 		// screen's first tier shows its three robots owned, each as Gen I.
 		[Fact]
 		public void RestoredGenOnePackShowsItsRobotsAsGenOne()
@@ -148,7 +148,7 @@ namespace Game.Tests
 			}
 		}
 
-		// C2: build with gold (delivery timer, notification, XP), rush a build with gems, buy with gems;
+		// Build with gold (delivery timer, notification, XP), rush a build with gems, buy with gems;
 		// a build the gold does not cover asks to visit the shop. A build whose time has passed is
 		// delivered at the next launch.
 		[Fact]
@@ -190,7 +190,7 @@ namespace Game.Tests
 			Assert.Contains(Info + "upgrade_panel/select/select_button", screen);
 		}
 
-		// C3: select an owned robot; the garage and the next launch show it. A locked robot has no
+		// Select an owned robot; the garage and the next launch show it. A locked robot has no
 		// select button.
 		[Fact]
 		public void SelectOwnedRobotInGarage()
@@ -209,7 +209,7 @@ namespace Game.Tests
 			Assert.Contains("GarageScreen/BR/logo/stats/gen  \"Gen II\"", player.Show());
 		}
 
-		// C4: a part with gold (timed), rushed with gems; a part delivered while away, installed; a
+		// A part with gold (timed), rushed with gems; a part delivered while away, installed; a
 		// stage the gold does not cover; a part and the full upgrade with gems.
 		[Fact]
 		public void UpgradePartsWithGoldGemsRushInstallAndFull()
@@ -249,7 +249,7 @@ namespace Game.Tests
 			Assert.True(new PlayerRobot("sumoistnoodle").IsFullyUpgraded);
 		}
 
-		// C4: the part cards are one radio group: two parts chosen in turn, and back again.
+		// The part cards are one radio group: two parts chosen in turn, and back again.
 		[Fact]
 		public void PartsAreChosenInTurnAndBackAgain()
 		{
@@ -261,7 +261,7 @@ namespace Game.Tests
 			Assert.Contains("UpgradeScreen/CC/upgrade_name  \"Light weapon\"", Taps(player, Cards + "light_damage/holder"));
 		}
 
-		// C4: a part delivered while away shows the status bar's notice for a few seconds.
+		// A part delivered while away shows the status bar's notice for a few seconds.
 		[Fact]
 		public void DeliveredPartShowsItsNoticeForAFewSeconds()
 		{
@@ -278,7 +278,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(notice, player.Show());
 		}
 
-		// C8: upgrades pay XP; the award that reaches the next level opens LevelUpPopup, which pays
+		// Upgrades pay XP; the award that reaches the next level opens LevelUpPopup, which pays
 		// its gems and names the unlock, and the unlocked robot can be built.
 		[Fact]
 		public void XPFromUpgradesLevelsUpWithGemsAndUnlocks()

@@ -1,4 +1,4 @@
-// B1-B12: settings, account and social jobs, and the data they rest on.
+// Settings, account and social jobs, and the data they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,7 +38,7 @@ namespace Game.Tests
 			player.Wait(0.5f);
 		}
 
-		// B1: the first tap on a toggle is skipped by the screen's own flag; the next ones switch and save.
+		// The first tap on a toggle is skipped by the screen's own flag; the next ones switch and save.
 		[Fact]
 		public void MusicAndSoundTogglesSwitchAndSave()
 		{
@@ -58,7 +58,7 @@ namespace Game.Tests
 			Assert.Equal("DISABLED", CustomPlayerPref.GetString("SFX", ""));
 		}
 
-		// B2: a language picked in the list reloads the texts, relabels Settings and tells the server.
+		// A language picked in the list reloads the texts, relabels Settings and tells the server.
 		[Fact]
 		public void LanguagePickRelabelsAndTellsServer()
 		{
@@ -76,7 +76,7 @@ namespace Game.Tests
 			Assert.Equal("French", Me().Profile["selectedLang"].ToString());
 		}
 
-		// B3: a player without a name is asked for one (an empty entry asks again, 20 characters at most),
+		// A player without a name is asked for one (an empty entry asks again, 20 characters at most),
 		// then the own profile shows it.
 		[Fact]
 		public void DisplayNamePromptThenOwnProfile()
@@ -103,7 +103,7 @@ namespace Game.Tests
 			Assert.Contains("PlayerProfilePopupScreen/profile/playerprofile/player/player_name  \"Robo Champion Of The\"", player.Show());
 		}
 
-		// B5: linking Google Play asks first; sign-in fails on this device, and the link error shows.
+		// Linking Google Play asks first; sign-in fails on this device, and the link error shows.
 		[Fact]
 		public void GooglePlayLinkFailureSaysSo()
 		{
@@ -118,7 +118,7 @@ namespace Game.Tests
 			Assert.False(CustomAuthentication.Instance.IsAuthenticated);
 		}
 
-		// B7: a new player's messages from the server's seed (a welcome in the inbox, Kaito's attack in the defense log)
+		// A new player's messages from the server's seed (a welcome in the inbox, Kaito's attack in the defense log)
 		// and its own attack show as cards in their tabs.
 		[Fact]
 		public void MessagesShowAttackDefenseAndInbox()
@@ -144,7 +144,7 @@ namespace Game.Tests
 			Assert.Contains("defense_log_list/FightLogContainer(Clone)/card_holder/opponent/opponent_name  \"Kaito\"", player.Show());
 		}
 
-		// B8: on a later garage visit, a code from the downloaded list gives its gems or robot once; a wrong or used code
+		// On a later garage visit, a code from the downloaded list gives its gems or robot once; a wrong or used code
 		// says so.
 		[Fact]
 		public void RedeemCodesPayOnceAndWrongCodeSaysSo()
@@ -176,7 +176,7 @@ namespace Game.Tests
 			Assert.Contains("sandman", UserData.Instance.OwnedRobots);
 		}
 
-		// B9: credits and help lists, the policy and terms links, and the support mail.
+		// Credits and help lists, the policy and terms links, and the support mail.
 		[Fact]
 		public void CreditsHelpLinksAndSupportMail()
 		{
@@ -202,7 +202,7 @@ namespace Game.Tests
 			Assert.Contains("SettingsPopupScreen/settings/help_btn", player.Show());
 		}
 
-		// B10: rating opens the store page and pays the gems the server's features name; "no" only marks the game rated.
+		// Rating opens the store page and pays the gems the server's features name; "no" only marks the game rated.
 		[Fact]
 		public void RateUsPaysGems()
 		{
@@ -221,7 +221,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("RateUsPopup/", player.Show());
 		}
 
-		// B4: Facebook log in and out from Settings; the like and follow buttons pay gems once each.
+		// Facebook log in and out from Settings; the like and follow buttons pay gems once each.
 		[Fact]
 		public void FacebookLoginLogoutAndLikeFollowOnce()
 		{
@@ -252,7 +252,7 @@ namespace Game.Tests
 				UserData.Instance.BalanceCurrency.Gems);
 		}
 
-		// B11 rule: the friend-taunt share counts outlive a relaunch on the same day, so the daily cap holds.
+		// The friend-taunt share counts outlive a relaunch on the same day, so the daily cap holds.
 		[Fact]
 		public void FriendTauntCountsOutliveRelaunch()
 		{
@@ -269,7 +269,7 @@ namespace Game.Tests
 			Assert.False(ShareManager.Instance.DoPlayerGetReward(++ShareManager.Instance.TwitterFriendTauntShareCount));
 		}
 
-		// B6: Restore in Settings shows its progress, then the store's answer.
+		// Restore in Settings shows its progress, then the store's answer.
 		[Fact]
 		public void RestorePurchasesFromSettings()
 		{
@@ -281,7 +281,7 @@ namespace Game.Tests
 			Assert.Contains("GenericPopup/popup/title  \"" + Text("restore_successful") + "\"", player.Show());
 		}
 
-		// B11: the photo is written and shared for gold: the first tap signs in, the next shares; the fourth
+		// The photo is written and shared for gold: the first tap signs in, the next shares; the fourth
 		// share of the day pays nothing and says so.
 		[Fact]
 		public void PhotoSharePaysGoldWithinDailyCap()
@@ -306,7 +306,7 @@ namespace Game.Tests
 			Assert.Contains("GenericPopup/popup/title  \"" + Text("no_reward_heading") + "\"", player.Show());
 		}
 
-		// B11: a level-up popup (here from a redeemed robot's XP) pays gold for a Facebook share once;
+		// A level-up popup (here from a redeemed robot's XP) pays gold for a Facebook share once;
 		// Twitter has no account on this device, so its button only tries to sign in.
 		[Fact]
 		public void LevelUpSharePaysGoldOnce()
@@ -332,7 +332,7 @@ namespace Game.Tests
 			Assert.Equal(gold + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.LEVEL_UP), UserData.Instance.BalanceCurrency.Gold);
 		}
 
-		// B11: a won quick fight's result screen pays gold for a share on top of the fight's gold.
+		// A won quick fight's result screen pays gold for a share on top of the fight's gold.
 		[Fact]
 		public void ResultSharePaysGold()
 		{
@@ -353,7 +353,7 @@ namespace Game.Tests
 			Assert.Equal(1, ShareManager.Instance.FacebookResultShareCount);
 		}
 
-		// B11: beating the league node a Facebook friend stands on opens the taunt; sharing it pays gold.
+		// Beating the league node a Facebook friend stands on opens the taunt; sharing it pays gold.
 		[Fact]
 		public void FriendTauntAfterPassingAFriendPaysGold()
 		{
@@ -383,7 +383,7 @@ namespace Game.Tests
 			Assert.Equal(gold + FreeGemsManager.Instance.GetRewardAmount(eShareRewardType.FRIEND_TAUNT_SHARE), UserData.Instance.BalanceCurrency.Gold);
 		}
 
-		// B12: on a later garage visit the update gift opens once: OK shows the gold, Collect pays it.
+		// On a later garage visit the update gift opens once: OK shows the gold, Collect pays it.
 		[Fact]
 		public void UpdateGiftPaysOnce()
 		{
@@ -395,7 +395,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("BuildUpdateInfo/", player.Show());
 		}
 
-		// B2: every language a player can pick (languages list) loads through the game's own loader
+		// Every language a player can pick (languages list) loads through the game's own loader
 		// and holds every key of the English file.
 		[Fact]
 		public void EveryPickableLanguageLoadsWithAllKeys()

@@ -1,4 +1,4 @@
-// C9–C12, B6: the shop and its purchases through the billing stand-in, the offers, free-gem videos and fight boosts.
+// The shop and its purchases through the billing stand-in, the offers, free-gem videos and fight boosts.
 using Host;
 using UnityEngine;
 using Xunit;
@@ -35,7 +35,7 @@ namespace Game.Tests
 			player.Wait(1);
 		}
 
-		// C9: the holiday sale is on, so a gem card buys its offer product; the store refuses it
+		// The holiday sale is on, so a gem card buys its offer product; the store refuses it
 		// unpaid and nothing is granted; a paid one grants base + bonus once. Gold cards the same.
 		[Fact]
 		public void ShopPacksAreGrantedOnlyWhenTheStoreIsPaid()
@@ -70,7 +70,7 @@ namespace Game.Tests
 			Assert.Equal(gold + 36000, UserData.Instance.BalanceCurrency.Gold);
 		}
 
-		// B6: restore asks the store and reports back through IAPManager.RestoreSuccessful.
+		// Restore asks the store and reports back through IAPManager.RestoreSuccessful.
 		[Fact]
 		public void RestorePurchasesReportsSuccess()
 		{
@@ -81,7 +81,7 @@ namespace Game.Tests
 			Assert.Equal(MenuBaseScreen.GetTextByTextID("restore_successful"), Text(player, "GenericPopup/popup/title"));
 		}
 
-		// C10: the starter pack (robot, gold and gems) and the day's discounted robot, whose
+		// The starter pack (robot, gold and gems) and the day's discounted robot, whose
 		// product id comes from the server's ROBOT_PRICING_V1; the Christmas pack is out of its window.
 		[Fact]
 		public void StarterPackAndDiscountedRobotGrantWhenPaid()
@@ -110,7 +110,7 @@ namespace Game.Tests
 			Assert.Null(GamePlayer.FindPath("UserDataBar/TR/banners/starterpack_button"));
 		}
 
-		// C10: the day's robot and the robot pack show their discount off the robots' gem prices.
+		// The day's robot and the robot pack show their discount off the robots' gem prices.
 		[Fact]
 		public void RobotOffersShowDiscountsBetweenZeroAndHundred()
 		{
@@ -124,7 +124,7 @@ namespace Game.Tests
 				Assert.InRange(int.Parse(offer.Substring(text.IndexOf("{0}"))), 0, 100);
 		}
 
-		// C10: the one-time deal sells the offered robot for half its gem price; too few gems
+		// The one-time deal sells the offered robot for half its gem price; too few gems
 		// says so and opens the shop on its gems tab.
 		[Fact]
 		public void OneTimeDealSellsAtHalfPrice()
@@ -149,7 +149,7 @@ namespace Game.Tests
 			Assert.InRange(UserData.Instance.BalanceCurrency.Gems, gems - half, gems - half + 50);
 		}
 
-		// C11: each free-gems video pays Globals.WatchVideoGemReward through GrantGems, ten a day.
+		// Each free-gems video pays Globals.WatchVideoGemReward through GrantGems, ten a day.
 		[Fact]
 		public void FreeGemVideosPayTenTimesADay()
 		{
@@ -164,7 +164,7 @@ namespace Game.Tests
 			Assert.Equal(MenuBaseScreen.GetTextByTextID("no_free_gems_video_heading"), Text(player, "GenericPopup/popup/title"));
 		}
 
-		// C12: the first (tutorial) health boost is free; a bought boost costs its gems and is
+		// The first (tutorial) health boost is free; a bought boost costs its gems and is
 		// equipped for the next fight; too few gems opens the shop on its gems tab.
 		[Fact]
 		public void BoostsAreBoughtWithGemsAndEquipped()

@@ -1,4 +1,4 @@
-// A1: the Splash start, its version check and the installer check that stays in force.
+// The Splash start, its version check and the installer check that stays in force.
 using Host;
 using Xunit;
 
