@@ -124,10 +124,10 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         this.m_continueButton = base.transform.Find("fightresult/continue_button").GetComponent<UIButton>();
         this.m_continue2Button = base.transform.Find("fightresult/lose/continue_button").GetComponent<UIButton>();
         this.m_retryButton = base.transform.Find("fightresult/lose/retry_button").GetComponent<UIButton>();
-        Transform root = base.transform.Find("fightresult/panel_1/player_card");
-        this.m_playerData = new RobotDataFightResult(root);
-        Transform root2 = base.transform.Find("fightresult/panel_1/opponent_card");
-        this.m_opponentData = new RobotDataFightResult(root2);
+        Transform playerCard = base.transform.Find("fightresult/panel_1/player_card");
+        this.m_playerData = new RobotDataFightResult(playerCard);
+        Transform opponentCard = base.transform.Find("fightresult/panel_1/opponent_card");
+        this.m_opponentData = new RobotDataFightResult(opponentCard);
         this.m_playerCross = base.transform.Find("fightresult/panel_1/player_card/cross").gameObject;
         this.m_opponentCross = base.transform.Find("fightresult/panel_1/opponent_card/cross").gameObject;
         this.m_fightWinGoldReward = base.transform.Find("fightresult/panel_2/fight_reward/reward_gold").GetComponent<NumberCounting>();
@@ -145,12 +145,12 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         this.star1 = base.transform.Find("fightresult/panel_1/stars/star1").GetComponent<Animation>();
         this.star2 = base.transform.Find("fightresult/panel_1/stars/star2").GetComponent<Animation>();
         this.star3 = base.transform.Find("fightresult/panel_1/stars/star3").GetComponent<Animation>();
-        Transform transform = UnityEngine.GameObject.Find("3DRobotInfo").transform;
-        this.m_robotParent = transform.Find("robot").transform;
-        this.m_oppRobotParent = transform.Find("opponent_robot").transform;
-        Transform transform2 = UnityEngine.GameObject.Find("3DRobotCam").transform;
-        this.m_myRobotCamera = transform2.Find("MyRobotCamera").transform;
-        this.m_opponentRobotCamera = transform2.Find("OpponentCamera").transform;
+        Transform robotInfoRoot = UnityEngine.GameObject.Find("3DRobotInfo").transform;
+        this.m_robotParent = robotInfoRoot.Find("robot").transform;
+        this.m_oppRobotParent = robotInfoRoot.Find("opponent_robot").transform;
+        Transform robotCamRoot = UnityEngine.GameObject.Find("3DRobotCam").transform;
+        this.m_myRobotCamera = robotCamRoot.Find("MyRobotCamera").transform;
+        this.m_opponentRobotCamera = robotCamRoot.Find("OpponentCamera").transform;
         this.m_continueButton.SetValueChangedDelegate(new EZValueChangedDelegate(this.ContinueButtonDelegate));
         this.m_continue2Button.SetValueChangedDelegate(new EZValueChangedDelegate(this.ContinueButtonDelegate));
         this.m_retryButton.SetValueChangedDelegate(new EZValueChangedDelegate(this.RetryButtonDelegate));
@@ -225,8 +225,8 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
     /// </summary>
     private void SaveGameData()
     {
-        string text = "None.";
-        string text2 = string.Concat(new object[]
+        string ownedCards = "None.";
+        string buffCounts = string.Concat(new object[]
         {
             BuffManager.Instance.NumberHealthBuff,
             " / ",
@@ -236,12 +236,12 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         });
         for (int i = 0; i < SupportCardManager.Instance.OwnedCards.Count; i++)
         {
-            text = text + SupportCardManager.Instance.OwnedCards[i] + " / ";
+            ownedCards = ownedCards + SupportCardManager.Instance.OwnedCards[i] + " / ";
         }
         // Drops the last character. With cards "A" and "B" the text becomes "None.A / B /", losing
         // only the trailing space; with no cards it becomes "None".
-        text = text.Remove(text.Length - 1);
-        SaveDataFormat data = new SaveDataFormat(XPManager.Instance.CurrentLevel, PlayerCurrency.Instance.Gold, PlayerCurrency.Instance.Gems, PlayerProgression.Instance.CurrentProgressionLevel, UserData.Instance.SelectedRobotName, UserData.Instance.SelectedRobot.Stats.Health.CurrentValue, UserData.Instance.SelectedRobot.Stats.LightDamage.CurrentValue, UserData.Instance.SelectedRobot.Stats.HeavyDamage.CurrentValue, text2, "League Fight", PlayerProgression.Instance.SelectedProgressionLevel, Globals.FightResult.ToString(), Globals.WinStarCount, text);
+        ownedCards = ownedCards.Remove(ownedCards.Length - 1);
+        SaveDataFormat data = new SaveDataFormat(XPManager.Instance.CurrentLevel, PlayerCurrency.Instance.Gold, PlayerCurrency.Instance.Gems, PlayerProgression.Instance.CurrentProgressionLevel, UserData.Instance.SelectedRobotName, UserData.Instance.SelectedRobot.Stats.Health.CurrentValue, UserData.Instance.SelectedRobot.Stats.LightDamage.CurrentValue, UserData.Instance.SelectedRobot.Stats.HeavyDamage.CurrentValue, buffCounts, "League Fight", PlayerProgression.Instance.SelectedProgressionLevel, Globals.FightResult.ToString(), Globals.WinStarCount, ownedCards);
         this.gamePlayData.SaveData(data);
     }
 
@@ -381,17 +381,17 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
             this.m_fightWinGoldReward.CurrentNumber = this.m_iFightWinGoldReward;
             // The support-card coin bonus is granted as separate gold on top of the base reward
             // and floored. For example, 250 gold with a bonus of 0.1 adds 25 more.
-            int num = Mathf.FloorToInt((float)this.m_iFightWinGoldReward * SupportCardManager.Instance.GetAllCardsBonus(string.Empty, eCardCategory.COINS));
-            UserData.Instance.BalanceCurrency.AddGold(num);
+            int cardBonusGold = Mathf.FloorToInt((float)this.m_iFightWinGoldReward * SupportCardManager.Instance.GetAllCardsBonus(string.Empty, eCardCategory.COINS));
+            UserData.Instance.BalanceCurrency.AddGold(cardBonusGold);
             // The "###" format prints nothing for zero, only " +", so zero needs its own " +0"
             // format.
-            if (num == 0)
+            if (cardBonusGold == 0)
             {
-                this.m_researchReward.Text = Globals.ResearchBonusColor + num.ToString(" +0") + "~";
+                this.m_researchReward.Text = Globals.ResearchBonusColor + cardBonusGold.ToString(" +0") + "~";
             }
             else
             {
-                this.m_researchReward.Text = Globals.ResearchBonusColor + num.ToString(" +###,###,###") + "~";
+                this.m_researchReward.Text = Globals.ResearchBonusColor + cardBonusGold.ToString(" +###,###,###") + "~";
             }
         }
         if (!FTUE.Instance.IsFTUEComplete)
@@ -484,15 +484,15 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
             }
             yield return new WaitForSeconds(this.m_waitTime);
             this.m_fightWinGoldReward.CurrentNumber = this.m_iFightWinGoldReward;
-            int num = Mathf.FloorToInt((float)this.m_iFightWinGoldReward * SupportCardManager.Instance.GetAllCardsBonus(string.Empty, eCardCategory.COINS));
-            UserData.Instance.BalanceCurrency.AddGold(num);
-            if (num == 0)
+            int cardBonusGold = Mathf.FloorToInt((float)this.m_iFightWinGoldReward * SupportCardManager.Instance.GetAllCardsBonus(string.Empty, eCardCategory.COINS));
+            UserData.Instance.BalanceCurrency.AddGold(cardBonusGold);
+            if (cardBonusGold == 0)
             {
-                this.m_researchReward.Text = Globals.ResearchBonusColor + num.ToString(" +0") + "~";
+                this.m_researchReward.Text = Globals.ResearchBonusColor + cardBonusGold.ToString(" +0") + "~";
             }
             else
             {
-                this.m_researchReward.Text = Globals.ResearchBonusColor + num.ToString(" +###,###,###") + "~";
+                this.m_researchReward.Text = Globals.ResearchBonusColor + cardBonusGold.ToString(" +###,###,###") + "~";
             }
         }
         if (this.m_waitTime != 0f)
@@ -676,8 +676,8 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
         MenuControllerObject.ShowMenuScreen("MapScreen");
         if (Globals.FightResult == eFightResult.WIN)
         {
-            bool flag = DailyRewardManager.Instance.IsPlayerWinDailyBonus();
-            if (flag)
+            bool wonDailyBonus = DailyRewardManager.Instance.IsPlayerWinDailyBonus();
+            if (wonDailyBonus)
             {
                 MenuControllerObject.ShowMiniPopupScreen("DailyBonusCollectionPopup");
                 MenuControllerObject.DailyBonusCollectPopUp.ShowPopup(delegate (string status)
@@ -748,7 +748,7 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
     {
         Globals.NonLeagueFightWinCount = 0;
         string text_id = string.Empty;
-        eFactionType eFactionType = (eFactionType)Enum.Parse(typeof(eFactionType), Globals.OpponentSquad[0].Faction);
+        eFactionType opponentFaction = (eFactionType)Enum.Parse(typeof(eFactionType), Globals.OpponentSquad[0].Faction);
         if (Globals.FightResult == eFightResult.WIN)
         {
             // Only first-time wins get the boss taunt, the boss bonus gold and the progression
@@ -805,20 +805,20 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
                 }
                 // Maps the player generation to a tier name for the analytics event. Any
                 // generation other than G_II to G_IV reports TIER_I.
-                eTierType eTierType = eTierType.TIER_I;
+                eTierType tierType = eTierType.TIER_I;
                 switch (PlayerGeneration.Instance.PlayerCurrentGen)
                 {
                     case eGenerationType.G_II:
-                        eTierType = eTierType.TIER_II;
+                        tierType = eTierType.TIER_II;
                         break;
                     case eGenerationType.G_III:
-                        eTierType = eTierType.TIER_III;
+                        tierType = eTierType.TIER_III;
                         break;
                     case eGenerationType.G_IV:
-                        eTierType = eTierType.TIER_IV;
+                        tierType = eTierType.TIER_IV;
                         break;
                 }
-                GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GA_Progression.GAProgressionStatus.GAProgressionStatusComplete, eTierType.ToString(), bossname, PlayerProgression.Instance.CurrentProgressionLevel.ToString(), UserData.Instance.BalanceCurrency.Gold);
+                GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GA_Progression.GAProgressionStatus.GAProgressionStatusComplete, tierType.ToString(), bossname, PlayerProgression.Instance.CurrentProgressionLevel.ToString(), UserData.Instance.BalanceCurrency.Gold);
             }
             else
             {
@@ -957,77 +957,77 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
     private void LoadMyRobot()
     {
         this.DeleteMyRobot();
-        string text = "robots/" + Globals.PlayerSquad[0].Name + "/" + Globals.PlayerSquad[0].Name;
+        string robotPath = "robots/" + Globals.PlayerSquad[0].Name + "/" + Globals.PlayerSquad[0].Name;
         if (Globals.IsLDDevice)
         {
-            text += "_lo";
+            robotPath += "_lo";
         }
-        Transform transform = UnityEngine.Object.Instantiate<Transform>((Transform)CustomResources.Load(text, typeof(Transform), PlayMotionAB.mainBundle));
-        this.ChangeLayersRecursively(transform, "MyRobotInfo");
-        transform.name = Globals.PlayerSquad[0].Name;
-        transform.parent = this.m_robotParent;
-        transform.localPosition = Vector3.zero;
+        Transform robot = UnityEngine.Object.Instantiate<Transform>((Transform)CustomResources.Load(robotPath, typeof(Transform), PlayMotionAB.mainBundle));
+        this.ChangeLayersRecursively(robot, "MyRobotInfo");
+        robot.name = Globals.PlayerSquad[0].Name;
+        robot.parent = this.m_robotParent;
+        robot.localPosition = Vector3.zero;
         // The player faces 135° and its camera sits 2.5 behind the camera_node on z. The opponent
         // mirrors this with 40° and +2.5.
-        transform.localRotation = Quaternion.Euler(0f, 135f, 0f);
-        transform.localScale = UserData.Instance.SelectedRobot.ScaleMultipler * Vector3.one;
-        Transform transform2 = Utility.FindTransform(transform, "camera_node");
-        this.m_myRobotCamera.position = transform2.position;
+        robot.localRotation = Quaternion.Euler(0f, 135f, 0f);
+        robot.localScale = UserData.Instance.SelectedRobot.ScaleMultipler * Vector3.one;
+        Transform cameraNode = Utility.FindTransform(robot, "camera_node");
+        this.m_myRobotCamera.position = cameraNode.position;
         this.m_myRobotCamera.position += new Vector3(0.1f, 0f, -2.5f);
         // The "stylepose" clip is loaded by StateManagerDataName, which may differ from the prefab
         // name, and is attached under that fixed key.
-        string text2 = "stylepose";
-        Animation animation = transform.GetComponent<Animation>();
+        string poseClipName = "stylepose";
+        Animation animation = robot.GetComponent<Animation>();
         if (animation == null)
         {
-            animation = transform.gameObject.AddComponent<Animation>();
+            animation = robot.gameObject.AddComponent<Animation>();
         }
-        string text3 = "robots/" + Globals.PlayerSquad[0].StateManagerDataName + "/animation/" + Globals.PlayerSquad[0].StateManagerDataName + "@" + text2;
-        AnimationClip clip = (AnimationClip)CustomResources.Load(text3, typeof(AnimationClip), PlayMotionAB.mainBundle);
-        animation.AddClip(clip, text2);
-        animation.Play(text2);
-        var componentsInChildren = transform.GetComponentsInChildren<MeshRenderer>();
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        string poseClipPath = "robots/" + Globals.PlayerSquad[0].StateManagerDataName + "/animation/" + Globals.PlayerSquad[0].StateManagerDataName + "@" + poseClipName;
+        AnimationClip clip = (AnimationClip)CustomResources.Load(poseClipPath, typeof(AnimationClip), PlayMotionAB.mainBundle);
+        animation.AddClip(clip, poseClipName);
+        animation.Play(poseClipName);
+        var meshRenderers = robot.GetComponentsInChildren<MeshRenderer>();
+        for (int i = 0; i < meshRenderers.Length; i++)
         {
-            componentsInChildren[i].useLightProbes = true;
+            meshRenderers[i].useLightProbes = true;
         }
         // Hides any "boss" child on the player's model; the opponent keeps its own.
-        Utility.DisableObjectWithName(transform, "boss");
+        Utility.DisableObjectWithName(robot, "boss");
     }
 
     private void LoadOpponentRobot()
     {
         this.DeleteOpponentRobot();
         string name = Globals.OpponentSquad[0].Name;
-        string text = "robots/" + name + "/" + name;
+        string robotPath = "robots/" + name + "/" + name;
         if (Globals.IsLDDevice)
         {
-            text += "_lo";
+            robotPath += "_lo";
         }
-        Transform transform = UnityEngine.Object.Instantiate<Transform>((Transform)CustomResources.Load(text, typeof(Transform), PlayMotionAB.mainBundle));
-        this.ChangeLayersRecursively(transform, "OpponentInfo");
-        transform.name = name;
-        transform.parent = this.m_oppRobotParent;
-        transform.localPosition = Vector3.zero;
-        transform.localRotation = Quaternion.Euler(0f, 40f, 0f);
-        transform.localScale = Globals.OpponentSquad[0].ScaleMultipler * Vector3.one;
-        Transform transform2 = Utility.FindTransform(transform, "camera_node");
-        this.m_opponentRobotCamera.position = transform2.position;
+        Transform robot = UnityEngine.Object.Instantiate<Transform>((Transform)CustomResources.Load(robotPath, typeof(Transform), PlayMotionAB.mainBundle));
+        this.ChangeLayersRecursively(robot, "OpponentInfo");
+        robot.name = name;
+        robot.parent = this.m_oppRobotParent;
+        robot.localPosition = Vector3.zero;
+        robot.localRotation = Quaternion.Euler(0f, 40f, 0f);
+        robot.localScale = Globals.OpponentSquad[0].ScaleMultipler * Vector3.one;
+        Transform cameraNode = Utility.FindTransform(robot, "camera_node");
+        this.m_opponentRobotCamera.position = cameraNode.position;
         this.m_opponentRobotCamera.position += new Vector3(0.1f, 0f, 2.5f);
-        string text2 = "stylepose";
-        Animation animation = transform.GetComponent<Animation>();
+        string poseClipName = "stylepose";
+        Animation animation = robot.GetComponent<Animation>();
         if (animation == null)
         {
-            animation = transform.gameObject.AddComponent<Animation>();
+            animation = robot.gameObject.AddComponent<Animation>();
         }
-        string text3 = "robots/" + Globals.OpponentSquad[0].StateManagerDataName + "/animation/" + Globals.OpponentSquad[0].StateManagerDataName + "@" + text2;
-        AnimationClip clip = (AnimationClip)CustomResources.Load(text3, typeof(AnimationClip), PlayMotionAB.mainBundle);
-        animation.AddClip(clip, text2);
-        animation.Play(text2);
-        var componentsInChildren = transform.GetComponentsInChildren<MeshRenderer>();
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        string poseClipPath = "robots/" + Globals.OpponentSquad[0].StateManagerDataName + "/animation/" + Globals.OpponentSquad[0].StateManagerDataName + "@" + poseClipName;
+        AnimationClip clip = (AnimationClip)CustomResources.Load(poseClipPath, typeof(AnimationClip), PlayMotionAB.mainBundle);
+        animation.AddClip(clip, poseClipName);
+        animation.Play(poseClipName);
+        var meshRenderers = robot.GetComponentsInChildren<MeshRenderer>();
+        for (int i = 0; i < meshRenderers.Length; i++)
         {
-            componentsInChildren[i].useLightProbes = true;
+            meshRenderers[i].useLightProbes = true;
         }
     }
 
@@ -1038,9 +1038,9 @@ public class LeagueFightResultScreen : MenuBaseScreen, IMenuScreen
     private void ChangeLayersRecursively(Transform trans, string layerName)
     {
         trans.gameObject.layer = LayerMask.NameToLayer(layerName);
-        foreach (Transform trans2 in trans)
+        foreach (Transform child in trans)
         {
-            this.ChangeLayersRecursively(trans2, layerName);
+            this.ChangeLayersRecursively(child, layerName);
         }
     }
 
