@@ -330,8 +330,8 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 			}
 		});
 
-		SpriteText componentInChildren = m_badge1.GetComponentInChildren<SpriteText>();
-		componentInChildren.Text = "x" + m_playerProfile.WeeklyLBPos1BadgeCount;
+		SpriteText badgeCountText = m_badge1.GetComponentInChildren<SpriteText>();
+		badgeCountText.Text = "x" + m_playerProfile.WeeklyLBPos1BadgeCount;
         // Badges with a zero count are drawn grey at 20% opacity. Any positive count shows them in
         // full colour.
         if (m_playerProfile.WeeklyLBPos1BadgeCount > 0)
@@ -344,8 +344,8 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 			m_badge1.ChangeGrayScale(1f);
 			m_badge1.ChangeOpacityScale(0.2f);
 		}
-		componentInChildren = m_badge2.GetComponentInChildren<SpriteText>();
-		componentInChildren.Text = "x" + m_playerProfile.WeeklyLBPos2BadgeCount;
+		badgeCountText = m_badge2.GetComponentInChildren<SpriteText>();
+		badgeCountText.Text = "x" + m_playerProfile.WeeklyLBPos2BadgeCount;
         if (m_playerProfile.WeeklyLBPos2BadgeCount > 0)
 		{
 			m_badge2.ChangeGrayScale(0f);
@@ -356,8 +356,8 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 			m_badge2.ChangeGrayScale(1f);
 			m_badge2.ChangeOpacityScale(0.2f);
 		}
-		componentInChildren = m_badge3.GetComponentInChildren<SpriteText>();
-		componentInChildren.Text = "x" + m_playerProfile.WeeklyLBPos3BadgeCount;
+		badgeCountText = m_badge3.GetComponentInChildren<SpriteText>();
+		badgeCountText.Text = "x" + m_playerProfile.WeeklyLBPos3BadgeCount;
         if (m_playerProfile.WeeklyLBPos3BadgeCount > 0)
 		{
 			m_badge3.ChangeGrayScale(0f);
@@ -417,14 +417,14 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 
 	private void CreateCard(string robotName)
 	{
-		GameObject gameObject = Object.Instantiate(m_robotCardPrefab) as GameObject;
-		m_robot_scroll_list.AddItem(gameObject);
+		GameObject robotCard = Object.Instantiate(m_robotCardPrefab) as GameObject;
+		m_robot_scroll_list.AddItem(robotCard);
 		// Items are repositioned after each card is added, so the list layout is up to date as it
 		// grows.
 		m_robot_scroll_list.PositionItems();
-		UIButton component = gameObject.transform.Find("robot_card/card_holder").GetComponent<UIButton>();
-		component.SetValueChangedDelegate(SelectRobotDelegate);
-		RobotDataFightInfo robotDataFightInfo = new RobotDataFightInfo(gameObject.transform.GetChild(0), true);
+		UIButton cardButton = robotCard.transform.Find("robot_card/card_holder").GetComponent<UIButton>();
+		cardButton.SetValueChangedDelegate(SelectRobotDelegate);
+		RobotDataFightInfo robotDataFightInfo = new RobotDataFightInfo(robotCard.transform.GetChild(0), true);
 		robotDataFightInfo.SetPlayerRobotData(new PlayerRobot(robotName, false));
 	}
 
@@ -436,8 +436,8 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 		}
 		// The robot is identified by the text on the card's "robotname" label. That text has to
 		// equal a robot name UserData accepts.
-		string text = obj.transform.Find("robotname").GetComponent<SpriteText>().Text;
-		UserData.Instance.SelectedRobotName = text;
+		string robotName = obj.transform.Find("robotname").GetComponent<SpriteText>().Text;
+		UserData.Instance.SelectedRobotName = robotName;
 		// Both the local selection and the PvP profile sent to the server are updated. The card is
 		// then redrawn from the profile's robot.
 		ServerCodeWrapper.Instance.MyPvPProfile.Robot = UserData.Instance.SelectedRobot;
@@ -448,14 +448,14 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 
 	private void EditTagLine(IUIObject obj)
 	{
-		string text = m_Tagline.Text;
+		string tagLine = m_Tagline.Text;
 		// The placeholder prompt is not passed on as existing text, so the editor opens empty. The
 		// tagline is limited to 40 characters.
-		if (text == GetTextById("enter_tag_line_txt"))
+		if (tagLine == GetTextById("enter_tag_line_txt"))
 		{
-			text = string.Empty;
+			tagLine = string.Empty;
 		}
-		EditTagLinePopup.ShowEnterTextPopup(SetTagLine, EditTagLinePopup.E_PopupType.EditTagLine, text, GetTextById("enter_tag_line_txt"), GetTextById("enter_tag_line_txt"), 40);
+		EditTagLinePopup.ShowEnterTextPopup(SetTagLine, EditTagLinePopup.E_PopupType.EditTagLine, tagLine, GetTextById("enter_tag_line_txt"), GetTextById("enter_tag_line_txt"), 40);
 		if (UISFXHelper.uiSfxDict.Count > 0)
 		{
 			AudioManager.PlayClip(UISFXHelper.uiSfxDict["_UI_MENU"], Globals.SFXVol, false, "amtag_SFX");
@@ -477,36 +477,36 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 		m_Robots_Collection_ScrollList.ClearList(true);
 		// Integer division happens before the float conversion, so the item count is ceil(count /
 		// 7): 15 robots give 2 full rows plus 1 partial row, making 3 rows of seven slots.
-		float num = m_AllRobotsNames.Count / 7;
-		float num2 = m_AllRobotsNames.Count % 7;
-		int num3 = 0;
-		int num4 = 7;
+		float rowCount = m_AllRobotsNames.Count / 7;
+		float partialRowCount = m_AllRobotsNames.Count % 7;
+		int robotIndex = 0;
+		int slotsPerRow = 7;
 		GrayScale grayScale = null;
-		if (num2 != 0f)
+		if (partialRowCount != 0f)
 		{
-			num += 1f;
+			rowCount += 1f;
 		}
-		for (int i = 0; (float)i < num; i++)
+		for (int i = 0; (float)i < rowCount; i++)
 		{
-			GameObject gameObject = Object.Instantiate(m_MyRobotCollectionItem) as GameObject;
-			m_Robots_Collection_ScrollList.AddItem(gameObject);
-			MyRobotCollectionItems component = gameObject.GetComponent<MyRobotCollectionItems>();
+			GameObject row = Object.Instantiate(m_MyRobotCollectionItem) as GameObject;
+			m_Robots_Collection_ScrollList.AddItem(row);
+			MyRobotCollectionItems rowSlots = row.GetComponent<MyRobotCollectionItems>();
 			// Each collection item holds seven robot slots. m_LstOfRobotImage must have at least
 			// seven entries or this indexing throws.
-			for (int j = 0; j < num4; j++)
+			for (int j = 0; j < slotsPerRow; j++)
 			{
-				// num3 walks the full robot list across all rows. Slots past the last robot are
+				// robotIndex walks the full robot list across all rows. Slots past the last robot are
 				// moved to the HideGUI layer instead of being removed, so the prefab layout stays
 				// intact.
-				if (num3 < m_AllRobotsNames.Count)
+				if (robotIndex < m_AllRobotsNames.Count)
 				{
-					grayScale = component.m_LstOfRobotImage[j].GetComponent<GrayScale>();
+					grayScale = rowSlots.m_LstOfRobotImage[j].GetComponent<GrayScale>();
 					// Robots the shown player does not own are greyed, dimmed to half opacity and
 					// made unclickable. Owned robots are only un-greyed, so their opacity and
 					// button state come from the prefab.
-					if (!CheckIfRobotOwned(m_AllRobotsNames[num3]))
+					if (!CheckIfRobotOwned(m_AllRobotsNames[robotIndex]))
 					{
-						component.m_LstOfRobotImage[j].GetComponent<UIButton>().controlIsEnabled = false;
+						rowSlots.m_LstOfRobotImage[j].GetComponent<UIButton>().controlIsEnabled = false;
 						grayScale.ChangeGrayScale(1f);
 						grayScale.ChangeOpacityScale(0.5f);
 					}
@@ -516,12 +516,12 @@ public class PlayerProfilePopupScreen : PopupBase, IMenuScreen
 					}
 					// The texture is loaded by robot name, so every name in m_AllRobotsNames needs
 					// a matching resource under MyRobotsCollectionItems.
-					component.m_LstOfRobotImage[j].GetComponent<Renderer>().material.mainTexture = Resources.Load("menu_prefabs/MyRobotsCollectionItems/" + m_AllRobotsNames[num3]) as Texture;
-					num3++;
+					rowSlots.m_LstOfRobotImage[j].GetComponent<Renderer>().material.mainTexture = Resources.Load("menu_prefabs/MyRobotsCollectionItems/" + m_AllRobotsNames[robotIndex]) as Texture;
+					robotIndex++;
 				}
 				else
 				{
-					component.m_LstOfRobotImage[j].gameObject.layer = LayerMask.NameToLayer("HideGUI");
+					rowSlots.m_LstOfRobotImage[j].gameObject.layer = LayerMask.NameToLayer("HideGUI");
 				}
 			}
 		}
