@@ -152,24 +152,24 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 
 	private void ChangeListDelegate(IUIObject obj)
 	{
-		UIRadioBtn component = obj.gameObject.GetComponent<UIRadioBtn>();
+		UIRadioBtn radioBtn = obj.gameObject.GetComponent<UIRadioBtn>();
 		// Radio buttons raise this for both the button being selected and the one being cleared;
 		// only the newly selected one should trigger a load.
-		if (!component.Value)
+		if (!radioBtn.Value)
 		{
 			return;
 		}
-		if (component == m_GlobalRadioBtn)
+		if (radioBtn == m_GlobalRadioBtn)
 		{
 			eLeaderBoardType = LeaderBoardTypes.Global;
 			LoadLeaderBoard();
 		}
-		else if (component == m_LocalRadioBtn)
+		else if (radioBtn == m_LocalRadioBtn)
 		{
 			eLeaderBoardType = LeaderBoardTypes.Local;
 			LoadLeaderBoard();
 		}
-		else if (component == m_weeklyRadioBtn)
+		else if (radioBtn == m_weeklyRadioBtn)
 		{
 			eLeaderBoardType = LeaderBoardTypes.Weekly;
 			LoadLeaderBoard();
@@ -253,23 +253,23 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 	/// </summary>
 	private void MakeGlobalScrollList(PvPLeaderboard leaderboard)
 	{
-		int num = 0;
+		int itemCount = 0;
 		if (leaderboard == null)
 		{
 			return;
 		}
-		num = leaderboard.ItemList.Count;
-		for (int i = 0; i < num; i++)
+		itemCount = leaderboard.ItemList.Count;
+		for (int i = 0; i < itemCount; i++)
 		{
 			// Players with zero trophies are left out of the list.
 			if (leaderboard.ItemList[i].Trophies > 0)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
-				m_GlobalScrollList.AddItem(gameObject);
+				GameObject item = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
+				m_GlobalScrollList.AddItem(item);
 				// Positions are recomputed after every AddItem, so the work grows with the square
 				// of the entry count.
 				m_GlobalScrollList.PositionItems();
-				gameObject.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.ItemList[i]);
+				item.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.ItemList[i]);
 			}
 		}
 		m_loader.SetActive(false);
@@ -277,20 +277,20 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 
 	private void MakeLocalScrollList(PvPLeaderboard leaderboard)
 	{
-		int num = 0;
+		int itemCount = 0;
 		if (leaderboard == null)
 		{
 			return;
 		}
-		num = leaderboard.ItemList.Count;
-		for (int i = 0; i < num; i++)
+		itemCount = leaderboard.ItemList.Count;
+		for (int i = 0; i < itemCount; i++)
 		{
 			if (leaderboard.ItemList[i].Trophies > 0)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
-				m_LocalScrollList.AddItem(gameObject);
+				GameObject item = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
+				m_LocalScrollList.AddItem(item);
 				m_LocalScrollList.PositionItems();
-				gameObject.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.ItemList[i]);
+				item.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.ItemList[i]);
 			}
 		}
 		m_loader.SetActive(false);
@@ -303,24 +303,24 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 	private void MakeWeeklyScrollList(PvPWeeklyLeaderboard leaderboard)
 	{
 		m_weeklyLoading = false;
-		int num = 0;
+		int itemCount = 0;
 		if (leaderboard == null)
 		{
 			return;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("menu_prefabs/WeeklyLeaderboardHeader")) as GameObject;
-		m_weeklyScrollList.AddItem(gameObject);
-		gameObject.transform.Find("season_heading").GetComponent<SpriteText>().Text = string.Format(GetTextById("season_heading"), leaderboard.TournamentNumber);
-		gameObject.transform.Find("trophies").GetComponent<SpriteText>().Text = string.Format(GetTextById("weekly_trophies"), "‡" + leaderboard.CurrentWeekTrophies);
-		gameObject.transform.Find("rank").GetComponent<SpriteText>().Text = string.Format(GetTextById("weekly_rank"), leaderboard.CurrentWeekRank);
-		gameObject.transform.Find("end_time").GetComponent<SpriteText>().Text = string.Format(GetTextById("end_time"), Utility.FormatTime(leaderboard.TimeLeft));
-		gameObject.transform.Find("previous_week_topper").GetComponent<SpriteText>().Text = GetTextById("previous_week_topper");
-		gameObject.transform.Find("weekly_leaderboard_info").GetComponent<SpriteText>().Text = GetTextById("weekly_leaderboard_info");
-		num = leaderboard.PreviousWeekLeaderboard.ItemList.Count;
-		for (int i = 0; i < num; i++)
+		GameObject header = UnityEngine.Object.Instantiate(Resources.Load("menu_prefabs/WeeklyLeaderboardHeader")) as GameObject;
+		m_weeklyScrollList.AddItem(header);
+		header.transform.Find("season_heading").GetComponent<SpriteText>().Text = string.Format(GetTextById("season_heading"), leaderboard.TournamentNumber);
+		header.transform.Find("trophies").GetComponent<SpriteText>().Text = string.Format(GetTextById("weekly_trophies"), "‡" + leaderboard.CurrentWeekTrophies);
+		header.transform.Find("rank").GetComponent<SpriteText>().Text = string.Format(GetTextById("weekly_rank"), leaderboard.CurrentWeekRank);
+		header.transform.Find("end_time").GetComponent<SpriteText>().Text = string.Format(GetTextById("end_time"), Utility.FormatTime(leaderboard.TimeLeft));
+		header.transform.Find("previous_week_topper").GetComponent<SpriteText>().Text = GetTextById("previous_week_topper");
+		header.transform.Find("weekly_leaderboard_info").GetComponent<SpriteText>().Text = GetTextById("weekly_leaderboard_info");
+		itemCount = leaderboard.PreviousWeekLeaderboard.ItemList.Count;
+		for (int i = 0; i < itemCount; i++)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
-			m_weeklyScrollList.AddItem(gameObject2);
+			GameObject previousWeekItem = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
+			m_weeklyScrollList.AddItem(previousWeekItem);
 			m_weeklyScrollList.PositionItems();
 			switch (i)
 			{
@@ -335,20 +335,20 @@ public class LeaderboardPopupScreen : PopupBase, IMenuScreen
 				leaderboard.PreviousWeekLeaderboard.ItemList[i].WeeklyLeaderboardBadge = 3;
 				break;
 			}
-			gameObject2.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.PreviousWeekLeaderboard.ItemList[i]);
+			previousWeekItem.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.PreviousWeekLeaderboard.ItemList[i]);
 		}
-		GameObject gameObject3 = UnityEngine.Object.Instantiate(Resources.Load("menu_prefabs/WeeklyLeaderboardHeading")) as GameObject;
-		m_weeklyScrollList.AddItem(gameObject3);
-		gameObject3.transform.Find("current_week_heading").GetComponent<SpriteText>().Text = GetTextById("current_week_heading");
-		num = leaderboard.CurrentWeekLeaderboard.ItemList.Count;
-		for (int j = 0; j < num; j++)
+		GameObject heading = UnityEngine.Object.Instantiate(Resources.Load("menu_prefabs/WeeklyLeaderboardHeading")) as GameObject;
+		m_weeklyScrollList.AddItem(heading);
+		heading.transform.Find("current_week_heading").GetComponent<SpriteText>().Text = GetTextById("current_week_heading");
+		itemCount = leaderboard.CurrentWeekLeaderboard.ItemList.Count;
+		for (int j = 0; j < itemCount; j++)
 		{
 			if (leaderboard.CurrentWeekLeaderboard.ItemList[j].Trophies > 0)
 			{
-				GameObject gameObject4 = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
-				m_weeklyScrollList.AddItem(gameObject4);
+				GameObject currentWeekItem = UnityEngine.Object.Instantiate(m_LeaderboardCollectionItemPrefab) as GameObject;
+				m_weeklyScrollList.AddItem(currentWeekItem);
 				m_weeklyScrollList.PositionItems();
-				gameObject4.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.CurrentWeekLeaderboard.ItemList[j]);
+				currentWeekItem.GetComponent<LeaderboardColloectionItemdata>().SetData(leaderboard.CurrentWeekLeaderboard.ItemList[j]);
 			}
 		}
 		// A PreviousWeekRank above zero means a result for last season should be shown; the list
