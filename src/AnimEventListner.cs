@@ -404,9 +404,6 @@ public class AnimEventListner : PlayMotionBehaviour
         {
             if (reference.assetBundleReference != null)
             {
-                if(string.IsNullOrEmpty(boneReference))
-                    boneReference = reference.boneReference;
-
                 effectToPlay.effectName = reference.effectName;
 
                 GameObject effectRef = (GameObject)Instantiate(reference.assetBundleReference, bone.transform.position, bone.transform.rotation);
@@ -451,9 +448,6 @@ public class AnimEventListner : PlayMotionBehaviour
         {
             if (reference.assetBundleReference != null)
             {
-                if (string.IsNullOrEmpty(boneReference))
-                    boneReference = reference.boneReference;
-
                 effectToPlay.effectName = reference.effectName;
 
                 GameObject effectRef = (GameObject)Instantiate(reference.assetBundleReference, bone.transform.position, bone.transform.rotation);

@@ -158,9 +158,6 @@ public class GarageAnimEventListner : PlayMotionBehaviour
 		{
 			if(tempType.assetBundleReference != null)
 			{
-                if (bone == string.Empty)
-				    bone = tempType.boneReference;
-
 				type.effectName = tempType.effectName;
 				
 				GameObject g = Instantiate( tempType.assetBundleReference, 
@@ -206,9 +203,6 @@ public class GarageAnimEventListner : PlayMotionBehaviour
 		{
 			if(tempType.assetBundleReference != null)
 			{
-				if (bone == string.Empty)
-					bone = tempType.boneReference;
-				
 				type.effectName = tempType.effectName;
 				
 				GameObject g = Instantiate( tempType.assetBundleReference, 
