@@ -871,10 +871,10 @@ public class GarageScreen : MenuBaseScreen, IMenuScreen {
         // and is reread on the next ShowScreen.
         ServerCodeWrapper.Instance.UpdateRequest( "UpdateIronkillPlusOneCount" );
 
-        UserData.Instance.BalanceCurrency.AddGems(currentReward);
-
         currentMarket = OnlineFeatures.MoreGamesAndroidSearchText;
         currentReward = OnlineFeatures.MoreGamesAndroidReward;
+
+        UserData.Instance.BalanceCurrency.AddGems(currentReward);
 
         Application.OpenURL("https://play.google.com/store/search?q=" + currentMarket);
 

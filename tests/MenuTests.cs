@@ -69,6 +69,9 @@ namespace Game.Tests
 			Assert.Contains("UserDataBar/TR/gems/value  \"" + (gems + 40).ToString("#,0") + "\"", screen);
 			Assert.Contains("UserDataBar/TR/gold/value  \"" + (gold + 900).ToString("#,0") + "\"", screen);
 			Assert.Contains("UserDataBar/TL/player_stats/player/player_image/bg/level_number  \"1\"", screen);
+			// The more-games button pays the server's reward of 5 gems.
+			player.Run("tap GarageScreen/TR/iron_kill_plus_one_button");
+			Assert.Equal(gems + 45, UserData.Instance.BalanceCurrency.Gems);
 		}
 	}
 }
