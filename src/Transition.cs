@@ -74,9 +74,8 @@ public class Transition : PlayMotionBehaviour
         // Overshoots by 5% of the offset, e.g. an offset of (100,0,0) overshoots by 5 units past
         // the resting point.
         targetPos = tempPos + (translateOnScreenOffset * 0.05f);
-        // Speed comes from the distance of tempPos from the world origin, not from the current
-        // position, so travel time only matches TransitionTime when starting near the origin.
-        speed = tempPos.magnitude/TransitionTime;
+        // Speed comes from the distance to the overshoot point, so that leg takes TransitionTime.
+        speed = Vector3.Distance(m_myTransform.position, targetPos)/TransitionTime;
         targetScale = scaleOnScreenOffset;
         // The callback fires at 20% of TransitionTime, before the movement finishes.
         Invoke("OnComplete", TransitionTime * 0.2f);
@@ -88,7 +87,7 @@ public class Transition : PlayMotionBehaviour
         tempPos = transform.parent.position - translateOffScreenOffset;
         tempPos.z = transform.position.z;
         targetPos = tempPos + (translateOffScreenOffset * 0.05f);
-        speed = tempPos.magnitude/TransitionTime;
+        speed = Vector3.Distance(m_myTransform.position, targetPos)/TransitionTime;
         targetScale = scaleOffScreenOffset;
     }
 }

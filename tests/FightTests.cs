@@ -216,6 +216,8 @@ namespace Game.Tests
 			Assert.Equal("", player.Run("tap " + Buttons + "revenge"));
 			player.Wait(0.5f);
 			Assert.True(me.IsInSpecialMove);
+			// The HUD slides off over its transition time of a second: the top panel is still on its way.
+			Assert.InRange(GameObject.Find("GUI/HUD/TC/Transition").transform.position.y, 370f, 640f);
 			Assert.Equal("", player.Run("release " + Buttons + "block_button"));
 			float health = foe.HealthMgr.Health;
 			player.Wait(8);
