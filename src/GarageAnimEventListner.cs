@@ -32,6 +32,7 @@ public class GarageAnimEventListner : PlayMotionBehaviour
 	// Use this for initialization
 	protected override void Start () {
         base.Start();
+        roboName = gameObject.name;
 	}
 	
 	// Update is called once per frame
